@@ -1,0 +1,7 @@
+namespace Velnelix.Mivoza.XmlPackageProjectModule {
+
+  //*****************************************************************************
+  //  DELEGATE: SaveValues
+  //*****************************************************************************
+  public delegate void SaveValues();
+}

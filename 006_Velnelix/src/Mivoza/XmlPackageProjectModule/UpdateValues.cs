@@ -1,0 +1,7 @@
+namespace Velnelix.Mivoza.XmlPackageProjectModule {
+
+  //*****************************************************************************
+  //  DELEGATE: UpdateValues
+  //*****************************************************************************
+  public delegate void UpdateValues();
+}
