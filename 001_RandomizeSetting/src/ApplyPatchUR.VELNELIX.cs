@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Diagnostics;
+using System.Text.RegularExpressions;
 
 namespace RandomizeSetting
 {
@@ -51,8 +52,9 @@ namespace RandomizeSetting
                         StreamWriter sWrite = new StreamWriter(Path.Combine(installDir, @"default\default_back.reg"));
                         string temp = sr.ReadToEnd();
                         // Swaps the quoted default values "1" and "11" for the chosen day and
-                        // hour, so the file must still hold those defaults.
-                        temp = temp.Replace("\"1\"", "\"" + day.ToString() + "\"").Replace("\"11\"", "\"" + hour.ToString() + "\"");
+                        // hour, so the file must still hold those defaults. Both are swapped in one
+                        // pass, so a day of 11 is not taken for the hour's default.
+                        temp = Regex.Replace(temp, "\"(1|11)\"", m => "\"" + (m.Groups[1].Value == "1" ? day : hour).ToString() + "\"");
                         sWrite.Write(temp);
                         sWrite.Flush();
                         sWrite.Close();

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using Microsoft.Win32;
 
 namespace DetectSchedulerSetting
@@ -186,9 +187,9 @@ namespace DetectSchedulerSetting
 						string content = sr.ReadToEnd();
 						// Replaces every quoted "1" and "11" in the file, not only the schedule
 						// fields, so the template must hold those tokens only as the day and hour
-						// defaults. The "1" pass runs first and is exact-match on quotes, so it
-						// cannot touch "11".
-						content = content.Replace(@"""1""", @"""" + day.ToString() + @"""").Replace(@"""11""",@"""" + hour.ToString() +@"""");
+						// defaults. Both are replaced in one pass, so a day of 11 written for "1" is
+						// not then taken for the hour's "11".
+						content = Regex.Replace(content, @"""(1|11)""", m => @"""" + (m.Groups[1].Value == "1" ? day : hour).ToString() + @"""");
 						sw.Write(content);
 						sw.Flush();
 						sw.Close();
