@@ -78,7 +78,7 @@ namespace Telrevex.ConnectionSettings
                     // treated as a SOCKS proxy.
                     connectionList.Add(ConnectionType.SocksConnection(str));
                 }
-                else if (str.IndexOf("ftp") < 0 || str.IndexOf("gopher") < 0)
+                else if (str.IndexOf("ftp") < 0 && str.IndexOf("gopher") < 0)
                 {
                     connectionList.Add(ConnectionType.ProxyConnection(str));
                 }
@@ -155,7 +155,7 @@ namespace Telrevex.ConnectionSettings
                 {
                     // Header line is appended after SocksWebConnect and before SocksWebRequest, so
                     // it goes out with the request.
-                    string str = "User-Agent: " + userAgent + "\n\r";
+                    string str = "User-Agent: " + userAgent + "\r\n";
                     socks.AddRequestHeaders(str);
                 }
                 if ( socks.SocksWebRequest() )

@@ -126,7 +126,7 @@ namespace Telrevex.FileDownloader
 		}
 
 		/// <summary>
-		/// Sums bean sizes into TotalBytes, which accumulates across calls and is never reset here.
+		/// Sums bean sizes into TotalBytes, which Reset clears before each download.
 		/// </summary>
 		public void SetTotalSize()
 		{
@@ -150,7 +150,7 @@ namespace Telrevex.FileDownloader
 			}
 
 			// DISK VERIFICATION
-			if(bean != null && totalBytesAux >= DiskUtilities.AvailableDiskSpace(Path.GetPathRoot(bean.LocalPath).Remove(2,1)))
+			if(bean != null && totalBytesAux >= DiskUtilities.AvailableDiskSpace(Path.GetPathRoot(bean.LocalPath).TrimEnd('\\')))
 			{
 				// A UNC local path has no drive letter, so the free space cannot be measured; the
 				// copy goes ahead with only an information message.
@@ -361,6 +361,8 @@ namespace Telrevex.FileDownloader
 		private void Reset()
 		{
 			finished = false;
+			TotalBytes = 0;
+			DownloadedBytes = 0;
 		}
 
 		public void StartDownLoader()

@@ -131,7 +131,7 @@ namespace Telrevex.FileDownloader
         return false;
       }
   
-      if (bean.ServerPath.ToUpper().StartsWith("HTTP://"))
+      if (bean.ServerPath.ToUpper().StartsWith("HTTP://") || bean.ServerPath.ToUpper().StartsWith("HTTPS://"))
       {
         // The state is set before the transfer so that a Stop during it cancels the right
         // downloader.

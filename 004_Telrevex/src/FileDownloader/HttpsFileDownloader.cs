@@ -122,6 +122,8 @@ namespace Telrevex.FileDownloader
         private void Reset()
         {
             finished = false;
+            totalBytes = 0;
+            downloadedBytes = 0;
         }
 
         /// <summary>

@@ -451,8 +451,8 @@ namespace Telrevex.FileDownloader
 					//Travel the key and and format the header
 					foreach (DictionaryEntry header_value in requestHeaders)
 					{
-						//Format the dictionaryEntry in this way : Header + ": " + Value + : "\n\r"
-						header = header_value.Key + ": " + header_value.Value + "\n\r";
+						//Format the dictionaryEntry in this way : Header + ": " + Value + : "\r\n"
+						header = header_value.Key + ": " + header_value.Value + "\r\n";
 						//Send the formated header
 						socksConnector.AddRequestHeaders(header);
 					}
@@ -475,9 +475,6 @@ namespace Telrevex.FileDownloader
 				//Set the Content-Length into the webResponse class
 				webResponse.Add("Content-Length", socksConnector.ContentLength);
 
-				//Initialize the webResponse hashtable
-				webResponse = new Hashtable();
-
 				//Split the response headers until get every single header
 				char[] delimiter = new char[1] {(char) '\n'};
 				string[] aux_headers = respHeaders.Split(delimiter);
@@ -491,7 +488,7 @@ namespace Telrevex.FileDownloader
 
 					if (index > 0)
 					{
-						webResponse.Add(header.Substring(0, index).Trim(), header.Substring(index+1).Trim());
+						webResponse[header.Substring(0, index).Trim()] = header.Substring(index+1).Trim();
 					}
 				}
 			}

@@ -109,6 +109,7 @@ namespace Telrevex.LocalRepositoryDatabase
                     NormalizeFileAccess(SCHEMA_FILE);
 
                     //validate the database file
+                    XmlEngine.Logger = logger;
                     if (!XmlEngine.Validate(LoadFile(DATABASE_FILE), SCHEMA_FILE))
                     {
                         logger.Warning("The database.xml file is not valid against the database.xsd schema");

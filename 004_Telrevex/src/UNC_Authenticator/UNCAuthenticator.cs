@@ -15,7 +15,7 @@ namespace Telrevex.UNC_Authenticator
 	/// This network share is where packages, repositories and specification files will be
 	/// stored.
 	/// </summary>
-	public class UNCAuthenticator
+	public class UNCAuthenticator : IUncAuthenticator
 	{
 	
 		private string MAPDRV = "mapdrv";
@@ -450,6 +450,20 @@ namespace Telrevex.UNC_Authenticator
 				return 0;
 			else
 				return this.ExecuteCommand(MAPDRV, DISCONNECT_ARG + appName);
+		}
+
+		/// <summary>
+		/// Connects to the given share, as the repository downloader asks.
+		/// </summary>
+		void IUncAuthenticator.Connect(string share)
+		{
+			this.shareName = share;
+			this.Connect();
+		}
+
+		void IUncAuthenticator.Disconnect()
+		{
+			this.Disconnect();
 		}
 
 		public int StoreCredentials(string username, string pssword)

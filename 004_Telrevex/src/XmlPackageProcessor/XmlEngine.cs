@@ -254,7 +254,6 @@ namespace Telrevex.XmlPackageProcessor {
 				schema=new XmlSchemaCollection();
 				schema.Add(null,schemaReader);
 				reader = new XmlValidatingReader(xml, XmlNodeType.Document, null);
-				reader.XmlResolver = null;
 				reader.Schemas.Add(schema);
 				reader.ValidationType = ValidationType.Schema;
 				reader.ValidationEventHandler += new ValidationEventHandler(ValidationHandler);				
@@ -284,7 +283,6 @@ namespace Telrevex.XmlPackageProcessor {
 				schema=new XmlSchemaCollection();
 				schema.Add(null,schemaReader);	
 				vr = new XmlValidatingReader(reader);
-				vr.XmlResolver = null;
 				vr.Schemas.Add(schema);
 				vr.ValidationType = ValidationType.Schema;
 				vr.ValidationEventHandler+=new ValidationEventHandler(ValidationHandler);

@@ -66,6 +66,17 @@ namespace Telrevex.XmlPackageProcessor.Util
 		}
 
 		/// <summary>
+		/// Compares two arrays element by element, in order
+		/// </summary>
+		/// <param name="a1">First array to compare</param>
+		/// <param name="a2">Second array to compare</param>
+		/// <returns>true if both arrays are equals</returns>
+		public static bool CompareArrays(Object[] a1, Object[] a2)
+		{
+			return CompareArrays(a1, a2, false);
+		}
+
+		/// <summary>
 		/// Copies an array contents to another.  
 		/// NOTE: Destination array length must be greater or equal to the source array.
 		/// </summary>

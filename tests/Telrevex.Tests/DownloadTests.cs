@@ -1,0 +1,239 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Microsoft.Win32;
+using Telrevex.ConnectionSettings;
+using Telrevex.FileDownloader;
+using Telrevex.UNC_Authenticator;
+using Telrevex.Util;
+using Xunit;
+
+namespace UpdateRetriever.Tests
+{
+    /// <summary>
+    /// Downloads through GenerateDownloader, the library's front door, from the content-server
+    /// stand-in (directly and through microsocks) and from a repository folder.
+    /// </summary>
+    public class DownloadTests : IDisposable
+    {
+        private const string InternetSettings = @"Software\Microsoft\Windows\CurrentVersion\Internet Settings";
+        private readonly string site = NewFolder();
+        private readonly string target = NewFolder();
+        private readonly TestLogger logger = new TestLogger();
+        private readonly byte[] setup = new byte[300000];
+        private readonly int port = FreePort();
+        private Process socks;
+
+        public DownloadTests()
+        {
+            new Random(7).NextBytes(this.setup);
+            Directory.CreateDirectory(Path.Combine(this.site, "pkg"));
+            File.WriteAllBytes(Path.Combine(this.site, "pkg", "setup.exe"), this.setup);
+            File.WriteAllText(Path.Combine(this.site, "pkg", "readme.txt"), "Read me first.");
+            Thread server = new Thread(() => TestInstallation.RunMain("ContentServer", "ContentServer.ContentServer", this.site, this.port.ToString()));
+            server.IsBackground = true;
+            server.Start();
+            WaitForPort(this.port);
+            UseProxy(null);
+        }
+
+        private string Url(string file)
+        {
+            return "http://127.0.0.1:" + this.port + "/pkg/" + file;
+        }
+
+        private string Crc(string file)
+        {
+            return CrcGenerator.GetCrc(Path.Combine(this.site, "pkg", file));
+        }
+
+        /// <summary>The user's proxy setting, which ConnectionSettings reads: none, or a proxy server.</summary>
+        private static void UseProxy(string proxyServer)
+        {
+            RegistryKey settings = Registry.CurrentUser.CreateSubKey(InternetSettings);
+            settings.SetValue("ProxyEnable", proxyServer == null ? 0 : 1);
+            settings.SetValue("ProxyServer", proxyServer ?? "");
+            settings.SetValue("AutoConfigURL", "");
+        }
+
+        private FileToDownloadBean[] Download(IUncAuthenticator unc, params FileToDownloadBean[] beans)
+        {
+            GenerateDownloader downloader = new GenerateDownloader(true);
+            ConnectionSettings connection = new ConnectionSettings();
+            connection.Logger = this.logger;
+            Assert.True(downloader.Initialize(connection, this.logger, new[] { "127.0.0.1" }, "8192", "1", "0", "UpdateRetriever-test", "8192", unc));
+            foreach (FileToDownloadBean bean in beans)
+            {
+                Assert.True(downloader.Download(bean));
+            }
+            return beans;
+        }
+
+        private FileToDownloadBean Bean(string serverPath, string crc, long size)
+        {
+            FileToDownloadBean bean = new FileToDownloadBean();
+            bean.ServerPath = serverPath;
+            bean.LocalPath = Path.Combine(this.target, Path.GetFileName(serverPath));
+            bean.CRC = crc;
+            bean.Size = size;
+            return bean;
+        }
+
+        [Fact]
+        public void FetchesPackageFilesFromTheContentServerAndChecksThem()
+        {
+            FileToDownloadBean[] beans = Download(null,
+                Bean(Url("setup.exe"), Crc("setup.exe"), this.setup.Length),
+                Bean(Url("readme.txt"), Crc("readme.txt"), 0),
+                Bean(Url("missing.txt"), "00", 0));
+
+            Assert.Equal(DownloadStatus.Downloaded, beans[0].Status);
+            Assert.Equal(this.setup, File.ReadAllBytes(beans[0].LocalPath));
+            Assert.Equal(DownloadStatus.Downloaded, beans[1].Status);
+            Assert.Equal("Read me first.", File.ReadAllText(beans[1].LocalPath));
+            Assert.Equal(DownloadStatus.Failed, beans[2].Status);
+            Assert.False(File.Exists(beans[2].LocalPath));
+        }
+
+        [Fact]
+        public void FileWithAnotherCrcIsFailedAndRemoved()
+        {
+            FileToDownloadBean bean = Download(null, Bean(Url("readme.txt"), Crc("setup.exe"), 0))[0];
+
+            Assert.Equal(DownloadStatus.Failed, bean.Status);
+            Assert.False(File.Exists(bean.LocalPath));
+        }
+
+        [Fact]
+        public void FileAlreadyThereWithItsCrcIsNotFetchedAgain()
+        {
+            File.WriteAllText(Path.Combine(this.target, "readme.txt"), "Read me first.");
+
+            FileToDownloadBean bean = Download(null, Bean("http://127.0.0.1:" + FreePort() + "/pkg/readme.txt", Crc("readme.txt"), 14))[0];
+
+            Assert.Equal(DownloadStatus.AlreadyDownloaded, bean.Status);
+        }
+
+        [Fact]
+        public void FetchesThroughTheSocksProxy()
+        {
+            int proxyPort = FreePort();
+            this.socks = Process.Start(new ProcessStartInfo("microsocks", "-i 127.0.0.1 -p " + proxyPort) { UseShellExecute = false });
+            WaitForPort(proxyPort);
+            UseProxy("socks=127.0.0.1:" + proxyPort);
+            Assert.Equal(CONNECTION_TYPE.SOCK, new ConnectionSettings() { Logger = this.logger }.GetConnectionForURL(Url("setup.exe")).ConnectionType);
+
+            FileToDownloadBean[] beans = Download(null,
+                Bean(Url("setup.exe"), Crc("setup.exe"), 0),
+                Bean(Url("missing.txt"), "00", 0));
+
+            Assert.Equal(DownloadStatus.Downloaded, beans[0].Status);
+            Assert.Equal(this.setup, File.ReadAllBytes(beans[0].LocalPath));
+            Assert.Equal(DownloadStatus.Failed, beans[1].Status);
+        }
+
+        [Fact]
+        public void CopiesFromARepositoryFolder()
+        {
+            UNCAuthenticator unc = new UNCAuthenticator("UpdateRetriever", this.site);
+            unc.Logger = this.logger;
+
+            FileToDownloadBean[] beans = Download(unc,
+                Bean(Path.Combine(this.site, "pkg", "setup.exe"), Crc("setup.exe"), this.setup.Length),
+                Bean(Path.Combine(this.site, "pkg", "missing.txt"), "00", 10));
+
+            Assert.Equal(DownloadStatus.Downloaded, beans[0].Status);
+            Assert.Equal(this.setup, File.ReadAllBytes(beans[0].LocalPath));
+            Assert.Equal(DownloadStatus.Failed, beans[1].Status);
+        }
+
+        [Fact]
+        public void BrokenTransferResumesWithARange()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string range = null;
+            Thread server = new Thread(() =>
+            {
+                // The first answer breaks off half way; the second must ask for the rest.
+                for (int i = 0; i < 2; i++)
+                {
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    {
+                        NetworkStream stream = client.GetStream();
+                        StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+                        for (string line = reader.ReadLine(); !string.IsNullOrEmpty(line); line = reader.ReadLine())
+                        {
+                            if (line.StartsWith("Range:", StringComparison.OrdinalIgnoreCase))
+                            {
+                                range = line.Substring(6).Trim();
+                            }
+                        }
+                        int from = i == 0 ? 0 : int.Parse(range.Substring(6).TrimEnd('-'));
+                        string head = i == 0
+                            ? "HTTP/1.1 200 OK\r\nContent-Length: " + this.setup.Length + "\r\n\r\n"
+                            : "HTTP/1.1 206 Partial Content\r\nContent-Range: bytes " + from + "-" + (this.setup.Length - 1) + "/" + this.setup.Length + "\r\nContent-Length: " + (this.setup.Length - from) + "\r\n\r\n";
+                        byte[] headBytes = Encoding.ASCII.GetBytes(head);
+                        stream.Write(headBytes, 0, headBytes.Length);
+                        stream.Write(this.setup, from, i == 0 ? this.setup.Length / 2 : this.setup.Length - from);
+                        // A reset, not a close, so the client sees the first transfer broken.
+                        client.Client.LingerState = new LingerOption(i == 0, 0);
+                    }
+                }
+            });
+            server.IsBackground = true;
+            server.Start();
+
+            FileToDownloadBean bean = Download(null, Bean("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/pkg/setup.exe", Crc("setup.exe"), this.setup.Length))[0];
+            listener.Stop();
+
+            // The resumed request starts where the received bytes end.
+            Assert.NotEqual("bytes=0-", range);
+            Assert.True(DownloadStatus.Downloaded == bean.Status, string.Join("\n", this.logger.Errors));
+            Assert.Equal(this.setup, File.ReadAllBytes(bean.LocalPath));
+        }
+
+        public void Dispose()
+        {
+            if (this.socks != null)
+            {
+                this.socks.Kill();
+            }
+            Registry.CurrentUser.DeleteSubKeyTree(InternetSettings, false);
+        }
+
+        private static string NewFolder()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ur-test-" + Guid.NewGuid().ToString("N"))).FullName;
+        }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static void WaitForPort(int port)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", port).Close();
+                    return;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+    }
+}
