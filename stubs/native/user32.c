@@ -3,8 +3,10 @@
  *   HWND FindWindow(const char *className, const char *windowName)   no such window: NULL
  *   BOOL GetWindowPlacement(HWND window, WINDOWPLACEMENT *placement)  shown normally
  *   BOOL SetWindowPlacement(HWND window, const WINDOWPLACEMENT *placement)  done
- *   BOOL SetForegroundWindow(HWND window)                              done */
+ *   BOOL SetForegroundWindow(HWND window)                              done
+ *   LRESULT SendMessage(HWND window, UINT msg, WPARAM w, LPARAM l)     no window to answer: 0 */
 #include <stddef.h>
+#include <stdint.h>
 
 #define SW_SHOWNORMAL 1
 
@@ -45,4 +47,9 @@ int SetWindowPlacement(void *window, const WINDOWPLACEMENT *placement)
 int SetForegroundWindow(void *window)
 {
     return 1;
+}
+
+intptr_t SendMessage(void *window, unsigned int msg, uintptr_t wParam, void *lParam)
+{
+    return 0;
 }

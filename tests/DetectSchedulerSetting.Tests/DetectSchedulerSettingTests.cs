@@ -13,10 +13,9 @@ namespace UpdateRetriever.Tests
 
         private static void StoreSchedule(string runOn, string runAt, string frequency)
         {
-            RegistryKey scheduler = TestInstallation.Key(TestInstallation.SchedulerKey);
-            scheduler.SetValue("RunOn", runOn);
-            scheduler.SetValue("RunAt", runAt);
-            scheduler.SetValue("Frequency", frequency);
+            TestInstallation.SetValue(TestInstallation.SchedulerKey, "RunOn", runOn);
+            TestInstallation.SetValue(TestInstallation.SchedulerKey, "RunAt", runAt);
+            TestInstallation.SetValue(TestInstallation.SchedulerKey, "Frequency", frequency);
         }
 
         [Fact]

@@ -17,14 +17,14 @@ namespace UpdateRetriever.Tests
         {
             using (TestInstallation install = new TestInstallation())
             {
-                RegistryKey general = TestInstallation.Key(TestInstallation.ProductKey + @"\Preferences\UserSettings\General");
-                general.SetValue("LocalRepositoryLocation", @"C:\Repo\UR");
-                general.SetValue("AskBeforeClosing", 26, RegistryValueKind.DWord);
-                general.SetValue("Systems", new[] { "AB", "\u03A9" });
-                general.SetValue("ShowLocalPackage", new byte[] { 1 });
-                general.SetValue("NotListed", "x");
-                TestInstallation.Key(TestInstallation.ProductKey).SetValue("LanguageOverride", "EN");
-                TestInstallation.Key(TestInstallation.ProductKey + @"\Preferences\UserSettings\Connection").SetValue("User", "admin");
+                string general = TestInstallation.ProductKey + @"\Preferences\UserSettings\General";
+                TestInstallation.SetValue(general, "LocalRepositoryLocation", @"C:\Repo\UR");
+                TestInstallation.SetValue(general, "AskBeforeClosing", 26, RegistryValueKind.DWord);
+                TestInstallation.SetValue(general, "Systems", new[] { "AB", "\u03A9" });
+                TestInstallation.SetValue(general, "ShowLocalPackage", new byte[] { 1 });
+                TestInstallation.SetValue(general, "NotListed", "x");
+                TestInstallation.SetValue(TestInstallation.ProductKey, "LanguageOverride", "EN");
+                TestInstallation.SetValue(TestInstallation.ProductKey + @"\Preferences\UserSettings\Connection", "User", "admin");
 
                 Assert.Equal(0, Presetup());
 

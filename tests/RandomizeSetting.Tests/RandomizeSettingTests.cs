@@ -13,7 +13,7 @@ namespace UpdateRetriever.Tests
         {
             using (TestInstallation install = new TestInstallation())
             {
-                TestInstallation.Key(TestInstallation.SchedulerKey);
+                TestInstallation.SetValue(TestInstallation.SchedulerKey, null, null);
 
                 TestInstallation.RunMain("RandomizeSetting", "RandomizeSetting.ApplyPatchUR");
 

@@ -30,37 +30,40 @@ namespace UpdateRetriever.Tests
         public TestInstallation()
         {
             string output = AppDomain.CurrentDomain.BaseDirectory;
-            CopyTree(output, Dir, "VELNELIX*.xml", "*.reg", "ConfigScheduledTask.exe");
+            CopyTree(Path.Combine(output, "install"), Dir, "*");
+            Place(output, "ConfigScheduledTask.exe", "");
             Place(output, "reloadsched.exe", @"Common Files/Evritra/Scheduler");
             Place(output, "schtasks.exe", "system");
+            Place(output, "Regedit.exe", "system");
+            Place(output, "Regedit", "system");
             Environment.SetEnvironmentVariable("PATH", Path.Combine(Dir, "system") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
             Environment.SetEnvironmentVariable("ALLUSERSPROFILE", Path.Combine(Dir, "ProgramData"));
             Environment.CurrentDirectory = Dir;
 
             Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Evritra", false);
-            Key(ProductKey).SetValue("InstallationDir", Dir);
-            Key(TaskKey);
-            Flush();
+            SetValue(ProductKey, "InstallationDir", Dir);
+            SetValue(ProductKey, "DefaultLanguage", "EN");
+            Registry.LocalMachine.CreateSubKey(TaskKey).Close();
         }
 
-        public static RegistryKey Key(string name)
+        /// <summary>
+        /// Sets a value as the installer or the user would, on disk at once and with the key
+        /// closed, so the programs the tested one starts see it and the ones that write the
+        /// key are not overwritten later by a copy held here.
+        /// </summary>
+        public static void SetValue(string key, string name, object value, RegistryValueKind kind = RegistryValueKind.Unknown)
         {
-            return Registry.LocalMachine.CreateSubKey(name);
-        }
-
-        /// <summary>Writes the registry to disk now, for the programs the tested one starts.</summary>
-        public static void Flush()
-        {
-            Registry.LocalMachine.OpenSubKey("SOFTWARE").Flush();
-            foreach (string name in new[] { ProductKey, SchedulerKey, TaskKey })
+            using (RegistryKey opened = Registry.LocalMachine.CreateSubKey(key))
             {
-                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(name))
+                if (kind != RegistryValueKind.Unknown)
                 {
-                    if (key != null)
-                    {
-                        key.Flush();
-                    }
+                    opened.SetValue(name, value, kind);
                 }
+                else if (name != null)
+                {
+                    opened.SetValue(name, value);
+                }
+                opened.Flush();
             }
         }
 

@@ -23,7 +23,7 @@ namespace UpdateRetriever.Tests
         public LocalRepositoryDatabaseTests()
         {
             File.Copy(Path.Combine(DataFolder(), "database.xml"), Path.Combine(share, "database.xml"));
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "default", "database.xsd"), Path.Combine(share, "database.xsd"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install", "default", "database.xsd"), Path.Combine(share, "database.xsd"));
             // The manager writes its copies into the working folder.
             Environment.CurrentDirectory = work;
             LocalRepositoryDatabaseManager.Logger = new TestLogger();

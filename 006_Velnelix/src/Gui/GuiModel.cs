@@ -6,11 +6,7 @@ using Velnelix.Beans;
 using Velnelix.Util;
 using Velnelix.Io;
 using Velnelix.SettingsManager;
-using Velnelix.SettingsManager.Support;
 
-using Velnelix.Mivoza.ProjectModule;
-using Velnelix.Mivoza.XmlPackageProjectModule;
-using Velnelix.Mivoza.Gui;
 
 namespace Velnelix.Gui
 {

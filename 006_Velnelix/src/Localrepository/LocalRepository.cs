@@ -156,6 +156,10 @@ namespace Velnelix.Localrepository {
                     } else {
                         path = settings.LocalRepositoryLocation + @"\" + NameDatabase;
                     }
+                    // A location without a database starts a new, empty repository.
+                    if (!File.Exists(path)) {
+                        CreateDatabase();
+                    }
                     instance = new LocalRepository();
                 }
                 return instance;
@@ -186,6 +190,16 @@ namespace Velnelix.Localrepository {
         #endregion
 
         #region private_method
+        /// <summary>
+        /// Creates the repository folder with an empty database and its schema from the install folder
+        /// </summary>
+        private static void CreateDatabase() {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.Copy(SettingsManager.SettingsManager.InstallDirectory + @"\default\" + NameDatabase.Replace(".xml", ExtensionSchema), GetPathSchema(path), true);
+            XmlDocument database = new XmlDocument();
+            database.LoadXml("<Database version=\"301\" />");
+            database.Save(path);
+        }
         /// <summary>
         /// The purpose of this method is to get the path of schema that the database uses
         /// </summary>

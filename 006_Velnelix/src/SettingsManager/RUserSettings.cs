@@ -234,13 +234,13 @@ namespace Velnelix.SettingsManager
                 try
                 {
                     // The value is parsed case-insensitively after trimming. Anything that does
-                    // not name a SeverityType falls back to Information.
+                    // not name a SeverityType falls back to Default.
                     return (SeverityType)Enum.Parse(typeof(SeverityType), 
                         getRegistryValueSZ(ROOT, PRODUCT_KEY + type + @"\UserSettings\General", "DefaultUpdateSeverity").Trim(), true);
                 }
                 catch
                 {
-                    return SeverityType.Information;
+                    return SeverityType.Default;
                 }
             }
             set
@@ -285,8 +285,8 @@ namespace Velnelix.SettingsManager
                 }
                 catch
                 {
-                    // Any unparsable value falls back to UpdatesOnly.
-                    return DisplayUpdateLicense.UpdatesOnly;
+                    // Any unparsable value falls back to Default.
+                    return DisplayUpdateLicense.Default;
                 }
             }
             set

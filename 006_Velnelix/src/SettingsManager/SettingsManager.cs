@@ -7,7 +7,6 @@ using System.Text;
 using Microsoft.Win32;
 using Telrevex.XmlPackageProcessor;
 using Velnelix.Beans;
-using Velnelix.Comm.Http;
 using Velnelix.Log;
 
 namespace Velnelix.SettingsManager
@@ -156,7 +155,7 @@ namespace Velnelix.SettingsManager
         private static Dictionary<string, Update> revisedUpdates = new Dictionary<string, Update>();
         private static Dictionary<string, string> xml2NameRevisedUpdates = new Dictionary<string, string>();
         private Velnelix.Beans.UpdateStatus defaultUpdateStatus = Velnelix.Beans.UpdateStatus.None;
-        private DisplayUpdateLicense defaultUpdateLicenseDisplay = DisplayUpdateLicense.Both;
+        private DisplayUpdateLicense defaultUpdateLicenseDisplay = DisplayUpdateLicense.Default;
         private Telrevex.Log.ILogger logger = LogManager.Logger;
 
         /// <summary>

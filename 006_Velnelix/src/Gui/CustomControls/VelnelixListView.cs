@@ -79,9 +79,10 @@ namespace Velnelix.Gui.CustomControls
             InitializeComponent();
 
             // Files are read from the install directory when the control is built; a missing file
-            // makes Image.FromFile throw and the control is never created.
-            imgList.Images.Add(Image.FromFile(SettingsManager.SettingsManager.InstallDirectory + @"resources\NoTranslated\media\arrow-up.gif"));
-            imgList.Images.Add(Image.FromFile(SettingsManager.SettingsManager.InstallDirectory + @"resources\NoTranslated\media\arrow-down.gif"));
+            // makes the read throw and the control is never created. They are read through a
+            // stream, because Image.FromFile hands the backslash path to GDI+ unmapped under Mono.
+            imgList.Images.Add(Image.FromStream(System.IO.File.OpenRead(SettingsManager.SettingsManager.InstallDirectory + @"resources\NoTranslated\media\arrow-up.gif")));
+            imgList.Images.Add(Image.FromStream(System.IO.File.OpenRead(SettingsManager.SettingsManager.InstallDirectory + @"resources\NoTranslated\media\arrow-down.gif")));
             // Setting ImageSize after the images are added still resizes all of them to 12 by 12
             // pixels.
             imgList.ImageSize = new Size(12, 12);

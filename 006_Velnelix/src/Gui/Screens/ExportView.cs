@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Telrevex.XmlPackageProcessor;
 using Velnelix.Beans;
+using Version = Velnelix.Beans.Version;
 using Velnelix.Gui.CustomControls;
 using Velnelix.Gui.Messages;
 using Velnelix.Gui.Util;

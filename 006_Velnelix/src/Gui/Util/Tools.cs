@@ -8,7 +8,7 @@ using System.IO;
 using System.Xml;
 using System.Net;
 using System.Net.Sockets;
-using Velnelix.Log.LogManager;
+using Velnelix.Log;
 using System.Text;
 using Velnelix.Beans;
 using Velnelix.SettingsManager;
@@ -566,12 +566,12 @@ namespace Velnelix.Gui.Util
                     return false;
                 // Versions are compared numerically when both can be parsed,
                 // so that version 1.10 is newer than version 1.9.
-                Version newVersion;
-                Version oldVersion;
+                System.Version newVersion;
+                System.Version oldVersion;
                 // Numeric comparison is used when both versions parse; for example 1.10 is newer
                 // than 1.9.
-                if (Version.TryParse(document.DocumentElement.GetAttribute("version"), out newVersion)
-                    && Version.TryParse(currentversion, out oldVersion))
+                if (System.Version.TryParse(document.DocumentElement.GetAttribute("version"), out newVersion)
+                    && System.Version.TryParse(currentversion, out oldVersion))
                 {
                     return newVersion > oldVersion;
                 }

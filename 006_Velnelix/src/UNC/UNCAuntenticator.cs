@@ -1,0 +1,46 @@
+using System;
+using Telrevex.UNC_Authenticator;
+
+namespace Velnelix.UNC.Autenticator
+{
+    /// <summary>
+    /// Connects the program to a repository folder, local or on a network share, through
+    /// Telrevex's UNC authenticator.
+    /// </summary>
+    public class UNCAuntenticator
+    {
+        private string appName;
+        private bool showDialog = true;
+        private UNCAuthenticator authenticator;
+
+        public string AppName
+        {
+            set { this.appName = value; }
+        }
+
+        public bool ShowDialog
+        {
+            set { this.showDialog = value; }
+        }
+
+        /// <summary>
+        /// Connects to the share or folder; a folder that can't be reached throws
+        /// ConnectionFailureException.
+        /// </summary>
+        public void Connect(string path)
+        {
+            this.authenticator = new UNCAuthenticator(this.appName, path);
+            this.authenticator.Logger = Velnelix.Log.LogManager.Logger;
+            this.authenticator.ShowDialog = this.showDialog;
+            this.authenticator.Connect();
+        }
+
+        public void Disconnect()
+        {
+            if (this.authenticator != null)
+            {
+                this.authenticator.Disconnect();
+            }
+        }
+    }
+}
