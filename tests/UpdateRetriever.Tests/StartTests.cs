@@ -34,7 +34,7 @@ namespace UpdateRetriever.Tests
             Assert.Equal("Monthly", settings.SchedulerFrecuency);
             using (RegistryKey general = Registry.LocalMachine.OpenSubKey(TestInstallation.ProductKey + @"\Preferences\UCSettings\General"))
             {
-                Assert.Equal("true", general.GetValue("RecoveryFlag"));
+                Assert.Equal("false", general.GetValue("RecoveryFlag"));
             }
         }
 

@@ -339,6 +339,64 @@ namespace Telrevex.Commonscheduler
 			string v_schedulerPath
 			)
 		{
+			scheduleMode = v_ScheduleMode;
+			dayOfTheMonth = v_ScheduleDayOfTheMonth;
+			dayOfTheWeek = v_ScheduleDayOfTheWeek;
+			scheduleHour = v_ScheduleHour;
+			scheduleMinute = v_ScheduleMinute;
+			numMinutes = v_NumMinutes;
+			wakeFromSuspendHibernate = v_wakeFromSuspendHibernate;
+			pre = v_Pre;
+			preParameters = v_PreParameters;
+			preShow = v_PreShow;
+			post = v_Post;
+			postParameters = v_PostParameters;
+			postShow = v_PostShow;
+			task = v_Task;
+			taskParameter = v_TaskParameter;
+			taskShow = v_TaskShow;
+			cPUPriority = v_CPUPriority;
+			minDaysBetweenExecution = v_minDaysBetweenExecution;
+			lastRunTimeHigh = v_lastRunTimeHigh;
+			lastRunTimeLow = v_lastRunTimeLow;
+			nextRunTimeHigh = v_nextRunTimeHigh;
+			nextRunTimeLow = v_nextRunTimeLow;
+			preRunAsUser = v_preRunAsUser;
+			runAsUser = v_runAsUser;
+			postRunAsUser = v_postRunAsUser;
+			schedulerAbility = v_schedulerAbility;
+			schedulerPath = v_schedulerPath;
+
+			Validate();
+
+			// Numbers are written as DWORDs, as the scheduler reads them (Mode, DayOfMonth and
+			// Hour are written the same way by the setup programs); paths and parameters as
+			// strings. An empty Task leaves the scheduler nothing to run.
+			RegistryWrite("Mode", int.Parse(scheduleMode));
+			RegistryWrite("DayOfMonth", int.Parse(dayOfTheMonth));
+			RegistryWrite("DayOfWeek", int.Parse(dayOfTheWeek));
+			RegistryWrite("Hour", int.Parse(scheduleHour));
+			RegistryWrite("Minute", int.Parse(scheduleMinute));
+			RegistryWrite("NumMinutes", int.Parse(numMinutes));
+			RegistryWrite("WakeFromSuspendHibernate", int.Parse(wakeFromSuspendHibernate));
+			RegistryWrite("Pre", pre);
+			RegistryWrite("PreParameters", preParameters);
+			RegistryWrite("PreShow", int.Parse(preShow));
+			RegistryWrite("Post", post);
+			RegistryWrite("PostParameters", postParameters);
+			RegistryWrite("PostShow", int.Parse(postShow));
+			RegistryWrite("Task", task);
+			RegistryWrite("TaskParameters", taskParameter);
+			RegistryWrite("TaskShow", int.Parse(taskShow));
+			RegistryWrite("CPUPriority", int.Parse(cPUPriority));
+			RegistryWrite("MinDaysBetweenExecution", int.Parse(minDaysBetweenExecution));
+			RegistryWrite("LastRunTimeHigh", int.Parse(lastRunTimeHigh));
+			RegistryWrite("LastRunTimeLow", int.Parse(lastRunTimeLow));
+			RegistryWrite("NextRunTimeHigh", int.Parse(nextRunTimeHigh));
+			RegistryWrite("NextRunTimeLow", int.Parse(nextRunTimeLow));
+			RegistryWrite("PreRunAsUser", int.Parse(preRunAsUser));
+			RegistryWrite("RunAsUser", int.Parse(runAsUser));
+			RegistryWrite("PostRunAsUser", int.Parse(postRunAsUser));
 		}
 
 		/// <summary>

@@ -508,8 +508,7 @@ namespace Telrevex.ConnectionSettings
             }
 
             //Open HKCU\Software\Microsoft\Windows\CurrentVersion\Internet Settings
-            Microsoft.Win32.RegistryKey settings = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("Microsoft").OpenSubKey("Windows").
-                OpenSubKey("CurrentVersion").OpenSubKey("Internet Settings");
+            Microsoft.Win32.RegistryKey settings = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings");
             //Read AutoConfigURL key and ProxyEnable values from Internet Settings
             if (settings != null)
             {

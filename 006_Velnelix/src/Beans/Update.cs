@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Xml;
 using System.Xml.XPath;
 using Telrevex.FileDownloader;
@@ -287,10 +288,12 @@ namespace Velnelix.Beans {
         }
 
         /// <summary>
-        /// The package folder in the repository, "&lt;repo&gt;\&lt;id&gt;\".
+        /// The package folder in the repository, "&lt;repo&gt;\&lt;id&gt;\", as a full path: the
+        /// repository may be named relative to the working folder, and the downloader's free-space
+        /// check (and File.Exists under Mono) need the full one.
         /// </summary>
         private string PackageFolder {
-            get { return SettingsManager.SettingsManager.Instance.LocalRepositoryLocation + Separator + this.id + Separator; }
+            get { return Path.GetFullPath(SettingsManager.SettingsManager.Instance.LocalRepositoryLocation) + Separator + this.id + Separator; }
         }
 
         /// <summary>

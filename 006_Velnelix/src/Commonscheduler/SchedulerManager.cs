@@ -136,6 +136,7 @@ namespace Velnelix.Commonscheduler
       private SchedulerManager()
       {
         this.SchedulerPathAndParameters();
+        SchedulerParser.Logger = tl;
       }
 
       /// <summary>
@@ -160,8 +161,8 @@ namespace Velnelix.Commonscheduler
       {
         get
         {
-            // The task path is built once, when the first instance is created, so a later change
-            // to InstallDirectory is not picked up.
+            // Created on first use. Save builds the task path again whenever the scheduler is
+            // enabled, so a cleared task is restored.
             if (instance == null)
                 instance = new SchedulerManager();
             return instance;
@@ -417,11 +418,22 @@ namespace Velnelix.Commonscheduler
         // stored values throw even when scheduling is disabled.
         task = "";
         }
+        else
+        {
+        this.SchedulerPathAndParameters();
+        }
 
         tl.Information("Validating Starts...");
         // Making sure that all values are valid.
         Validate();
         tl.Information("Validating Ends...");
+
+        // Sending the values to the common scheduler.
+        SchedulerParser parser = new SchedulerParser(APPLICATION_NAME);
+        parser.SetValues(mode, dayOfTheMonth, dayOfTheWeek, hour, minute, numMinutes, wakeFromSuspendHibernate,
+                         pre, preParameters, preShow, post, postParameters, postShow, task, taskParameters, taskShow,
+                         cPUPriority, minDaysBetweenExecution, lastRunTimeHigh, lastRunTimeLow, nextRunTimeHigh, nextRunTimeLow,
+                         preRunAsUser, runAsUser, postRunAsUser, schedulerAbility, schedulerPath);
                 
         // Import the reg file!
         SchedulerParser.ImportRegFile();

@@ -1,12 +1,20 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Velnelix.Beans;
+using Velnelix.Engine.Event;
+using Velnelix.Engine.Task;
 using Velnelix.Gui.Dialog;
 using Velnelix.Gui.Screens;
 using Velnelix.Gui.Util;
 using Velnelix.Localrepository;
 using Velnelix.Log;
 using Velnelix.Nls;
+using Telrevex.FileDownloader;
+using Telrevex.Helpcenter.Quest;
 using Telrevex.Log;
 
 namespace Velnelix.Gui
@@ -24,6 +32,19 @@ namespace Velnelix.Gui
 		private MainFrame mainFrame;
 		private GuiScreen currentScreen;
 		private GuiScreen previousScreenType;
+
+		/// <summary>
+		/// The search or the download that runs on its worker thread; null when none does.
+		/// </summary>
+		private Task runningTask;
+		private bool taskCancelled;
+
+		/// <summary>
+		/// What to do with the repository's earlier versions of the packages being downloaded,
+		/// once the new versions are in; keyed by the new package's Id and Version.
+		/// </summary>
+		private Dictionary<string, List<Update>> previousVersions = new Dictionary<string, List<Update>>();
+		private Dictionary<string, PreviousVersionFound.PreviousVersionAction> previousVersionActions = new Dictionary<string, PreviousVersionFound.PreviousVersionAction>();
 
 		private GuiController()
 		{
@@ -68,6 +89,11 @@ namespace Velnelix.Gui
 			get { return currentScreen; }
 			set
 			{
+				// The running task feeds the progress screen, which must stay until it ends.
+				if (runningTask != null)
+				{
+					throw new UnavailableScreenException("The screen " + value + " is not available while a task runs");
+				}
 				IScreen screen = CreateScreen(value);
 				IScreen shown = mainFrame.CurrentScreen;
 				previousScreenType = currentScreen;
@@ -108,6 +134,16 @@ namespace Velnelix.Gui
 			{
 				case GuiScreen.Welcome:
 					return new Welcome();
+				case GuiScreen.SelectSystemsToSearch:
+					return new SelectSystemsToSearch();
+				case GuiScreen.SelectPackages:
+					return new SelectPackages(model.CandidateUpdates);
+				case GuiScreen.DownloadPackages:
+					return new DownloadPackages();
+				case GuiScreen.DownloadSummary:
+					return new DownloadSummary(model.DownloadedUpdates);
+				case GuiScreen.NoPackagesFoundForCriteria:
+					return new NoPackagesFoundForCriteria(model.NotFoundPackagesMessage);
 				default:
 					throw new UnavailableScreenException("The screen " + screen + " is not available");
 			}
@@ -188,6 +224,610 @@ namespace Velnelix.Gui
 		public void ShowDialogUnableToContinue(string description, UnableToContinueType type)
 		{
 			ShowDialogUnableToContinue(description, (int)type);
+		}
+
+		/// <summary>
+		/// Lets the user add systems to search for: the systems of the repository's packages that
+		/// are not yet among Systems, and any machine type typed in the dialog. The ticked ones
+		/// join Systems.
+		/// </summary>
+		public void ShowDialogAddSystemsToSearch()
+		{
+			List<Triplet> known = new List<Triplet>();
+			try
+			{
+				foreach (Triplet triplet in LocalRepository.Instance.GetTripletTinyUpdates().Keys)
+				{
+					if (!known.Contains(triplet) && Array.IndexOf(Systems, triplet) < 0)
+					{
+						known.Add(triplet);
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				logger.Error("The systems of the repository could not be read", e);
+			}
+
+			SelectSystem dialog = new SelectSystem(known.ToArray(), new Triplet[0]);
+			if (dialog.ShowDialog(mainFrame) == DialogResult.OK)
+			{
+				List<Triplet> systems = new List<Triplet>(Systems);
+				foreach (Triplet triplet in dialog.SelectedTriplets)
+				{
+					if (!systems.Contains(triplet))
+					{
+						systems.Add(triplet);
+					}
+				}
+				logger.Information("Systems to search: " + systems.Count);
+				Systems = systems.ToArray();
+			}
+			dialog.Dispose();
+		}
+
+		/// <summary>
+		/// Shows the readme of a package, fetched by the engine when it is not here yet.
+		/// </summary>
+		public void ShowDialogReadme(Update update)
+		{
+			string text;
+			mainFrame.Cursor = Cursors.WaitCursor;
+			try
+			{
+				text = File.ReadAllText(Engine.Engine.Instance.GetReadme(update));
+			}
+			catch (Exception e)
+			{
+				logger.Error("The readme of " + update.Name + " could not be read", e);
+				ShowDialogUnableToContinue(ResourcesManager.GetString("UTC_UNABLE_TO_OPEN_FILE", update.Description), 1);
+				return;
+			}
+			finally
+			{
+				mainFrame.Cursor = Cursors.Default;
+			}
+			Readme readme = new Readme(update.Description, text);
+			readme.ShowDialog(mainFrame);
+			readme.Dispose();
+		}
+
+		/// <summary>
+		/// Shows the licence of a package to read, without Accept and Decline.
+		/// </summary>
+		public void ShowDialogLicense(Update update)
+		{
+			string license;
+			mainFrame.Cursor = Cursors.WaitCursor;
+			try
+			{
+				license = Engine.Engine.Instance.GetLicense(update);
+				if (license == null)
+				{
+					throw new FileNotFoundException("No license was found for " + update.Name);
+				}
+			}
+			catch (Exception e)
+			{
+				logger.Error("The license of " + update.Name + " could not be read", e);
+				ShowDialogUnableToContinue(ResourcesManager.GetString("UTC_UNABLE_TO_OPEN_FILE", update.Description), 1);
+				return;
+			}
+			finally
+			{
+				mainFrame.Cursor = Cursors.Default;
+			}
+			PackageLicense dialog = new PackageLicense(update.Description, license, false);
+			dialog.ShowDialog(mainFrame);
+			dialog.Dispose();
+		}
+
+		#endregion
+
+		#region Get new packages
+
+		/// <summary>
+		/// Searches the content server for the systems on a worker thread, with the progress on
+		/// the DownloadPackages screen. Then the pick list shows the packages found, or
+		/// NoPackagesFoundForCriteria says that there are none.
+		/// </summary>
+		public void QueryRepository(Triplet[] systems)
+		{
+			logger.Information("Searching the content server for " + systems.Length + " systems");
+			GuiModel.RequestResponseResult = new Hashtable();
+			runTask(new SearchTask(systems), ResourcesManager.GetString("SNP_SEARCH_DESC_TEXT"),
+				ResourcesManager.GetString("SNP_SEARCH_STEP_TEXT"), new Action<Task, Exception>(searchFinished));
+		}
+
+		private void searchFinished(Task task, Exception error)
+		{
+			Hashtable results = ((SearchTask)task).QueryResults;
+			GuiModel.RequestResponseResult = (results == null) ? new Hashtable() : new Hashtable(results);
+
+			if (error != null && !(questException(error) is NoResultsFoundException))
+			{
+				logger.Error("The search has failed", error);
+				ShowDialogUnableToContinue(getQuestErrorMessage(error), UnableToContinueType.ERROR);
+				CurrentScreen = GuiScreen.SelectSystemsToSearch;
+				return;
+			}
+			if (taskCancelled)
+			{
+				logger.Information("The search was cancelled");
+				CurrentScreen = GuiScreen.SelectSystemsToSearch;
+				return;
+			}
+
+			// The packages hidden during this session are not offered again.
+			List<Update> candidates = new List<Update>();
+			if (error == null && task.Response != null)
+			{
+				foreach (Update update in task.Response)
+				{
+					if (!isHiddenForSession(update))
+					{
+						candidates.Add(update);
+					}
+				}
+			}
+			logger.Information("The search found " + candidates.Count + " packages");
+
+			if (candidates.Count > 0)
+			{
+				model.CandidateUpdates = candidates.ToArray();
+				CurrentScreen = GuiScreen.SelectPackages;
+			}
+			else
+			{
+				model.NotFoundPackagesMessage = ResourcesManager.GetString("SNP_NO_PACKAGES_FOUND_TEXT");
+				CurrentScreen = GuiScreen.NoPackagesFoundForCriteria;
+				releaseGetNewPackages();
+			}
+		}
+
+		/// <summary>
+		/// Getting new packages ends on this screen, so its navigation item is no longer the
+		/// selected one: choosing it again starts a new search.
+		/// </summary>
+		private void releaseGetNewPackages()
+		{
+			if (mainFrame.NavPane != null)
+			{
+				mainFrame.NavPane.GetNewPackages.Selected = false;
+			}
+		}
+
+		private bool isHiddenForSession(Update update)
+		{
+			foreach (Update hidden in model.HiddenUpdatesForSession)
+			{
+				if (String.Equals(hidden.Name, update.Name, StringComparison.OrdinalIgnoreCase) && hidden.Version == update.Version)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Downloads the packages ticked on the pick list: first the licence notice (unless the
+		/// user turned it off), the licences of the packages that show theirs, and what to do
+		/// where an earlier version is in the repository; then the download on a worker thread,
+		/// with the progress on the DownloadPackages screen, and the summary. Declining or
+		/// cancelling a licence leaves the user on the pick list.
+		/// </summary>
+		public void DownloadPackages(Update[] updates)
+		{
+			if (model.DisplayLicenseNotice)
+			{
+				LicenseNotice notice = new LicenseNotice(NlsResources.Instance.LoadLicense(NlsResources.Instance.License));
+				notice.ShowDialog(mainFrame);
+				LicenseNotice.LicenseResponse answer = notice.ReturnCode;
+				bool doNotShow = notice.ApplyAll;
+				notice.Dispose();
+				if (answer != LicenseNotice.LicenseResponse.Accept)
+				{
+					logger.Information("The license notice was not accepted");
+					return;
+				}
+				if (doNotShow)
+				{
+					model.DisplayLicenseNotice = false;
+				}
+			}
+
+			List<Update> licensed = new List<Update>();
+			foreach (Update update in updates)
+			{
+				if (update.DisplayLicense == Telrevex.XmlPackageProcessor.DisplayUpdateLicense.Display && update.LicenseAvailable)
+				{
+					licensed.Add(update);
+				}
+			}
+			if (licensed.Count > 0)
+			{
+				LicenseAgreement agreement = new LicenseAgreement(licensed.ToArray());
+				DialogResult result = agreement.ShowDialog(mainFrame);
+				ArrayList accepted = agreement.SelectedUpdates;
+				agreement.Dispose();
+				if (result != DialogResult.Yes)
+				{
+					logger.Information("The license agreement was cancelled");
+					return;
+				}
+				// A package whose licence is not accepted is not downloaded.
+				List<Update> kept = new List<Update>();
+				foreach (Update update in updates)
+				{
+					if (!licensed.Contains(update) || accepted.Contains(update))
+					{
+						kept.Add(update);
+					}
+				}
+				updates = kept.ToArray();
+			}
+
+			updates = askPreviousVersions(updates);
+			if (updates.Length == 0)
+			{
+				logger.Information("No package is left to download");
+				ShowDialogUnableToContinue(ResourcesManager.GetString("UTC_NO_SELECTED_PACKAGES"), 2);
+				return;
+			}
+
+			logger.Information("Downloading " + updates.Length + " packages");
+			model.SelectedUpdates = updates;
+			runTask(new DownloadTask(updates), ResourcesManager.GetString("SNP_DOWNLOAD_DESC_TEXT"),
+				ResourcesManager.GetString("SNP_DOWNLOAD_STEP_TEXT"), new Action<Task, Exception>(downloadFinished));
+		}
+
+		/// <summary>
+		/// Where the repository holds an earlier version of a package, asks PreviousVersionFound
+		/// what to do, unless the setting PreviousVersionFoundAction names the action or the user
+		/// chose to apply an answer to all packages. Archive and OverWrite are done after the
+		/// download; a new version hidden (Hide, HideAll) is not downloaded, nor is one whose
+		/// question was cancelled. Returns the packages to download.
+		/// </summary>
+		private Update[] askPreviousVersions(Update[] updates)
+		{
+			previousVersions.Clear();
+			previousVersionActions.Clear();
+			List<Update> repository = repositoryUpdates();
+			PreviousVersionFound.PreviousVersionAction actionForAll = previousVersionFoundAction();
+			List<Update> download = new List<Update>();
+
+			foreach (Update update in updates)
+			{
+				List<Update> earlier = new List<Update>();
+				foreach (Update stored in repository)
+				{
+					if (String.Equals(stored.Name, update.Name, StringComparison.OrdinalIgnoreCase) &&
+						new Velnelix.Beans.Version(stored.Version).CompareTo(new Velnelix.Beans.Version(update.Version)) < 0)
+					{
+						earlier.Add(stored);
+					}
+				}
+				if (earlier.Count == 0)
+				{
+					download.Add(update);
+					continue;
+				}
+
+				PreviousVersionFound.PreviousVersionAction action = actionForAll;
+				if (action == PreviousVersionFound.PreviousVersionAction.None)
+				{
+					PreviousVersionFound dialog = new PreviousVersionFound(update.Description + " (" + earlier[0].Version + ")");
+					dialog.ShowDialog(mainFrame);
+					action = dialog.Action;
+					if (dialog.ApplyAll)
+					{
+						actionForAll = action;
+					}
+					dialog.Dispose();
+				}
+				logger.Information("Previous version of " + update.Name + " found, action: " + action);
+
+				switch (action)
+				{
+					case PreviousVersionFound.PreviousVersionAction.Archive:
+					case PreviousVersionFound.PreviousVersionAction.OverWrite:
+						previousVersions[update.Id + " " + update.Version] = earlier;
+						previousVersionActions[update.Id + " " + update.Version] = action;
+						download.Add(update);
+						break;
+					case PreviousVersionFound.PreviousVersionAction.Hide:
+						model.AddSessionHiddenUpdates(update);
+						break;
+					case PreviousVersionFound.PreviousVersionAction.HideAll:
+						model.AddSessionHiddenUpdates(update);
+						try
+						{
+							LocalRepository.Instance.AddNewHiddenUpdateToDatabase(update);
+							LocalRepository.Instance.SaveChanges();
+						}
+						catch (Exception e)
+						{
+							logger.Error("The package " + update.Name + " could not be hidden", e);
+						}
+						break;
+				}
+			}
+			return download.ToArray();
+		}
+
+		/// <summary>
+		/// The repository's packages that are not hidden.
+		/// </summary>
+		private List<Update> repositoryUpdates()
+		{
+			List<Update> updates = new List<Update>();
+			try
+			{
+				foreach (UpdateStatus status in new UpdateStatus[] { UpdateStatus.Active, UpdateStatus.Archived, UpdateStatus.Test, UpdateStatus.Draft })
+				{
+					foreach (Update update in LocalRepository.Instance.GetPackagesByStatus(status))
+					{
+						if (update != null)
+						{
+							updates.Add(update);
+						}
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				logger.Error("The packages of the repository could not be read", e);
+			}
+			return updates;
+		}
+
+		/// <summary>
+		/// The answer to PreviousVersionFound that the settings give for every package
+		/// (Preferences\UserSettings\General\PreviousVersionFoundAction: Archive, OverWrite,
+		/// Hide or HideAll); None, the default, asks each time.
+		/// </summary>
+		private PreviousVersionFound.PreviousVersionAction previousVersionFoundAction()
+		{
+			try
+			{
+				using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Evritra\Update Retriever\Preferences\UserSettings\General"))
+				{
+					string value = (key == null) ? null : key.GetValue("PreviousVersionFoundAction") as string;
+					if (!String.IsNullOrEmpty(value))
+					{
+						return (PreviousVersionFound.PreviousVersionAction)Enum.Parse(typeof(PreviousVersionFound.PreviousVersionAction), value.Trim(), true);
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				logger.Error("The setting PreviousVersionFoundAction is not valid", e);
+			}
+			return PreviousVersionFound.PreviousVersionAction.None;
+		}
+
+		private void downloadFinished(Task task, Exception error)
+		{
+			if (error != null)
+			{
+				logger.Error("The download has failed", error);
+				ShowDialogUnableToContinue(ResourcesManager.GetString("SNP_DOWNLOAD_ERROR_TEXT", getQuestErrorMessage(error)), UnableToContinueType.ERROR);
+			}
+
+			List<Update> downloaded = new List<Update>();
+			if (task.Response != null)
+			{
+				foreach (Update update in task.Response)
+				{
+					downloaded.Add(update);
+				}
+			}
+			logger.Information("The download returned " + downloaded.Count + " packages");
+
+			// The earlier versions are archived or removed only once the new one is in.
+			try
+			{
+				bool changed = false;
+				foreach (Update update in downloaded)
+				{
+					string key = update.Id + " " + update.Version;
+					if (update.StatusDownload != DownloadStatus.Downloaded || !previousVersions.ContainsKey(key))
+					{
+						continue;
+					}
+					foreach (Update earlier in previousVersions[key])
+					{
+						if (previousVersionActions[key] == PreviousVersionFound.PreviousVersionAction.Archive)
+						{
+							earlier.Status = UpdateStatus.Archived;
+							LocalRepository.Instance.UpdatePackageToDatabase(earlier);
+						}
+						else
+						{
+							LocalRepository.Instance.Delete(earlier);
+						}
+						changed = true;
+					}
+				}
+				if (changed)
+				{
+					LocalRepository.Instance.SaveChanges();
+				}
+			}
+			catch (Exception e)
+			{
+				logger.Error("The previous versions could not be archived or removed", e);
+			}
+
+			if (downloaded.Count == 0)
+			{
+				CurrentScreen = GuiScreen.SelectPackages;
+				return;
+			}
+			model.DownloadedUpdates = downloaded.ToArray();
+			CurrentScreen = GuiScreen.DownloadSummary;
+			releaseGetNewPackages();
+		}
+
+		/// <summary>
+		/// Stops the running search or download at its next step; the DownloadPackages screen's
+		/// Cancel.
+		/// </summary>
+		public void CancelDownloadPackages()
+		{
+			if (runningTask != null)
+			{
+				logger.Information("Cancelling " + runningTask.Name);
+				taskCancelled = true;
+				runningTask.Cancel();
+				IProgressScreen screen = mainFrame.CurrentScreen as IProgressScreen;
+				if (screen != null)
+				{
+					screen.CancelEnable = false;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Shows the DownloadPackages screen and runs the task on a worker thread. A timer on the
+		/// UI thread feeds the screen from the task's Progress and, when the task has ended, hands
+		/// it to finished with the exception it ended with (null when none).
+		/// </summary>
+		private void runTask(Task task, string description, string step, Action<Task, Exception> finished)
+		{
+			CurrentScreen = GuiScreen.DownloadPackages;
+			IProgressScreen screen = (IProgressScreen)mainFrame.CurrentScreen;
+			screen.ProgressPane.DescriptionText = description;
+			screen.ProgressPane.StepsTexts = new string[] { ResourcesManager.GetString("SNP_SEARCH_STEP_TEXT"), ResourcesManager.GetString("SNP_DOWNLOAD_STEP_TEXT") };
+			screen.ProgressPane.CurrentStepText = step;
+			screen.ProgressPane.OverallProgressText = ResourcesManager.GetString("SNP_OVERALL_PROGRESS_TEXT");
+			screen.ProgressPane.OverallProgress = 0;
+			screen.ProgressPane.TaskProgressText = "";
+			screen.ProgressPane.TaskProgress = 0;
+			screen.CancelEnable = true;
+			if (mainFrame.NavPane != null)
+			{
+				mainFrame.NavPane.Enabled = false;
+			}
+
+			runningTask = task;
+			taskCancelled = false;
+			Exception error = null;
+			System.Threading.Thread worker = new System.Threading.Thread(delegate()
+			{
+				try
+				{
+					task.StartExecution();
+				}
+				catch (Exception e)
+				{
+					error = e;
+				}
+			});
+			worker.IsBackground = true;
+			worker.Start();
+
+			Timer timer = new Timer();
+			timer.Interval = 200;
+			timer.Tick += delegate(object sender, EventArgs e)
+			{
+				if (worker.IsAlive)
+				{
+					showProgress(task, screen);
+					return;
+				}
+				timer.Stop();
+				timer.Dispose();
+				worker.Join();
+				runningTask = null;
+				if (mainFrame.NavPane != null)
+				{
+					mainFrame.NavPane.Enabled = true;
+				}
+				finished(task, error);
+			};
+			timer.Start();
+		}
+
+		/// <summary>
+		/// Copies the task's progress to the screen. Progress reads the step that is running, so
+		/// there is nothing to show before the first one starts.
+		/// </summary>
+		private void showProgress(Task task, IProgressScreen screen)
+		{
+			if (task.CurrentProcess == null)
+			{
+				return;
+			}
+			try
+			{
+				TaskEvent progress = task.Progress;
+				screen.ProgressPane.OverallProgress = Math.Max(0, Math.Min(100, progress.Progress));
+				if (progress.Event != null)
+				{
+					screen.ProgressPane.TaskProgress = Math.Max(0, Math.Min(100, progress.Event.Progress));
+					string text = progress.Event.ProcessName;
+					if (progress.Event.DownloadEvent != null && !String.IsNullOrEmpty(progress.Event.DownloadEvent.Title))
+					{
+						text = progress.Event.DownloadEvent.Title;
+					}
+					screen.ProgressPane.TaskProgressText = (text == null) ? "" : text;
+				}
+			}
+			catch (Exception e)
+			{
+				// The worker changes the steps while this reads them; the next tick reads again.
+				logger.Warning("The progress could not be read: " + e.Message);
+			}
+		}
+
+		/// <summary>
+		/// The Telrevex.Helpcenter.Quest exception behind a failure, looking through the
+		/// exceptions it was wrapped in; null when there is none.
+		/// </summary>
+		private Exception questException(Exception error)
+		{
+			for (Exception e = error; e != null; e = e.InnerException)
+			{
+				if (e.GetType().Namespace == typeof(NoResultsFoundException).Namespace)
+				{
+					return e;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// What to tell the user about a failed search or download.
+		/// </summary>
+		private string getQuestErrorMessage(Exception error)
+		{
+			Exception e = questException(error);
+			if (e is MovedPermanentlyException)
+			{
+				return ResourcesManager.GetString("SNP_SERVER_MOVED_TEXT", ((MovedPermanentlyException)e).Url);
+			}
+			if (e is MovedTemporarilyException)
+			{
+				return ResourcesManager.GetString("SNP_SERVER_MOVED_TEXT", ((MovedTemporarilyException)e).Url);
+			}
+			if (e is CatalogNotFoundException)
+			{
+				return ResourcesManager.GetString("SNP_CATALOG_NOT_FOUND_TEXT");
+			}
+			if (e is CatalogErrorException)
+			{
+				return ResourcesManager.GetString("SNP_CATALOG_ERROR_TEXT");
+			}
+			if (e is InvalidCertificateException)
+			{
+				return ResourcesManager.GetString("SNP_INVALID_CERTIFICATE_TEXT");
+			}
+			if (e is NoResultsFoundException)
+			{
+				return ResourcesManager.GetString("SNP_NO_PACKAGES_FOUND_TEXT");
+			}
+			return ResourcesManager.GetString("SNP_SERVER_ERROR_TEXT");
 		}
 
 		#endregion

@@ -106,17 +106,16 @@ namespace Velnelix.Gui
 		}
 		
 		/// <summary>
-		/// Setting this records the previous non-empty list in HistoryDB before replacing it, so
-		/// every assignment, even to null, commits the earlier downloads. The getter never returns
-		/// null.
+		/// Setting this records the new non-empty list in HistoryDB, so the downloads that the
+		/// summary shows are in the history. The getter never returns null.
 		/// </summary>
 		public Update[] DownloadedUpdates
 		{
 			set	
 			{
-				if(downloadedUpdates!= null && downloadedUpdates.Length > 0)
+				if(value!= null && value.Length > 0)
 				{
-					HistoryDB.Instance.Record(downloadedUpdates);
+					HistoryDB.Instance.Record(value);
 				}
 			    downloadedUpdates = value;
 			}

@@ -41,18 +41,14 @@ namespace Velnelix.SettingsManager
         public string RecoveryFlag
         {
             get { return getRegistryValueSZ(ROOT,PRODUCT_KEY + type + "\\UCSettings\\General", "RecoveryFlag"); }
-            // The setter path ends in a backslash while the getter's does not; both are meant to
-            // name the General key that the getter reads.
-            set { setRegistryValueSZ(ROOT, PRODUCT_KEY + type + "\\UCSettings\\General\\", "RecoveryFlag", value); }
+            set { setRegistryValueSZ(ROOT, PRODUCT_KEY + type + "\\UCSettings\\General", "RecoveryFlag", value); }
         }
 
         /*ClientLevel*/
         public string ClientLevel
         {
             get { return getRegistryValueSZ(ROOT,PRODUCT_KEY + type + "\\UCSettings\\General", "ClientLevel"); }
-            // As with RecoveryFlag, this setter path carries a trailing backslash that the getter
-            // path lacks.
-            set { setRegistryValueSZ(ROOT, PRODUCT_KEY + type + "\\UCSettings\\General\\", "ClientLevel", value); }
+            set { setRegistryValueSZ(ROOT, PRODUCT_KEY + type + "\\UCSettings\\General", "ClientLevel", value); }
         }
 
         /*ContactQuest*/

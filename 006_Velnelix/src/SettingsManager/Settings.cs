@@ -76,7 +76,8 @@ namespace Velnelix.SettingsManager
                 throw new Exception("Field doesn't exist");
             }
 
-            Console.WriteLine(field + ": " + s);
+            // Passwords are stored only Base64-encoded, so their values are not printed.
+            Console.WriteLine(field + ": " + (field.EndsWith("Password") ? "********" : s));
             // This closes the hive root returned by getRegistryKey.
             rkey.Close();
             return s;

@@ -214,6 +214,7 @@ namespace Velnelix.SettingsManager
 
                 //Recovery reg flag initialized
                 RecoveryFlag = FALSE;
+                new RUCSettings(PREFERENCES).RecoveryFlag = RecoveryFlag;
             }
             catch (Exception e)
             {
@@ -1702,9 +1703,7 @@ namespace Velnelix.SettingsManager
             ucSettings.QuestTimeOut = this.questTimeOut;
             ucSettings.DownloadTimeOut = this.downloadTimeOut;
             // RecoveryFlag is written back from the field. After a load that succeeds, the
-            // constructor has set the field to "false", so Close clears a flag left at "true" by
-            // an earlier recovery. If Close never runs, the stored flag stays "true", and the next
-            // failed load shuts down instead of importing defaults.
+            // constructor has already reset it to "false", in the field and in the registry.
             ucSettings.RecoveryFlag = this.recoveryFlag;
             ucSettings.SelectionServer = this.selectionServer;
 

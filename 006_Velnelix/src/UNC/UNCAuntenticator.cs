@@ -5,9 +5,9 @@ namespace Velnelix.UNC.Autenticator
 {
     /// <summary>
     /// Connects the program to a repository folder, local or on a network share, through
-    /// Telrevex's UNC authenticator.
+    /// Telrevex's UNC authenticator; the repository downloader takes it as its IUncAuthenticator.
     /// </summary>
-    public class UNCAuntenticator
+    public class UNCAuntenticator : IUncAuthenticator
     {
         private string appName;
         private bool showDialog = true;

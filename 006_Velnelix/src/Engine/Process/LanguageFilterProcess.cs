@@ -157,9 +157,8 @@ namespace Velnelix.Engine.Process
 					}
 					else
 					{
-						// Integer division: 3 modified out of 10 gives 0, so this yields only 0 or
-						// a whole multiple.
-						processEvent.Progress = updateModified / session.UpdateRequest.Count;
+						// The percent of the requests handled so far, e.g. 3 of 10 gives 30.
+						processEvent.Progress = updateModified * 100 / session.UpdateRequest.Count;
 					}
 					return processEvent;
 				}
@@ -202,13 +201,17 @@ namespace Velnelix.Engine.Process
 				{
 					session.UpdateResponse.Add(update);		
 				}
+				updateModified++;
 			}
 		}
 
 		/// <summary>
-		/// This does not set cancel, so the check in Start never triggers from outside.
+		/// Start stops before the next update.
 		/// </summary>
-		public override void Cancel(){}
+		public override void Cancel()
+		{
+			cancel = true;
+		}
 		#endregion
 	}
 }

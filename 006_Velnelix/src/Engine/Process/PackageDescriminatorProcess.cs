@@ -80,7 +80,7 @@ namespace Velnelix.Engine.Process
 
 			//buscar el archivo de licencia x defecto
 			if (update.Package.Files.Licenses != null) {
-				String Default = update.Package.Files.Readmes.Default.ToString();
+				String Default = update.Package.Files.Licenses.Default.ToString();
 				for (i = 0; i < update.Package.Files.Licenses.Count; i++){
 					if (update.Package.Files.Licenses[i].Id.ToString().Equals(Default)){
 						FileName = update.Package.Files.Licenses[i].Name;
@@ -218,9 +218,9 @@ namespace Velnelix.Engine.Process
 
                 if (this.session != null && this.session.UpdateRequest.Count != 0)
                 {
-                    // Integer division, so progress stays at 0 until every request is accepted,
-                    // and 3/4 gives 0. A null session or an empty request list reports 100.
-                    cpe.Progress = this.updatesAccepted / this.session.UpdateRequest.Count;
+                    // The percent of the requests accepted so far, e.g. 3 of 4 gives 75. A null
+                    // session or an empty request list reports 100.
+                    cpe.Progress = this.updatesAccepted * 100 / this.session.UpdateRequest.Count;
                 }
                 else
                 {
@@ -292,11 +292,11 @@ namespace Velnelix.Engine.Process
                                     // Name+Version are rejected by EliminateDuplicate.
                                     this.RemoveUpdates.Add(upd);										
 
-                                    // Removing inside the foreach ends the enumeration with an
-                                    // exception, which is caught and logged here.
+                                    // Loops over a copy, so every match can be removed from the
+                                    // response.
                                     try
                                     {
-                                        foreach (Update temp in this.session.UpdateResponse)
+                                        foreach (Update temp in new ArrayList(this.session.UpdateResponse))
                                         {
                                             if (String.Compare(upd.Id, temp.Id, true, CultureInfo.InvariantCulture) == 0
                                                 || String.Compare(upd.Name + upd.Version, temp.Name + temp.Version, true, CultureInfo.InvariantCulture) == 0)
@@ -338,7 +338,9 @@ namespace Velnelix.Engine.Process
                                         Directory.Delete(SettingsManager.SettingsManager.Instance.LocalRepositoryLocation + "\\" + upd.Id, true);
                                     }
 
-                                    foreach (Update temp in session.UpdateResponse)
+                                    // Loops over a copy, so every match can be removed from the
+                                    // response.
+                                    foreach (Update temp in new ArrayList(session.UpdateResponse))
                                     {
                                         if (String.Compare(upd.Id, temp.Id, true, CultureInfo.InvariantCulture) == 0
                                             || String.Compare(upd.Name + upd.Version, temp.Name + temp.Version, true, CultureInfo.InvariantCulture) == 0)

@@ -3,12 +3,8 @@ using System.Collections;
 using Telrevex.Log;
 using Velnelix.Beans;
 using Velnelix.Engine.Event;
-using Velnelix.Engine.Exception;
 using Velnelix.Engine.Process;
 using Velnelix.Log;
-using Velnelix.Mivoza.Util;
-using Velnelix.Mivoza.XmlPackageProjectModule;
-using Velnelix.Mivoza.XmlPackageProjectModule.Bean;
 
 namespace Velnelix.Engine.Task
 {
@@ -59,15 +55,19 @@ namespace Velnelix.Engine.Task
 			get
 			{
 				TaskEvent taskEvent = new TaskEvent();
+				taskEvent.Event = new ProcessEvent();
+				// Read from another thread while the steps run: before the first step starts, or
+				// with no steps at all, nothing is done yet and the progress stays 0.
+				IProcess process = CurrentProcess;
+				if(process == null || ProcessList == null || ProcessList.Count == 0)
+				{
+					return taskEvent;
+				}
 				// Overall percent counts fully finished steps only: with 4 steps and the second
 				// running, (2-1)*100/4 gives 25, and the current step's own percent divided by 4
-				// is added below. Integer division truncates each part, and an empty ProcessList
-				// divides by zero.
-				taskEvent.Progress = ( ( processRunning-1)*100 / ProcessList.Count);
-				// Reading Progress needs CurrentProcess set, so asking before the first step
-				// starts fails on null.
-				IEvent processEvent = CurrentProcess.progress; 
-				taskEvent.Event = new ProcessEvent();
+				// is added below. Integer division truncates each part.
+				taskEvent.Progress = ( Math.Max(processRunning-1, 0)*100 / ProcessList.Count);
+				IEvent processEvent = process.progress; 
 				// Only one of the event slots is filled and the others are set to null, so readers
 				// can tell the event kind by which slot is non-null; an event of any other kind
 				// leaves the overall percent at finished steps only.
@@ -202,8 +202,7 @@ namespace Velnelix.Engine.Task
 		}
 
 		/// <summary>
-		/// Runs PreTask, the steps, then PostTask; running is cleared only on success, so after a
-		/// failure it stays true.
+		/// Runs PreTask, the steps, then PostTask; a failure clears running and reaches the caller.
 		/// </summary>
 		public void StartExecution()
 		{
@@ -233,8 +232,8 @@ namespace Velnelix.Engine.Task
 				{
                     logger.Error("An error occurred while the task: " + Name + " executed the process: " + CurrentProcess.processName + "the message from exception is " + e.Message, e);
 				}
-				// Rethrowing with "throw e" resets the exception's stack trace to this line.
-				throw e;
+				this.running = false;
+				throw;
 			}
 		}
 

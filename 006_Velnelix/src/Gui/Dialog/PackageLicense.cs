@@ -6,7 +6,6 @@ using System.IO;
 using Velnelix.Log;
 using Velnelix.Gui.Util;
 using Velnelix.Gui.CustomControls;
-using Velnelix.Utilities;
 
 
 namespace Velnelix.Gui.Dialog
@@ -296,9 +295,9 @@ namespace Velnelix.Gui.Dialog
 
   private void PackageLicense_Closed(object sender,System.EventArgs e)
   {
-   // Every close, including Accept, sets DialogResult to No; callers must read ReturnCode for the
-   // answer.
-   this.DialogResult = DialogResult.No;
+   // Only a declined licence closes with DialogResult No; callers read ReturnCode for the answer.
+   if(ReturnCode == LicenseResponse.Decline)
+    this.DialogResult = DialogResult.No;
   }
 
  }

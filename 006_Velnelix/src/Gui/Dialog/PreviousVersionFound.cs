@@ -107,7 +107,7 @@ namespace Velnelix.Gui.Dialog
 			this.tbtOK.Size = new System.Drawing.Size(56, 23);
 			this.tbtOK.TabIndex = 6;
 			this.tbtOK.Text = "OK";
-			this.tbtOK.Click += new System.EventHandler(this.tbtOK_Click_1);
+			this.tbtOK.Click += new System.EventHandler(this.tbtOK_Click);
 			// 
 			// tbtCancel
 			// 
@@ -376,8 +376,7 @@ namespace Velnelix.Gui.Dialog
 
 		private void tbtOK_Click(object sender, EventArgs e)
 		{
-			log.Information("Closing UnableToContinue Dialog");
-			Dispose( true );
+			log.Information("Closing Previous Version Found Dialog");
 			Close();
 		}
 
@@ -436,7 +435,6 @@ namespace Velnelix.Gui.Dialog
 		private void tbtOK_Click_1(object sender, EventArgs e)
 		{
 			log.Information("Closing Add Systems To Search Dialog");
-			Dispose(true);
 			Close();
 		}
 
@@ -445,7 +443,6 @@ namespace Velnelix.Gui.Dialog
 			// Cancel always reports None, whichever option was checked.
 			Action = PreviousVersionFound.PreviousVersionAction.None;
 			log.Information("Closing Previous Version Found Dialog");
-			Dispose(true);
 			Close();
 		}
 

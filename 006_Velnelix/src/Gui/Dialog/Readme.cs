@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Velnelix.Log;
 using Velnelix.Gui.Util;
 using Velnelix.Gui.CustomControls;
-using Velnelix.Utilities;
 
 
 namespace Velnelix.Gui.Dialog

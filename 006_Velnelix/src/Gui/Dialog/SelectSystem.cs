@@ -19,6 +19,12 @@ namespace Velnelix.Gui.Dialog {
         private VelnelixButton tbtOK;
         private VelnelixButton tbtCancel;
         private CheckBox chb_selectAll;
+        private Panel pnlNewSystem;
+        private VelnelixLabel tlbMachineType;
+        private VelnelixTextBox ttbMachineType;
+        private VelnelixLabel tlbOS;
+        private VelnelixComboBox tcbOS;
+        private VelnelixButton tbtAddNew;
 
         /// <summary>
         /// Required designer variable.
@@ -77,7 +83,14 @@ namespace Velnelix.Gui.Dialog {
             this.tbtCancel = new Velnelix.Gui.CustomControls.VelnelixButton();
             this.tbtOK = new Velnelix.Gui.CustomControls.VelnelixButton();
             this.chb_selectAll = new System.Windows.Forms.CheckBox();
+            this.pnlNewSystem = new System.Windows.Forms.Panel();
+            this.tlbMachineType = new Velnelix.Gui.CustomControls.VelnelixLabel();
+            this.ttbMachineType = new Velnelix.Gui.CustomControls.VelnelixTextBox();
+            this.tlbOS = new Velnelix.Gui.CustomControls.VelnelixLabel();
+            this.tcbOS = new Velnelix.Gui.CustomControls.VelnelixComboBox();
+            this.tbtAddNew = new Velnelix.Gui.CustomControls.VelnelixButton();
             this.panel1.SuspendLayout();
+            this.pnlNewSystem.SuspendLayout();
             this.SuspendLayout();
             // 
             // masthead1
@@ -99,7 +112,7 @@ namespace Velnelix.Gui.Dialog {
             this.VelnelixListView1.GridLines = true;
             this.VelnelixListView1.Location = new System.Drawing.Point(0, 67);
             this.VelnelixListView1.Name = "VelnelixListView1";
-            this.VelnelixListView1.Size = new System.Drawing.Size(476, 327);
+            this.VelnelixListView1.Size = new System.Drawing.Size(476, 291);
             this.VelnelixListView1.TabIndex = 1;
             this.VelnelixListView1.View = System.Windows.Forms.View.Details;
             this.VelnelixListView1.ItemChecked += new System.Windows.Forms.ItemCheckedEventHandler(this.VelnelixListView1_ItemChecked);
@@ -141,12 +154,61 @@ namespace Velnelix.Gui.Dialog {
             this.chb_selectAll.UseVisualStyleBackColor = true;
             this.chb_selectAll.CheckedChanged += new System.EventHandler(this.chb_selectAll_CheckedChanged);
             // 
+            // pnlNewSystem
+            // 
+            this.pnlNewSystem.Controls.Add(this.tlbMachineType);
+            this.pnlNewSystem.Controls.Add(this.ttbMachineType);
+            this.pnlNewSystem.Controls.Add(this.tlbOS);
+            this.pnlNewSystem.Controls.Add(this.tcbOS);
+            this.pnlNewSystem.Controls.Add(this.tbtAddNew);
+            this.pnlNewSystem.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.pnlNewSystem.Location = new System.Drawing.Point(0, 359);
+            this.pnlNewSystem.Name = "pnlNewSystem";
+            this.pnlNewSystem.Size = new System.Drawing.Size(476, 36);
+            this.pnlNewSystem.TabIndex = 4;
+            // 
+            // tlbMachineType
+            // 
+            this.tlbMachineType.Location = new System.Drawing.Point(7, 10);
+            this.tlbMachineType.Name = "tlbMachineType";
+            this.tlbMachineType.Text = "Machine type";
+            // 
+            // ttbMachineType
+            // 
+            this.ttbMachineType.Location = new System.Drawing.Point(90, 7);
+            this.ttbMachineType.Name = "ttbMachineType";
+            this.ttbMachineType.Size = new System.Drawing.Size(70, 20);
+            this.ttbMachineType.TabIndex = 0;
+            // 
+            // tlbOS
+            // 
+            this.tlbOS.Location = new System.Drawing.Point(168, 10);
+            this.tlbOS.Name = "tlbOS";
+            this.tlbOS.Text = "Operating system";
+            // 
+            // tcbOS
+            // 
+            this.tcbOS.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.tcbOS.Location = new System.Drawing.Point(280, 7);
+            this.tcbOS.Name = "tcbOS";
+            this.tcbOS.Size = new System.Drawing.Size(90, 20);
+            this.tcbOS.TabIndex = 1;
+            // 
+            // tbtAddNew
+            // 
+            this.tbtAddNew.Location = new System.Drawing.Point(378, 6);
+            this.tbtAddNew.Name = "tbtAddNew";
+            this.tbtAddNew.TabIndex = 2;
+            this.tbtAddNew.Text = "Add new";
+            this.tbtAddNew.Click += new System.EventHandler(this.tbtAddNew_Click);
+            // 
             // SelectSystem
             // 
             this.AutoScaleBaseSize = new System.Drawing.Size(6, 14);
             this.BackColor = System.Drawing.SystemColors.Window;
             this.ClientSize = new System.Drawing.Size(488, 455);
             this.Controls.Add(this.chb_selectAll);
+            this.Controls.Add(this.pnlNewSystem);
             this.Controls.Add(this.panel1);
             this.Controls.Add(this.VelnelixListView1);
             this.Controls.Add(this.masthead1);
@@ -157,6 +219,7 @@ namespace Velnelix.Gui.Dialog {
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Velnelix";
             this.panel1.ResumeLayout(false);
+            this.pnlNewSystem.ResumeLayout(false);
             this.ResumeLayout(false);
 
         }
@@ -174,6 +237,21 @@ namespace Velnelix.Gui.Dialog {
             this.tbtCancel.Font = ResourcesManager.PlainFont;
             this.chb_selectAll.Text = ResourcesManager.TranslatedStrings.GetString("SNP_SELECTALL"); 
             this.chb_selectAll.Font = ResourcesManager.PlainFont;
+            this.tlbMachineType.Text = ResourcesManager.TranslatedStrings.GetString("TABLE_MT_TEXT");
+            this.tlbOS.Text = ResourcesManager.TranslatedStrings.GetString("OPERATING_SYSTEM_TEXT");
+            this.tbtAddNew.Text = ResourcesManager.TranslatedStrings.GetString("MODIFY_SYSTEMS_ADD_NEW_TEXT");
+
+            //New system line: each part sized to its text, side by side
+            this.tlbMachineType.Size = Tools.GetLineSize(tlbMachineType);
+            this.ttbMachineType.Location = new Point(this.tlbMachineType.Right + 5, this.ttbMachineType.Top);
+            this.tlbOS.Size = Tools.GetLineSize(tlbOS);
+            this.tlbOS.Location = new Point(this.ttbMachineType.Right + 10, this.tlbOS.Top);
+            this.tcbOS.Location = new Point(this.tlbOS.Right + 5, this.tcbOS.Top);
+            this.tbtAddNew.Size = Tools.GetLineSize(tbtAddNew);
+            this.tbtAddNew.Location = new Point(this.tcbOS.Right + 10, this.tbtAddNew.Top);
+            this.tcbOS.Items.AddRange(SettingsManager.SettingsManager.Instance.OsList);
+            if (this.tcbOS.Items.Count > 0)
+                this.tcbOS.SelectedIndex = 0;
         }
         #endregion
 
@@ -223,6 +301,42 @@ namespace Velnelix.Gui.Dialog {
         private void tbtOK_Click(object sender, EventArgs e) {
             this.DialogResult = DialogResult.OK;
             this.Close();
+        }
+
+        /// <summary>
+        /// Adds the typed machine type with the chosen operating system as a ticked row; a system
+        /// already listed is ticked instead. A comma would split the stored "MTM,OS,Desc" entry,
+        /// so a machine type holding one is not taken.
+        /// </summary>
+        private void tbtAddNew_Click(object sender, EventArgs e) {
+            string mtm = this.ttbMachineType.Text.Trim();
+            if (mtm.Length == 0 || mtm.Contains(",") || this.tcbOS.SelectedItem == null) {
+                this.ttbMachineType.Focus();
+                return;
+            }
+
+            Triplet triplet = new Triplet();
+            triplet.MTM = mtm;
+            triplet.OS = this.tcbOS.SelectedItem.ToString();
+            triplet.Desc = "";
+
+            foreach(ListViewItem row in this.VelnelixListView1.Items) {
+                if (triplet.Equals(row.Tag)) {
+                    row.Checked = true;
+                    row.EnsureVisible();
+                    this.ttbMachineType.Text = "";
+                    return;
+                }
+            }
+
+            ListViewItem item = new ListViewItem();
+            item.Tag = triplet;
+            item.Text = triplet.ToSystem();
+            item.SubItems.Add(triplet.OS);
+            item.Checked = true;
+            this.VelnelixListView1.Items.Add(item);
+            item.EnsureVisible();
+            this.ttbMachineType.Text = "";
         }
 
         private void tbtCancel_Click(object sender, EventArgs e) {

@@ -178,7 +178,7 @@ namespace Velnelix.Gui.Screens
             // The usable width is the main frame minus the navigation pane and 20 pixels. For
             // example, a 1000-wide frame with a 200-wide pane gives 780, and after the 15-pixel
             // margins on both sides it gives 750.
-            int minmumWidth = GuiController.Instance.MainFrame.Size.Width - GuiController.Instance.MainFrame.NavPane.Size.Width - 20;
+            int minmumWidth = GuiController.Instance.MainFrame.Size.Width - navPaneWidth() - 20;
             // The height is the frame height less the masthead. For example, 700 - 100 = 600, then
             // 570 after the margins.
             int minmumHeight = GuiController.Instance.MainFrame.Size.Height - GuiController.Instance.MainFrame.Masthead.Size.Height;
@@ -195,6 +195,15 @@ namespace Velnelix.Gui.Screens
         #endregion
 
         #region Sizing
+        /// <summary>
+        /// The pick-list and summary entries run the main frame without a navigation pane.
+        /// </summary>
+        private int navPaneWidth()
+        {
+            NavigationPane navPane = GuiController.Instance.MainFrame.NavPane;
+            return (navPane == null) ? 0 : navPane.Size.Width;
+        }
+
         private void adjustComponets()
         {
             // The mode is checked on every call, so a change of contrast setting takes effect at
@@ -222,7 +231,7 @@ namespace Velnelix.Gui.Screens
             int mainHeight = 0;
 
             int margin = 15;
-            int minimumWidth = GuiController.Instance.MainFrame.Size.Width - GuiController.Instance.MainFrame.NavPane.Size.Width;
+            int minimumWidth = GuiController.Instance.MainFrame.Size.Width - navPaneWidth();
             int minimumHeight = GuiController.Instance.MainFrame.Size.Height - GuiController.Instance.MainFrame.Masthead.Size.Height;
 
             minimumWidth = minimumWidth - (margin * 2);
@@ -264,9 +273,6 @@ namespace Velnelix.Gui.Screens
             int xPos = 0;
             int yPos = 0;
             int mainHeight = 0;
-
-            if (!SystemInformation.HighContrast)
-                return;
 
             this.main.Size = this.Size;
 

@@ -1,7 +1,7 @@
 #region using directives
 
 using System.Windows.Forms;
-using Velnelix.Gui.GuiModel;
+using static Velnelix.Gui.GuiModel;
 using Velnelix.Gui.Util;
 using Velnelix.Gui.CustomControls;
 
