@@ -37,7 +37,7 @@ namespace UpdateRetriever.Tests
 
         public EngineTests()
         {
-            // The repository where the default settings put it: "repository" in the working folder.
+            // The repository where the default settings put it: .\repository in the working folder.
             this.settings = ProgramStart.LoadSettings();
             this.repository = Path.Combine(this.install.Dir, this.settings.LocalRepositoryLocation);
             typeof(LocalRepository).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);

@@ -29,7 +29,7 @@ namespace UpdateRetriever.Tests
         {
             SettingsManager settings = ProgramStart.LoadSettings();
 
-            Assert.Equal("repository", settings.LocalRepositoryLocation);
+            Assert.Equal(@".\repository", settings.LocalRepositoryLocation);
             Assert.Equal("YES", settings.AskBeforeRemove);
             Assert.Equal("Monthly", settings.SchedulerFrecuency);
             using (RegistryKey general = Registry.LocalMachine.OpenSubKey(TestInstallation.ProductKey + @"\Preferences\UCSettings\General"))
@@ -77,13 +77,14 @@ namespace UpdateRetriever.Tests
         [Fact]
         public void RepositoryKeepsThePackagesWhoseFilesAreThereAndDropsTheOthers()
         {
-            SettingsManager settings = ProgramStart.LoadSettings();
-            settings.LocalRepositoryLocation = Path.Combine(this.install.Dir, "repository");
+            // The repository where the default settings put it, in the working folder.
+            ProgramStart.LoadSettings();
+            string location = Path.Combine(this.install.Dir, "repository");
             XmlDocument database = new XmlDocument();
             database.LoadXml("<Database version=\"301\" />");
             foreach (string id in new[] { "complete", "incomplete" })
             {
-                string folder = Directory.CreateDirectory(Path.Combine(settings.LocalRepositoryLocation, id)).FullName;
+                string folder = Directory.CreateDirectory(Path.Combine(location, id)).FullName;
                 File.WriteAllText(Path.Combine(folder, id + "_2_.xml"), File.ReadAllText(Data("packages", "full.xml")).Replace("pkg01_w7", id));
                 foreach (string file in id == "complete" ? new[] { "setup.exe", "readme.txt", "license.txt", "a.bin", "b.bin", "c.bin", "d.bin" } : new[] { "setup.exe" })
                 {
@@ -91,15 +92,15 @@ namespace UpdateRetriever.Tests
                 }
                 new Update(Path.Combine(folder, id + "_2_.xml")).GetElement(database);
             }
-            database.Save(Path.Combine(settings.LocalRepositoryLocation, "database.xml"));
-            File.Copy(Path.Combine(this.install.Dir, "default", "database.xsd"), Path.Combine(settings.LocalRepositoryLocation, "database.xsd"));
+            database.Save(Path.Combine(location, "database.xml"));
+            File.Copy(Path.Combine(this.install.Dir, "default", "database.xsd"), Path.Combine(location, "database.xsd"));
             Reset(typeof(LocalRepository), "instance");
 
             Update[] active = LocalRepository.Instance.GetPackagesByStatus(UpdateStatus.Active);
 
             Assert.Equal(new[] { "complete" }, active.Select(u => u.Id));
             Assert.Equal("PKG01", active[0].Package.Name);
-            Assert.False(Directory.Exists(Path.Combine(settings.LocalRepositoryLocation, "incomplete")));
+            Assert.False(Directory.Exists(Path.Combine(location, "incomplete")));
         }
 
         private static string Data(string folder, string file, [CallerFilePath] string source = "")

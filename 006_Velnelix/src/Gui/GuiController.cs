@@ -164,6 +164,8 @@ namespace Velnelix.Gui
 			}
 			CurrentScreen = screen;
 			Application.Run(mainFrame);
+			// What the user changed (systems, settings) is kept for the next start.
+			SettingsManager.SettingsManager.Instance.Close();
 		}
 
 		/// <summary>
