@@ -5,7 +5,14 @@
  *   BOOL Process32First(HANDLE snapshot, PROCESSENTRY32 *entry)
  *   BOOL Process32Next(HANDLE snapshot, PROCESSENTRY32 *entry)
  *       fill th32ProcessID and szExeFile (the file name of the executable; for a program run by
- *       mono, the .exe it runs) for the first or next process of the snapshot still running. */
+ *       mono, the .exe it runs) for the first or next process of the snapshot still running.
+ *   BOOL GetDiskFreeSpaceEx(const char *directory, int64 *freeBytesForUser, int64 *totalBytes,
+ *                           int64 *freeBytes)
+ *       the free and total bytes of the file system that holds the directory, from statvfs
+ *       (backslashes are taken as separators).
+ *   BOOL Wow64DisableWow64FsRedirection(void **oldValue)
+ *   BOOL Wow64RevertWow64FsRedirection(void *oldValue)
+ *       no file system redirection on Linux: done, with a NULL old value. */
 #include <ctype.h>
 #include <dirent.h>
 #include <stdint.h>
@@ -13,6 +20,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
+#include <sys/statvfs.h>
 #include <unistd.h>
 
 #define MAX_PATH 260
@@ -87,4 +95,40 @@ int Process32First(void *handle, PROCESSENTRY32 *entry)
     if (handle != (void *)-1)
         ((Snapshot *)handle)->next = 0;
     return Process32Next(handle, entry);
+}
+
+int GetDiskFreeSpaceEx(const char *directory, int64_t *freeBytesForUser, int64_t *totalBytes, int64_t *freeBytes)
+{
+    char path[4096];
+    struct statvfs fs;
+    size_t i;
+
+    if (directory == NULL || directory[0] == '\0')
+        directory = ".";
+    strncpy(path, directory, sizeof path - 1);
+    path[sizeof path - 1] = '\0';
+    for (i = 0; path[i] != '\0'; i++)
+        if (path[i] == '\\')
+            path[i] = '/';
+    if (statvfs(path, &fs) != 0)
+        return 0;
+    if (freeBytesForUser != NULL)
+        *freeBytesForUser = (int64_t)fs.f_bavail * fs.f_frsize;
+    if (totalBytes != NULL)
+        *totalBytes = (int64_t)fs.f_blocks * fs.f_frsize;
+    if (freeBytes != NULL)
+        *freeBytes = (int64_t)fs.f_bfree * fs.f_frsize;
+    return 1;
+}
+
+int Wow64DisableWow64FsRedirection(void **oldValue)
+{
+    if (oldValue != NULL)
+        *oldValue = NULL;
+    return 1;
+}
+
+int Wow64RevertWow64FsRedirection(void *oldValue)
+{
+    return 1;
 }

@@ -4,7 +4,10 @@
  *   BOOL GetWindowPlacement(HWND window, WINDOWPLACEMENT *placement)  shown normally
  *   BOOL SetWindowPlacement(HWND window, const WINDOWPLACEMENT *placement)  done
  *   BOOL SetForegroundWindow(HWND window)                              done
- *   LRESULT SendMessage(HWND window, UINT msg, WPARAM w, LPARAM l)     no window to answer: 0 */
+ *   LRESULT SendMessage(HWND window, UINT msg, WPARAM w, LPARAM l)     no window to answer: 0
+ *   HWND SetFocus(HWND window)                                         no earlier focus: NULL
+ *   HWND SetActiveWindow(HWND window)                                  no earlier window: NULL
+ *   BOOL BringWindowToTop(HWND window)                                 done */
 #include <stddef.h>
 #include <stdint.h>
 
@@ -52,4 +55,19 @@ int SetForegroundWindow(void *window)
 intptr_t SendMessage(void *window, unsigned int msg, uintptr_t wParam, void *lParam)
 {
     return 0;
+}
+
+void *SetFocus(void *window)
+{
+    return NULL;
+}
+
+void *SetActiveWindow(void *window)
+{
+    return NULL;
+}
+
+int BringWindowToTop(void *window)
+{
+    return 1;
 }

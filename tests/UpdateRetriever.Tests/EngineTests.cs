@@ -276,7 +276,7 @@ namespace UpdateRetriever.Tests
             return (tls ? "https" : "http") + "://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
         }
 
-        private static string Content([CallerFilePath] string source = "")
+        internal static string Content([CallerFilePath] string source = "")
         {
             return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..", "stubs", "ContentServer", "content"));
         }
@@ -286,7 +286,7 @@ namespace UpdateRetriever.Tests
             return Path.Combine(Path.GetDirectoryName(source), "..", "data", folder, file);
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -295,7 +295,7 @@ namespace UpdateRetriever.Tests
             return port;
         }
 
-        private static void WaitForPort(int port)
+        internal static void WaitForPort(int port)
         {
             for (int i = 0; i < 100; i++)
             {

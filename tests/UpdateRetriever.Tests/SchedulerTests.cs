@@ -127,7 +127,7 @@ namespace UpdateRetriever.Tests
         }
 
         /// <summary>A minimal SMTP server: accepts every command and gives back the DATA.</summary>
-        private static string ReceiveOneMail(TcpListener listener)
+        internal static string ReceiveOneMail(TcpListener listener)
         {
             using (TcpClient client = listener.AcceptTcpClient())
             using (StreamReader reader = new StreamReader(client.GetStream()))

@@ -7,7 +7,8 @@ namespace Velnelix.DBs
 {
     /// <summary>
     /// The export history. Entries holds the current export's entries; GetAllEntries gives
-    /// every export recorded in ExportHistory.xml in the program's data folder.
+    /// every export recorded in ExportHistory.xml in the program's data folder; Record adds one
+    /// to both.
     /// </summary>
     public class ExportDB
     {
@@ -32,6 +33,24 @@ namespace Velnelix.DBs
         public List<ExportHistoryEntry> Entries
         {
             get { return this.entries; }
+        }
+
+        /// <summary>
+        /// Adds the entry to the current export's entries and to ExportHistory.xml.
+        /// </summary>
+        public void Record(ExportHistoryEntry entry)
+        {
+            lock (this.entries)
+            {
+                this.entries.Add(entry);
+                List<ExportHistoryEntry> all = this.GetAllEntries();
+                all.Add(entry);
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(this.file)));
+                using (FileStream stream = File.Create(this.file))
+                {
+                    new XmlSerializer(typeof(List<ExportHistoryEntry>)).Serialize(stream, all);
+                }
+            }
         }
 
         public List<ExportHistoryEntry> GetAllEntries()

@@ -5,6 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Velnelix.Beans;
+using Velnelix.DBs;
 using Velnelix.Engine.Event;
 using Velnelix.Engine.Task;
 using Velnelix.Gui.Dialog;
@@ -144,6 +145,36 @@ namespace Velnelix.Gui
 					return new DownloadSummary(model.DownloadedUpdates);
 				case GuiScreen.NoPackagesFoundForCriteria:
 					return new NoPackagesFoundForCriteria(model.NotFoundPackagesMessage);
+				case GuiScreen.ShowPackages:
+					return new ShowPackages();
+				case GuiScreen.RestoreHidden:
+					Update[] hidden = HiddenPackages;
+					if (hidden.Length == 0)
+					{
+						model.NotFoundPackagesMessage = ResourcesManager.GetString("HIDDEN_PACKAGES_NONE_TEXT");
+						return new NoPackagesFoundForCriteria(model.NotFoundPackagesMessage);
+					}
+					return new RestoreHiddenPackages(hidden);
+				case GuiScreen.ViewHistory:
+					return new ViewHistory();
+				case GuiScreen.CreateReport:
+					return new CreateReport();
+				case GuiScreen.ImportPackages:
+					return new ImportPackages();
+				case GuiScreen.ImportReview:
+					return new ImportReview(model.CandidateUpdates);
+				case GuiScreen.ImportDownload:
+					return new ImportCopyProgress();
+				case GuiScreen.ExportUpdates:
+					return new ExportUpdates();
+				case GuiScreen.ExportView:
+					return new ExportView();
+				case GuiScreen.ExportProgress:
+					return new ExportProgress();
+				case GuiScreen.ModifySettings:
+					return new ModifySettings();
+				case GuiScreen.ScheduleUpdates:
+					return new ScheduleUpdates();
 				default:
 					throw new UnavailableScreenException("The screen " + screen + " is not available");
 			}
@@ -320,6 +351,328 @@ namespace Velnelix.Gui
 				mainFrame.Cursor = Cursors.Default;
 			}
 			PackageLicense dialog = new PackageLicense(update.Description, license, false);
+			dialog.ShowDialog(mainFrame);
+			dialog.Dispose();
+		}
+
+		#endregion
+
+		#region Repository
+
+		/// <summary>
+		/// What the screens save the repository through: Sdk.DataBase.SaveChanges().
+		/// </summary>
+		public GuiController Sdk
+		{
+			get { return this; }
+		}
+
+		/// <summary>
+		/// The repository, database.xml and the package folders.
+		/// </summary>
+		public LocalRepository DataBase
+		{
+			get { return LocalRepository.Instance; }
+		}
+
+		/// <summary>
+		/// The repository's packages that are not hidden, for the package view.
+		/// </summary>
+		public Update[] RepositoryPackages
+		{
+			get { return repositoryUpdates().ToArray(); }
+		}
+
+		/// <summary>
+		/// The repository's hidden packages, for RestoreHidden.
+		/// </summary>
+		public Update[] HiddenPackages
+		{
+			get
+			{
+				List<Update> hidden = new List<Update>();
+				foreach (Update update in LocalRepository.Instance.GetPackagesByStatus(UpdateStatus.Hidden))
+				{
+					if (update != null)
+					{
+						hidden.Add(update);
+					}
+				}
+				return hidden.ToArray();
+			}
+		}
+
+		/// <summary>
+		/// Gives the packages the status (Active, Test, Archived or Draft) and saves the repository.
+		/// </summary>
+		public void ChangeStatus(Update[] updates, UpdateStatus status)
+		{
+			foreach (Update update in updates)
+			{
+				logger.Information("Status of " + update.Id + " " + update.Version + ": " + status);
+				update.Status = status;
+				LocalRepository.Instance.UpdatePackageToDatabase(update);
+			}
+			LocalRepository.Instance.SaveChanges();
+		}
+
+		/// <summary>
+		/// Stores the systems of the packages as their Triplets now hold them (AssignSystem has
+		/// changed them): a system gone is unassigned, a new one assigned, and the repository is
+		/// saved. False when that fails; the caller rolls back.
+		/// </summary>
+		public bool AssginTriplets(Update[] updates)
+		{
+			try
+			{
+				foreach (Update update in updates)
+				{
+					List<Triplet> stored = storedTriplets(update);
+					foreach (Triplet triplet in stored)
+					{
+						if (!update.Triplets.Contains(triplet))
+						{
+							LocalRepository.Instance.Unassign(update, triplet);
+						}
+					}
+					foreach (Triplet triplet in update.Triplets)
+					{
+						if (!stored.Contains(triplet))
+						{
+							LocalRepository.Instance.Assign(update, triplet);
+							stored.Add(triplet);
+						}
+					}
+				}
+				LocalRepository.Instance.SaveChanges();
+				return true;
+			}
+			catch (Exception e)
+			{
+				logger.Error("The systems of the packages could not be saved", e);
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// The systems database.xml holds for the package (same id and version).
+		/// </summary>
+		private List<Triplet> storedTriplets(Update update)
+		{
+			List<Triplet> triplets = new List<Triplet>();
+			foreach (System.Xml.XmlNode node in LocalRepository.Instance.Query.DocumentElement.ChildNodes)
+			{
+				if (node.Attributes == null || node.Attributes["id"] == null ||
+					!String.Equals(node.Attributes["id"].Value, update.Id, StringComparison.OrdinalIgnoreCase) ||
+					node.SelectSingleNode("Version") == null || node.SelectSingleNode("Version").InnerText != update.Version)
+				{
+					continue;
+				}
+				foreach (System.Xml.XmlNode system in node.SelectNodes("SystemCompatibility/System"))
+				{
+					Triplet triplet = new Triplet();
+					triplet.MTM = system.Attributes["mtm"].Value;
+					triplet.OS = system.Attributes["os"].Value;
+					triplets.Add(triplet);
+				}
+			}
+			return triplets;
+		}
+
+		/// <summary>
+		/// Hides the packages, every version of their names, and saves the repository.
+		/// </summary>
+		public void HidePackages(Update[] updates)
+		{
+			foreach (Update update in updates)
+			{
+				logger.Information("Hiding " + update.Name);
+				LocalRepository.Instance.HideUpdate(update);
+			}
+			LocalRepository.Instance.SaveChanges();
+		}
+
+		/// <summary>
+		/// Gives the hidden packages back their earlier status (a package whose files are gone
+		/// leaves the repository instead). Returns the packages still hidden; the caller saves.
+		/// </summary>
+		public Update[] Unhide(Update[] updates)
+		{
+			foreach (Update update in updates)
+			{
+				logger.Information("Unhiding " + update.Name);
+				LocalRepository.Instance.UnHideUpdate(update);
+			}
+			return HiddenPackages;
+		}
+
+		/// <summary>
+		/// Deletes the packages from the repository, entry and files, and saves it. Where the
+		/// repository holds other versions of a package that are not being deleted,
+		/// PreviousVersionFoundForDelete asks: Current deletes this version, AllFuture the other
+		/// versions too, None (Cancel) keeps the package; ApplyAll gives the answer to the rest.
+		/// Returns the packages deleted.
+		/// </summary>
+		public Update[] DeletePackages(Update[] updates)
+		{
+			List<Update> repository = repositoryUpdates();
+			List<Update> deleted = new List<Update>();
+			PreviousVersionFoundForDelete.PreviousVersionDeleteAction actionForAll = PreviousVersionFoundForDelete.PreviousVersionDeleteAction.None;
+
+			foreach (Update update in updates)
+			{
+				List<Update> others = new List<Update>();
+				foreach (Update stored in repository)
+				{
+					if (String.Equals(stored.Name, update.Name, StringComparison.OrdinalIgnoreCase) &&
+						!containsUpdate(updates, stored) && !containsUpdate(deleted.ToArray(), stored))
+					{
+						others.Add(stored);
+					}
+				}
+
+				PreviousVersionFoundForDelete.PreviousVersionDeleteAction action = PreviousVersionFoundForDelete.PreviousVersionDeleteAction.Current;
+				if (others.Count > 0)
+				{
+					action = actionForAll;
+					if (action == PreviousVersionFoundForDelete.PreviousVersionDeleteAction.None)
+					{
+						List<string> versions = new List<string>();
+						foreach (Update other in others)
+						{
+							versions.Add(other.Version);
+						}
+						PreviousVersionFoundForDelete dialog = new PreviousVersionFoundForDelete(update.Description + " " + update.Version + " (" + String.Join(", ", versions.ToArray()) + ")");
+						dialog.ShowDialog(mainFrame);
+						action = dialog.Action;
+						if (dialog.ApplyAll)
+						{
+							actionForAll = action;
+						}
+						dialog.Dispose();
+					}
+				}
+				logger.Information("Deleting " + update.Id + " " + update.Version + ", action: " + action);
+				if (action == PreviousVersionFoundForDelete.PreviousVersionDeleteAction.None)
+				{
+					continue;
+				}
+
+				LocalRepository.Instance.Delete(update);
+				deleted.Add(update);
+				if (action == PreviousVersionFoundForDelete.PreviousVersionDeleteAction.AllFuture)
+				{
+					foreach (Update other in others)
+					{
+						LocalRepository.Instance.Delete(other);
+						deleted.Add(other);
+					}
+				}
+			}
+			if (deleted.Count > 0)
+			{
+				LocalRepository.Instance.SaveChanges();
+			}
+			return deleted.ToArray();
+		}
+
+		private static bool containsUpdate(Update[] updates, Update update)
+		{
+			foreach (Update u in updates)
+			{
+				if (String.Equals(u.Id, update.Id, StringComparison.OrdinalIgnoreCase) && u.Version == update.Version)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Writes the report of the repository into the program's data folder and returns its
+		/// path: a CSV file, one line a package (hidden ones too) with its name, title, version,
+		/// severity, status and systems, under a line of column names.
+		/// </summary>
+		public string WriteReport()
+		{
+			List<Update> updates = repositoryUpdates();
+			updates.AddRange(HiddenPackages);
+
+			System.Text.StringBuilder report = new System.Text.StringBuilder();
+			report.AppendLine(csvLine(ResourcesManager.GetString("TABLE_NAME_TEXT"), ResourcesManager.GetString("TABLE_TITLE_TEXT"),
+				ResourcesManager.GetString("TABLE_VERSION_TEXT"), ResourcesManager.GetString("TABLE_SEVERITY_TEXT"),
+				ResourcesManager.GetString("TABLE_STATUS_TEXT"), ResourcesManager.GetString("TABLE_TRIPLET_TEXT")));
+			foreach (Update update in updates)
+			{
+				List<string> systems = new List<string>();
+				foreach (Triplet triplet in update.Triplets)
+				{
+					systems.Add(triplet.ToString("-"));
+				}
+				report.AppendLine(csvLine(update.Id, update.Description, update.Version, update.Severity.ToString(),
+					update.Status.ToString(), String.Join(" ", systems.ToArray())));
+			}
+
+			string file = SettingsManager.SettingsManager.AppDataFolder + "Report_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".csv";
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, report.ToString(), System.Text.Encoding.UTF8);
+			logger.Information("Report of " + updates.Count + " packages written to " + file);
+			return file;
+		}
+
+		private static string csvLine(params string[] fields)
+		{
+			for (int i = 0; i < fields.Length; i++)
+			{
+				string field = (fields[i] == null) ? "" : fields[i];
+				if (field.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) >= 0)
+				{
+					field = "\"" + field.Replace("\"", "\"\"") + "\"";
+				}
+				fields[i] = field;
+			}
+			return String.Join(",", fields);
+		}
+
+		/// <summary>
+		/// Writes the report and tells the user where, with CreateReportConfirmation.
+		/// </summary>
+		public void CreateReport()
+		{
+			string file;
+			try
+			{
+				file = WriteReport();
+			}
+			catch (Exception e)
+			{
+				logger.Error("The report could not be written", e);
+				ShowDialogUnableToContinue(ResourcesManager.GetString("CR_UNABLE_TO_WRITE_TEXT"), UnableToContinueType.ERROR);
+				return;
+			}
+			CreateReportConfirmation dialog = new CreateReportConfirmation(file);
+			dialog.ShowDialog(mainFrame);
+			dialog.Dispose();
+		}
+
+		/// <summary>
+		/// Shows the download history (HistoryDB): title in the masthead, status the text of a
+		/// package downloaded in full.
+		/// </summary>
+		public void ShowDialogDownloadHistory(string status, string title)
+		{
+			List<string[]> entries;
+			try
+			{
+				entries = Velnelix.Io.HistoryDB.Instance.GetAllEntries();
+			}
+			catch (Exception e)
+			{
+				logger.Error("The download history could not be read", e);
+				ShowDialogUnableToContinue(ResourcesManager.GetString("UTC_UNABLE_TO_OPEN_FILE", "DownloadHistory.xml"), UnableToContinueType.ERROR);
+				return;
+			}
+			DownloadHistory dialog = new DownloadHistory(status, title, entries);
 			dialog.ShowDialog(mainFrame);
 			dialog.Dispose();
 		}
@@ -697,7 +1050,15 @@ namespace Velnelix.Gui
 		/// </summary>
 		private void runTask(Task task, string description, string step, Action<Task, Exception> finished)
 		{
-			CurrentScreen = GuiScreen.DownloadPackages;
+			runTask(GuiScreen.DownloadPackages, task, description, step, finished);
+		}
+
+		/// <summary>
+		/// As runTask, with the progress on the given progress screen.
+		/// </summary>
+		private void runTask(GuiScreen progressScreen, Task task, string description, string step, Action<Task, Exception> finished)
+		{
+			CurrentScreen = progressScreen;
 			IProgressScreen screen = (IProgressScreen)mainFrame.CurrentScreen;
 			screen.ProgressPane.DescriptionText = description;
 			screen.ProgressPane.StepsTexts = new string[] { ResourcesManager.GetString("SNP_SEARCH_STEP_TEXT"), ResourcesManager.GetString("SNP_DOWNLOAD_STEP_TEXT") };
@@ -773,6 +1134,10 @@ namespace Velnelix.Gui
 					{
 						text = progress.Event.DownloadEvent.Title;
 					}
+					else if (progress.Event.ExportEvent != null && !String.IsNullOrEmpty(progress.Event.ExportEvent.CurrentUpdateDescription))
+					{
+						text = progress.Event.ExportEvent.CurrentUpdateDescription;
+					}
 					screen.ProgressPane.TaskProgressText = (text == null) ? "" : text;
 				}
 			}
@@ -830,6 +1195,281 @@ namespace Velnelix.Gui
 				return ResourcesManager.GetString("SNP_NO_PACKAGES_FOUND_TEXT");
 			}
 			return ResourcesManager.GetString("SNP_SERVER_ERROR_TEXT");
+		}
+
+		#endregion
+
+		#region Import packages
+
+		/// <summary>
+		/// The packages found by the last search of a folder; the ones not imported are removed
+		/// from the repository again.
+		/// </summary>
+		private Update[] importCandidates = new Update[0];
+
+		/// <summary>
+		/// Looks for the packages in Model.PackageDirectoryLocation (and its subfolders when
+		/// Model.SearchSubFolder) on a worker thread, with the progress on the ImportCopyProgress
+		/// screen: their descriptors are copied into the repository through the index repository
+		/// downloader, and the incomplete ones refused. Then ImportReview lists them, or
+		/// NoPackagesFoundForCriteria says that there are none.
+		/// </summary>
+		public void SearchRepositoryPackages()
+		{
+			logger.Information("Searching " + model.PackageDirectoryLocation + " for packages to import");
+			GuiModel.RequestResponseResult = new Hashtable();
+			Task task;
+			Engine.Engine.Instance.Downloader = Telrevex.Delivery.Model.EnumDownloaders.INDEX_REPOSITORY;
+			try
+			{
+				task = new RepositorySearchTask(model.PackageDirectoryLocation, model.SearchSubFolder);
+			}
+			finally
+			{
+				Engine.Engine.Instance.Downloader = Telrevex.Delivery.Model.EnumDownloaders.HTTPS;
+			}
+			runTask(GuiScreen.ImportDownload, task, ResourcesManager.GetString("IMPORT_SEARCH_DESC_TEXT"),
+				ResourcesManager.GetString("IMPORT_SEARCH_STEP_TEXT"), new Action<Task, Exception>(repositorySearchFinished));
+			setImportSteps();
+		}
+
+		private void repositorySearchFinished(Task task, Exception error)
+		{
+			List<Update> candidates = new List<Update>();
+			if (task.Response != null)
+			{
+				foreach (Update update in task.Response)
+				{
+					candidates.Add(update);
+				}
+			}
+			importCandidates = candidates.ToArray();
+
+			if (error != null || taskCancelled)
+			{
+				if (error != null)
+				{
+					logger.Error("The search for packages to import has failed", error);
+					ShowDialogUnableToContinue(ResourcesManager.GetString("IMPORT_SEARCH_ERROR_TEXT", error.Message), UnableToContinueType.ERROR);
+				}
+				removeImportCandidates();
+				CurrentScreen = GuiScreen.ImportPackages;
+				return;
+			}
+			logger.Information("The search found " + candidates.Count + " packages to import");
+
+			if (candidates.Count > 0)
+			{
+				model.CandidateUpdates = importCandidates;
+				CurrentScreen = GuiScreen.ImportReview;
+			}
+			else
+			{
+				model.NotFoundPackagesMessage = ResourcesManager.GetString("IMPORT_NO_PACKAGES_FOUND_TEXT", model.PackageDirectoryLocation);
+				CurrentScreen = GuiScreen.NoPackagesFoundForCriteria;
+				releaseImportPackages();
+			}
+		}
+
+		/// <summary>
+		/// Copies the packages ticked on ImportReview from their folder into the repository
+		/// through the index repository downloader, on a worker thread with the progress on the
+		/// ImportCopyProgress screen; database.xml holds them afterwards. The import ends on that
+		/// screen, which then tells how many were imported.
+		/// </summary>
+		public void DownloadRepositoryPackages(Update[] updates)
+		{
+			logger.Information("Importing " + updates.Length + " packages");
+			model.SelectedUpdates = updates;
+			Task task;
+			Engine.Engine.Instance.Downloader = Telrevex.Delivery.Model.EnumDownloaders.INDEX_REPOSITORY;
+			try
+			{
+				task = new DownloadTask(updates);
+			}
+			finally
+			{
+				Engine.Engine.Instance.Downloader = Telrevex.Delivery.Model.EnumDownloaders.HTTPS;
+			}
+			runTask(GuiScreen.ImportDownload, task, ResourcesManager.GetString("IMPORT_COPY_HEADING_TEXT"),
+				ResourcesManager.GetString("IMPORT_COPY_STEP_TEXT"), new Action<Task, Exception>(repositoryDownloadFinished));
+			setImportSteps();
+		}
+
+		private void repositoryDownloadFinished(Task task, Exception error)
+		{
+			if (error != null)
+			{
+				logger.Error("The import has failed", error);
+				ShowDialogUnableToContinue(ResourcesManager.GetString("IMPORT_COPY_ERROR_TEXT", error.Message), UnableToContinueType.ERROR);
+			}
+			int imported = 0;
+			if (task.Response != null)
+			{
+				foreach (Update update in task.Response)
+				{
+					if (update.StatusDownload == DownloadStatus.Downloaded)
+					{
+						imported++;
+					}
+				}
+			}
+			logger.Information(imported + " of " + model.SelectedUpdates.Length + " packages were imported");
+			removeImportCandidates();
+
+			IProgressScreen screen = mainFrame.CurrentScreen as IProgressScreen;
+			if (screen != null)
+			{
+				screen.ProgressPane.OverallProgress = 100;
+				screen.ProgressPane.TaskProgress = 100;
+				screen.ProgressPane.TaskProgressText = ResourcesManager.GetString("IMPORT_COPY_DONE_TEXT", imported.ToString(), model.SelectedUpdates.Length.ToString());
+				screen.CancelEnable = false;
+			}
+			releaseImportPackages();
+		}
+
+		/// <summary>
+		/// Leaves the import without importing: ImportPackages' and ImportReview's Cancel.
+		/// </summary>
+		public void CancelImportPackages()
+		{
+			logger.Information("The import was cancelled");
+			removeImportCandidates();
+			releaseImportPackages();
+			CurrentScreen = GuiScreen.SelectSystemsToSearch;
+		}
+
+		/// <summary>
+		/// Stops the running search or copy of the import; ImportCopyProgress' Cancel.
+		/// </summary>
+		public void CancelRepositoryDownload()
+		{
+			CancelDownloadPackages();
+		}
+
+		private void setImportSteps()
+		{
+			IProgressScreen screen = (IProgressScreen)mainFrame.CurrentScreen;
+			screen.ProgressPane.StepsTexts = new string[] { ResourcesManager.GetString("IMPORT_SEARCH_STEP_TEXT"), ResourcesManager.GetString("IMPORT_COPY_STEP_TEXT") };
+		}
+
+		/// <summary>
+		/// The search copied the descriptor of each package found into its folder in the
+		/// repository; the folders of the ones that are not in the repository now go again.
+		/// </summary>
+		private void removeImportCandidates()
+		{
+			string repository = SettingsManager.SettingsManager.Instance.LocalRepositoryLocation;
+			foreach (Update update in importCandidates)
+			{
+				try
+				{
+					if (!LocalRepository.Instance.ExistPackage(update) && update.Id != "" && Tools.IsValidFileName(update.Id) &&
+						Directory.Exists(repository + "\\" + update.Id))
+					{
+						Directory.Delete(repository + "\\" + update.Id, true);
+					}
+				}
+				catch (Exception e)
+				{
+					logger.Error("The folder of " + update.Id + " could not be removed", e);
+				}
+			}
+			importCandidates = new Update[0];
+		}
+
+		/// <summary>
+		/// The import ends here, so its navigation item is no longer the selected one.
+		/// </summary>
+		private void releaseImportPackages()
+		{
+			if (mainFrame.NavPane != null)
+			{
+				mainFrame.NavPane.ImportPackages.Selected = false;
+			}
+		}
+
+		#endregion
+
+		#region Export updates
+
+		/// <summary>
+		/// Exports the updates chosen on ExportView (each once, whatever the systems it was chosen
+		/// for) into Model.ExportDirectory on a worker thread, with the progress on the
+		/// ExportProgress screen, which tells at the end how many were exported; ExportDB records
+		/// each, for the export history.
+		/// </summary>
+		public void ExportUpdates(Dictionary<Triplet, List<TinyUpdate>> updates)
+		{
+			model.ExportDictionary = updates;
+			List<TinyUpdate> export = new List<TinyUpdate>();
+			foreach (List<TinyUpdate> list in updates.Values)
+			{
+				foreach (TinyUpdate update in list)
+				{
+					if (!export.Exists(delegate(TinyUpdate u) { return u.Id == update.Id && u.Version == update.Version; }))
+					{
+						export.Add(update);
+					}
+				}
+			}
+			logger.Information("Exporting " + export.Count + " updates into " + model.ExportDirectory);
+			ExportDB.Instance.Entries.Clear();
+			runTask(GuiScreen.ExportProgress, new ExportUpdatesTask(model.ExportDirectory, export), ResourcesManager.GetString("EXPORT_PROGRESS_HEADING_TEXT"),
+				ResourcesManager.GetString("EXPORT_STEP_TEXT"), new Action<Task, Exception>(exportFinished));
+			IProgressScreen screen = (IProgressScreen)mainFrame.CurrentScreen;
+			screen.ProgressPane.StepsTexts = new string[] { ResourcesManager.GetString("EXPORT_STEP_TEXT") };
+		}
+
+		private void exportFinished(Task task, Exception error)
+		{
+			if (error != null)
+			{
+				logger.Error("The export has failed", error);
+				ShowDialogUnableToContinue(ResourcesManager.GetString("EXPORT_ERROR_TEXT", error.Message), UnableToContinueType.ERROR);
+			}
+			List<TinyUpdate> exported = new List<TinyUpdate>();
+			if (task.Response != null)
+			{
+				foreach (TinyUpdate update in task.Response)
+				{
+					exported.Add(update);
+				}
+			}
+			model.ExportedUpdates = exported;
+			int total = task.Request.Count;
+			logger.Information(exported.Count + " of " + total + " updates were exported");
+
+			IProgressScreen screen = mainFrame.CurrentScreen as IProgressScreen;
+			if (screen != null)
+			{
+				screen.ProgressPane.OverallProgress = 100;
+				screen.ProgressPane.TaskProgress = 100;
+				screen.ProgressPane.TaskProgressText = ResourcesManager.GetString("EXPORT_DONE_TEXT", exported.Count.ToString(), total.ToString());
+				screen.CancelEnable = false;
+			}
+			if (mainFrame.NavPane != null)
+			{
+				mainFrame.NavPane.ExportUpdates.Selected = false;
+			}
+			if (leaveExport)
+			{
+				leaveExport = false;
+				CurrentScreen = GuiScreen.SelectSystemsToSearch;
+			}
+		}
+
+		private bool leaveExport;
+
+		/// <summary>
+		/// Stops the running export after the update being exported; ExportProgress' Cancel. When
+		/// leave is true the export's screens are left for SelectSystemsToSearch once it has
+		/// stopped, else ExportProgress stays with what was exported.
+		/// </summary>
+		public void CancelExportUpdates(bool leave)
+		{
+			leaveExport = leave && runningTask != null;
+			CancelDownloadPackages();
 		}
 
 		#endregion

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using Velnelix.Beans;
@@ -61,6 +62,21 @@ namespace Velnelix.Io
             }
             Directory.CreateDirectory(Path.GetDirectoryName(this.file));
             history.Save(this.file);
+        }
+
+        /// <summary>
+        /// The recorded downloads, oldest first: for each one its date, id, name, version and
+        /// download status, as Record wrote them.
+        /// </summary>
+        public List<string[]> GetAllEntries()
+        {
+            List<string[]> entries = new List<string[]>();
+            foreach (XmlElement entry in Load().DocumentElement.SelectNodes("Update"))
+            {
+                entries.Add(new string[] { entry.GetAttribute("date"), entry.GetAttribute("id"), entry.GetAttribute("name"),
+                    entry.GetAttribute("version"), entry.GetAttribute("status") });
+            }
+            return entries;
         }
     }
 }

@@ -128,6 +128,9 @@ namespace Velnelix.SettingsManager
                 {
                     throw new Exception("Field doesn't exist");
                 }
+                // Mono's registry gives an empty string of the list (the one setRegistryValueSZM
+                // writes for an empty list) back as null in the next process.
+                s = Array.ConvertAll(s, item => item ?? "");
             }
             else
             {

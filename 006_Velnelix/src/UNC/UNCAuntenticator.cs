@@ -11,6 +11,7 @@ namespace Velnelix.UNC.Autenticator
     {
         private string appName;
         private bool showDialog = true;
+        private bool connectToRepository = true;
         private UNCAuthenticator authenticator;
 
         public string AppName
@@ -24,11 +25,21 @@ namespace Velnelix.UNC.Autenticator
         }
 
         /// <summary>
+        /// Whether the folder is the repository (the default) or another one, such as the target
+        /// of an export; the log tells which.
+        /// </summary>
+        public bool ConnectToRepository
+        {
+            set { this.connectToRepository = value; }
+        }
+
+        /// <summary>
         /// Connects to the share or folder; a folder that can't be reached throws
         /// ConnectionFailureException.
         /// </summary>
         public void Connect(string path)
         {
+            Velnelix.Log.LogManager.Logger.Information("Connecting to " + (this.connectToRepository ? "the repository " : "the folder ") + path);
             this.authenticator = new UNCAuthenticator(this.appName, path);
             this.authenticator.Logger = Velnelix.Log.LogManager.Logger;
             this.authenticator.ShowDialog = this.showDialog;

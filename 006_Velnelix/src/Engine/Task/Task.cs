@@ -256,6 +256,15 @@ namespace Velnelix.Engine.Task
 			this.ProcessList.Add(new ExtractUpdateProcess());
 		}
 
+		/// <summary>
+		/// Exports the updates (TinyUpdate) into the folder.
+		/// </summary>
+		public ExportUpdatesTask(string exportDirectory, IList updates) : this()
+		{
+			((ExtractUpdateProcess)this.ProcessList[0]).ExportDirectory = exportDirectory;
+			this.Request = updates;
+		}
+
 		#endregion
 
 		#region -> .. Public Atributes .. <-

@@ -10,7 +10,6 @@ namespace Velnelix.Gui.Dialog
     using System.Runtime.Serialization.Formatters.Binary;
     using System.Windows.Forms;
     using Beans;
-    using Tools;
     using Localrepository;
     using SettingsManager;
     using Gui;

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 
 using Telrevex.Log;
-using Velnelix.Gui.Controller;
 using Velnelix.Gui.Util;
 using Velnelix.Gui.CustomControls;
 

@@ -5,12 +5,11 @@ using System.Text;
 using System.Windows.Forms;
 using Velnelix.Gui;
 using Velnelix.Gui.CustomControls;
-using Velnelix.Gui.Forms;
 using Velnelix.Gui.Util;
 using Velnelix.Log;
 using Velnelix.Util;
 using Telrevex.Log;
-using Velnelix.Gui.Util.ResourcesManager;
+using static Velnelix.Gui.Util.ResourcesManager;
 using System.Text.RegularExpressions;
 
 

@@ -7,9 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using Velnelix.DBs;
 using Velnelix.Beans;
-using Velnelix.Error;
-using Velnelix.Exceptions;
-using Tvpb;
 using Velnelix.Gui.Util;
 
 namespace Velnelix.Gui.Dialog

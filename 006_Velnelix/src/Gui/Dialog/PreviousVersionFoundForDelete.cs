@@ -7,11 +7,7 @@ using Velnelix.Gui.CustomControls;
 using Velnelix.Gui.Util;
 using Velnelix.Log;
 using Velnelix.SettingsManager;
-using Velnelix.Resources;
-using Velnelix.Utilities;
 using Velnelix.Beans;
-using Velnelix.Processes;
-using Telrevex.Vpackage;
 using Telrevex.Nls;
 using Telrevex.Log;
 namespace Velnelix.Gui.Dialog
@@ -256,10 +252,8 @@ namespace Velnelix.Gui.Dialog
   private void tbtOK_Click(object sender, System.EventArgs e)
   {
    log.Information("Closing Previous Version Found For Delete Dialog");
+   // okCancelClicked is set before Close, so the Closed handler keeps the chosen Action.
    okCancelClicked = true;
-   // Dispose runs before Close here, so the Closed handler sees okCancelClicked already true and
-   // keeps the chosen Action.
-   Dispose(true);
    this.Close();
   }
 
@@ -286,7 +280,6 @@ namespace Velnelix.Gui.Dialog
    Action = PreviousVersionDeleteAction.None;
    log.Information("Closing Previous Version Found For Delete Dialog");
    okCancelClicked = true;
-   Dispose(true);
    this.Close();
   }
 

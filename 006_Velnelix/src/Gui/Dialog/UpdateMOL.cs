@@ -5,7 +5,6 @@ using System.Drawing;
 using Velnelix.Gui.Util;
 using Velnelix.Gui.CustomControls;
 using Velnelix.Beans;
-using Velnelix.Processes;
 using Velnelix.Log;
 
 namespace Velnelix.Gui.Dialog

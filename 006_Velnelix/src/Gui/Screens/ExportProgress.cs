@@ -2,10 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Velnelix.Gui.Util;
-using Velnelix.Gui.Forms;
-using Velnelix.Common.ComponentModel;
-using Velnelix.Common.Events;
-using Velnelix.Common.Files;
 using Velnelix.Gui.CustomControls;
 
 namespace Velnelix.Gui.Screens
@@ -171,7 +167,7 @@ namespace Velnelix.Gui.Screens
 		#region Utils
 		private void SetNLSTexts()
 		{
-			this.progressPane.DescriptionText = ResourcesManager.GetString("IMPORT_COPY_HEADING_TEXT");
+			this.progressPane.DescriptionText = ResourcesManager.GetString("EXPORT_PROGRESS_HEADING_TEXT");
 			this.btnCancel.Text = ResourcesManager.GetString("CANCEL_TEXT");
 		}
 		#endregion

@@ -8,7 +8,7 @@ using Velnelix.UNC.Autenticator;
 using Velnelix.Util;
 using PlatformTools = Velnelix.Gui.Util.Tools;
 using System.IO;
-using Velnelix.Mivoza.Nls;
+using Velnelix.Nls;
 
 namespace Velnelix.Gui.Screens {
   public partial class ExportUpdates : UserControl, IScreen {
@@ -134,7 +134,8 @@ namespace Velnelix.Gui.Screens {
       // becomes "D:\out", and "C:\" stays as it is.
       var path = HandleBackslash(tbFolder.Text);
 
-      if (!PlatformTools.ValidDirectory(path)) {
+      // A drive or share path, or a rooted one such as /srv/export where there are no drives.
+      if (!PlatformTools.ValidDirectory(path) && !Path.IsPathRooted(path)) {
         VelnelixMessageBox.ShowMessage(ResourcesManager.GetString("MS_INVALID_PATH_TEXT"), ResourcesManager.ProductNameText, ResourcesManager.GetString("MASTHEAD_EXPORT_UPDATES"), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
         tbFolder.Clear();
         return;

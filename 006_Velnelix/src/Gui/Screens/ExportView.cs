@@ -9,7 +9,7 @@ using Velnelix.Gui.CustomControls;
 using Velnelix.Gui.Messages;
 using Velnelix.Gui.Util;
 using Velnelix.Localrepository;
-using Velnelix.Mivoza.Nls;
+using Velnelix.Nls;
 
 namespace Velnelix.Gui.Screens
 {
@@ -324,7 +324,7 @@ namespace Velnelix.Gui.Screens
                     // Runs for every extra version of a name, so each time a fresh combobox with
                     // all versions seen so far is built. The previous combobox for the row is
                     // disposed below, leaving only the last one.
-                    ComboBox cb = lvView.CreateComboBox(lvi.Index, 2);
+                    ComboBox cb = lvView.CreateComboBox(lvi.Index, 3);
                     cb.Tag = lvi;
                     cb.SelectedIndexChanged += new EventHandler(cb_SelectedIndexChanged);
                     List<Version> versions = new List<Version>(versionDic.Keys);

@@ -4,11 +4,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Velnelix.Beans;
-using Velnelix.Exceptions;
 using Velnelix.Gui.Util;
 using Velnelix.Log;
 using Telrevex.Log;
 using Telrevex.Nls;
+using Telrevex.XmlPackageProcessor;
 
 namespace Velnelix.Gui.Screens
 {
@@ -366,22 +366,22 @@ namespace Velnelix.Gui.Screens
             yPos = this.Height - cancel.Height;
 
             // buttons could be longer than width in Italian or French languages
-            if (Tvpb.Nls.NlsResources.Instance.ActiveLanguage == "EN" || Tvpb.Nls.NlsResources.Instance.ActiveLanguage == "CHS")
+            if (Velnelix.Nls.NlsResources.Instance.ActiveLanguage == "EN" || Velnelix.Nls.NlsResources.Instance.ActiveLanguage == "CHS")
             {
                 import.Size = new Size(71, 28);
                 cancel.Size = new Size(71, 28);
             }
-            else if (Tvpb.Nls.NlsResources.Instance.ActiveLanguage == "JP")
+            else if (Velnelix.Nls.NlsResources.Instance.ActiveLanguage == "JP")
             {
                 import.Size = new Size(80, 28);
                 cancel.Size = new Size(80, 28);
             }
-            else if (Tvpb.Nls.NlsResources.Instance.ActiveLanguage == "DE")
+            else if (Velnelix.Nls.NlsResources.Instance.ActiveLanguage == "DE")
             {
                 import.Size = new Size(85, 28);
                 cancel.Size = new Size(80, 28);
             }
-            else if (Tvpb.Nls.NlsResources.Instance.ActiveLanguage == "FR")
+            else if (Velnelix.Nls.NlsResources.Instance.ActiveLanguage == "FR")
             {
                 import.Size = new Size(75, 28);
                 cancel.Size = new Size(75, 28);
@@ -503,8 +503,6 @@ namespace Velnelix.Gui.Screens
                 // for it here; the hashtable entry is added below instead.
                 item.Checked = true;
                 item.SubItems.Add(update.Id);
-                // The default case adds no severity sub-item, which shifts Version and size one
-                // column to the left for that row.
                 switch (update.Package.Severity.Type)
                 {
                     case SeverityType.Critical:
@@ -518,11 +516,10 @@ namespace Velnelix.Gui.Screens
                         break;
                     default:
                         this.logger.Warning("Severity type not expected");
+                        item.SubItems.Add(this.transTexts["TABLE_UNDEFINED_TEXT"]);
                         break;
                 }
                 item.SubItems.Add(update.Version);
-                // Only four columns are created in initializePicklists, so the size sub-item has
-                // no column header.
                 item.SubItems.Add(Tools.GetBytesSize(update.Size));
                 this.table.Items.Add(item);
 
@@ -545,6 +542,7 @@ namespace Velnelix.Gui.Screens
             this.table.Columns.Add(transTexts["TABLE_NAME_TEXT"], 120, HorizontalAlignment.Center);
             this.table.Columns.Add(transTexts["TABLE_SEVERITY_TEXT"], 120, HorizontalAlignment.Center);
             this.table.Columns.Add(transTexts["TABLE_VERSION_TEXT"], 120, HorizontalAlignment.Center);
+            this.table.Columns.Add(transTexts["PKL_SIZE_TEXT"], 100, HorizontalAlignment.Center);
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Telrevex.Log;
 
 using Velnelix.Beans;
-using Velnelix.Data;
 using Velnelix.Gui.Messages;
 using Velnelix.Gui.Util;
 using Velnelix.Log;

@@ -125,8 +125,8 @@ namespace Velnelix.Gui.Screens
 			this.tablepanel.SuspendLayout();
 			this.SuspendLayout();
 			this.ilIcon.ImageSize = new Size(15, 15);
-			this.ilIcon.Images.Add(Image.FromFile(Velnelix.SettingsManager.SettingsManager.InstallDirectory + @"resources\NoTranslated\media\quest.gif"));
-			this.ilIcon.Images.Add(Image.FromFile(Velnelix.SettingsManager.SettingsManager.InstallDirectory + @"resources\NoTranslated\media\Plus.gif"));
+			this.ilIcon.Images.Add(Image.FromStream(System.IO.File.OpenRead(Velnelix.SettingsManager.SettingsManager.InstallDirectory + @"resources\NoTranslated\media\quest.gif")));
+			this.ilIcon.Images.Add(Image.FromStream(System.IO.File.OpenRead(Velnelix.SettingsManager.SettingsManager.InstallDirectory + @"resources\NoTranslated\media\Plus.gif")));
 			this.cbSelectAll.Dock = System.Windows.Forms.DockStyle.None;
 			this.cbSelectAll.Location = new System.Drawing.Point(0, 55);
 			this.cbSelectAll.Name = "cbSelectAll";
@@ -425,13 +425,12 @@ namespace Velnelix.Gui.Screens
 
 				// add item
 				String key = "";
-				// This repeats the updates key so a row stays ticked when the table is rebuilt,
-				// but the ticked state is set on newitem while the item that gets added is item.
+				// This repeats the updates key so a row stays ticked when the table is rebuilt.
 				key = all[0] + "-" + all[3];
 				ListViewItem newitem = new ListViewItem();
 				if (htSelectedUpdates.ContainsKey(key))
 				{
-					newitem.Checked = true;
+					item.Checked = true;
 				}
 				newitem.Text = all[0];
 				newitem.SubItems.Add(all[1]);

@@ -8,16 +8,13 @@ using System.Windows.Forms;
 
 using Telrevex.XmlPackageProcessor;
 using Telrevex.Log;
-using Telrevex.Ui;
 
 using Velnelix.Beans;
-using Velnelix.Collections;
 using Velnelix.SettingsManager;
 using Velnelix.Util;
 using Velnelix.Gui.CustomControls;
 using Velnelix.Gui.Dialog;
 using Velnelix.Gui.Util;
-using Velnelix.Uts.Collections;
 using Velnelix.Log;
 using Velnelix.Mivoza.Gui;
 using System.Text;
@@ -408,8 +405,37 @@ namespace Velnelix.Gui.Screens
         }
         #endregion
         #region External Method
+        /// <summary>
+        /// Shows the updates again after a change, keeping the filters where the boxes still have
+        /// them and the ticks of the updates still shown.
+        /// </summary>
         public void SetUpdates(UpdateDetails[] upd, EventHandler eh)
         {
+            int[] filter = CurrentFilterIndecies;
+            updatedetails = upd;
+            displayedupdates = upd;
+            this.BackUpTriplets();
+            boxselectevent = eh;
+            LoadBoxes(0, 0, 0, 0);
+            // The machine types come from the updates, so the box may have fewer now.
+            if (filter[1] >= mtmbox.Items.Count)
+            {
+                filter[1] = 0;
+            }
+            populatingboxes = true;
+            CurrentFilterIndecies = filter;
+            populatingboxes = false;
+            FilterUpdates(filter[0], filter[1], filter[2], filter[3]);
+            // The ticks stay with the updates that are still here, as their new objects.
+            foreach (string key in new ArrayList(htSelectedUpdates.Keys))
+            {
+                if (updates.ContainsKey(key))
+                    htSelectedUpdates[key] = updates[key];
+                else
+                    htSelectedUpdates.Remove(key);
+            }
+            if (boxselectevent != null)
+                boxselectevent(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -430,6 +456,14 @@ namespace Velnelix.Gui.Screens
 
         public void DeleteSelectedUpdates()
         {
+            List<UpdateDetails> kept = new List<UpdateDetails>();
+            foreach (UpdateDetails ud in updatedetails)
+            {
+                if (!htSelectedUpdates.ContainsKey(ud.Update.Id + "-" + ud.Update.Version))
+                    kept.Add(ud);
+            }
+            htSelectedUpdates.Clear();
+            SetUpdates(kept.ToArray(), boxselectevent);
         }
 
         public void UseBackUp()
@@ -454,20 +488,20 @@ namespace Velnelix.Gui.Screens
         {
             logger.Information("Adjusting PackageView screen...");
             SetNLSTexts();
-            ilIcon.Images.Add(Image.FromFile(SettingsManager.SettingsManager.InstallDirectory + "resources\\NoTranslated\\media\\quest.gif"));
-            ilIcon.Images.Add(Image.FromFile(SettingsManager.SettingsManager.InstallDirectory + "resources\\NoTranslated\\media\\Plus.gif"));
+            ilIcon.Images.Add(Image.FromStream(System.IO.File.OpenRead(SettingsManager.SettingsManager.InstallDirectory + "resources\\NoTranslated\\media\\quest.gif")));
+            ilIcon.Images.Add(Image.FromStream(System.IO.File.OpenRead(SettingsManager.SettingsManager.InstallDirectory + "resources\\NoTranslated\\media\\Plus.gif")));
             lvTable.Columns.Add(ResourcesManager.GetString("TABLE_NAME_TEXT"), 120, HorizontalAlignment.Left);
             lvTable.Columns.Add(ResourcesManager.GetString("TABLE_TITLE_TEXT"), 350, HorizontalAlignment.Left);
             lvTable.Columns.Add(ResourcesManager.GetString("TABLE_VERSION_TEXT"),
-                Tools.GetLineSize("TABLE_VERSION_TEXT", lvTable.Font).Width * 2 / 3, HorizontalAlignment.Left);
+                Tools.GetLineSize(ResourcesManager.GetString("TABLE_VERSION_TEXT"), lvTable.Font).Width, HorizontalAlignment.Left);
             lvTable.Columns.Add(ResourcesManager.GetString("TABLE_REBOOT_TYPE_TEXT"),
-                Tools.GetLineSize("TABLE_REBOOT_TYPE_TEXT", lvTable.Font).Width * 2 / 3 + 30, HorizontalAlignment.Left);
+                Tools.GetLineSize(ResourcesManager.GetString("TABLE_REBOOT_TYPE_TEXT"), lvTable.Font).Width + 30, HorizontalAlignment.Left);
             lvTable.Columns.Add(ResourcesManager.GetString("TABLE_SEVERITY_TEXT"),
-                Tools.GetLineSize("TABLE_SEVERITY_TEXT", lvTable.Font).Width * 2 / 3, HorizontalAlignment.Left);
+                Tools.GetLineSize(ResourcesManager.GetString("TABLE_SEVERITY_TEXT"), lvTable.Font).Width, HorizontalAlignment.Left);
             lvTable.Columns.Add(ResourcesManager.GetString("TABLE_LICENSE_TEXT"),
-                Tools.GetLineSize("TABLE_LICENSE_TEXT", lvTable.Font).Width * 2 / 3, HorizontalAlignment.Left);
+                Tools.GetLineSize(ResourcesManager.GetString("TABLE_LICENSE_TEXT"), lvTable.Font).Width, HorizontalAlignment.Left);
             lvTable.Columns.Add(ResourcesManager.GetString("TABLE_STATUS_TEXT"),
-                Tools.GetLineSize("TABLE_STATUS_TEXT", lvTable.Font).Width * 2 / 3, HorizontalAlignment.Left);
+                Tools.GetLineSize(ResourcesManager.GetString("TABLE_STATUS_TEXT"), lvTable.Font).Width, HorizontalAlignment.Left);
             lvTable.Columns.Add(ResourcesManager.GetString("TABLE_MT_TEXT"), 320, HorizontalAlignment.Left);
             oslabel.Size = Tools.GetLineSize(oslabel);
             mtmlabel.Size = Tools.GetLineSize(mtmlabel);
@@ -652,10 +686,7 @@ namespace Velnelix.Gui.Screens
             // Every box keeps "all" at index 0, and the OS and machine-type boxes keep unassigned
             // as their last item; the matchers depend on both positions.
             osbox.Items.Insert(0, ResourcesManager.GetString("SHOW_PACKAGES_FILTER_ALL_OS_TEXT"));
-            osbox.Items.AddRange(new string[] { "Windows XP", 
-                                                "Windows Vista", 
-                                                "Windows 7",
-                                                "Windows 8"});
+            osbox.Items.AddRange(SettingsManager.SettingsManager.Instance.OsList);
             osbox.Items.Add(unassigned);
 
             
@@ -792,13 +823,13 @@ namespace Velnelix.Gui.Screens
                     {
                         switch (ud.Update.Package.Reboot.Type)
                         {
-                            case RebootType.Default:
+                            case RebootType.NoReboot:
                                 lvItem.SubItems.Add(ResourcesManager.GetString("TABLE_REBOOT_DEFAULT_TEXT"));
                                 break;
-                            case RebootType.Force:
+                            case RebootType.RebootForced:
                                 lvItem.SubItems.Add(ResourcesManager.GetString("TABLE_REBOOT_FORCE_TEXT"));
                                 break;
-                            case RebootType.NotRequire:
+                            case RebootType.RebootRequired:
                                 lvItem.SubItems.Add(ResourcesManager.GetString("TABLE_REBOOT_REQUIRE_TEXT"));
                                 break;
                             case RebootType.Shutdown:
@@ -818,11 +849,11 @@ namespace Velnelix.Gui.Screens
                     }
 
                     lvItem.SubItems.Add(GetSeverityString((int)ud.Update.Package.Severity.Type));
-                    if (ud.Update.DisplayLicense == DisplayUpdateLicense.Default)
+                    if (ud.Update.DisplayLicense == DisplayUpdateLicense.Display)
                     {
                         lvItem.SubItems.Add(ResourcesManager.GetString("TABLE_LICENSE_DISPLAY_TEXT"));
                     }
-                    else if (ud.Update.DisplayLicense == DisplayUpdateLicense.NoDisplay)
+                    else if (ud.Update.DisplayLicense == DisplayUpdateLicense.NotDisplay)
                     {
                         lvItem.SubItems.Add(ResourcesManager.GetString("TABLE_LICENSE_NO_DISPLAY_TEXT"));
                     }
@@ -882,10 +913,9 @@ namespace Velnelix.Gui.Screens
                         foreach (Triplet tri in ud.Update.Triplets)
                         {
                             // A row is shown if either box is at "all" or any one triplet matches
-                            // either box. The OS is compared with the translated text of tri.OS
-                            // here.
+                            // either box.
                             if (mtmbox.SelectedIndex == 0 || mtmbox.SelectedItem.Equals(tri.ToSystem()) ||
-                                osbox.SelectedIndex == 0 || osbox.SelectedItem.Equals(ResourcesManager.GetString(tri.OS)))
+                                osbox.SelectedIndex == 0 || osbox.SelectedItem.Equals(tri.OS))
                             {
                                 matched = true;
                                 break;
@@ -1032,7 +1062,7 @@ namespace Velnelix.Gui.Screens
             {
                 String sUpdKey = null;
 
-                sUpdKey = update.Package.Id + "-" + update.Package.Version;
+                sUpdKey = update.Id + "-" + update.Version;
 
                 // The key is taken out before editing and re-added after it, so a selected update
                 // stays selected.
@@ -1048,9 +1078,9 @@ namespace Velnelix.Gui.Screens
 
             String key = null;
 
-            // Recomputed after RunMainForm, so a Package Id or Version changed during editing is
-            // used for the new key.
-            key = update.Package.Id + "-" + update.Package.Version;
+            // Recomputed after RunMainForm, so an Id or Version changed during editing is used for
+            // the new key.
+            key = update.Id + "-" + update.Version;
 
             if (isUpdateInSelectedUpdate)
                 htSelectedUpdates.Add(key, update);
@@ -1112,6 +1142,8 @@ namespace Velnelix.Gui.Screens
             catch (System.Exception)
             {
             }
+            if (boxselectevent != null)
+                boxselectevent(this, EventArgs.Empty);
         }
 
         private void lvTable_MouseMove(object sender, MouseEventArgs e)

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Telrevex.XmlPackageProcessor;
 using Velnelix.Gui.CustomControls;
 using Velnelix.Mivoza.ProjectModule;
-using Velnelix.Mivoza.ProjectModule.ProjectTree.TreeNodes;
 using Velnelix.Mivoza.Gui.Util;
 using Velnelix.Mivoza.XmlPackageProjectModule;
 using Velnelix.Mivoza.XmlPackageProjectModule.Controls;

@@ -202,60 +202,28 @@ namespace Velnelix.Mivoza.DetectionMethods
 
         #region Set Methods
         /// <summary>
-        /// Appends one new rule per list row first, then prunes rules whose file is not in the
-        /// list; until pruning finishes the group holds old and new entries together.
+        /// Rebuilds the group's rules from the list rows, one rule a row in list order, so
+        /// reading Rule twice gives the same group.
         /// </summary>
         private void updateFileExistsGroupElement()
         {
             string[] texts = dataList.Texts;
-            //add new list
+            // New rules copy the OrComment of the first existing rule, so every entry in the
+            // group carries the same comment text.
+            string[] orComment = null;
+            if (feGroup.Expression.Rules.Count != 0 && (feGroup.Expression.Rules[0] as _FileExistsElement) != null)
+            {
+                orComment = ((_FileExistsElement) ((feGroup.Expression.Rules[0]))).OrComment;
+            }
+            RuleList rules = new RuleList();
             foreach (string file in texts)
             {
                 var e = new _FileExistsElement();
                 e.File = file;
-                // New rules copy the OrComment of the first existing rule, so every entry in the
-                // group carries the same comment text.
-                if (feGroup.Expression.Rules.Count != 0 && (feGroup.Expression.Rules[0] as _FileExistsElement).OrComment != null)
-                {
-                    e.OrComment = ((_FileExistsElement) ((feGroup.Expression.Rules[0]))).OrComment;
-                }
-                feGroup.Expression.Rules.Add(e);
+                e.OrComment = orComment;
+                rules.Add(e);
             }
-            try
-            {
-            //remove old items from xmlElement
-            if (feGroup.Expression.Rules != null)
-            {
-                // Removing from Rules while enumerating it can throw once the collection changes;
-                // the catch below logs that as a warning and leaves the remaining rules as they
-                // are.
-                foreach (IRule g in feGroup.Expression.Rules)
-                {
-                    bool find = false;
-                    var i = (g as _FileExistsElement);
-                    foreach (string file in texts)
-                    {
-                        if (file == i.File)
-                        {
-                            find = true;
-                        }
-                    }
-                    if (!find)
-                    {
-                        feGroup.Expression.Rules.Remove(i);
-                    }
-                    // Stops once the rule count matches the row count, e.g. 3 old rules plus 2
-                    // rows gives 5, and pruning ends when 2 remain.
-                    if (feGroup.Expression.Rules == null || feGroup.Expression.Rules.Count == texts.Length)
-                    {
-                        break;
-                    }
-                }
-            }
-            } catch (Exception e)
-            {
-                logger.Warning("Error format of XML");
-            }
+            feGroup.Expression.Rules = rules;
         }
         #endregion
 
@@ -407,7 +375,7 @@ namespace Velnelix.Mivoza.DetectionMethods
         private EnvironmentVariableProvider envVarProvider;
         private Panel tpnlTop1;
         private Panel tpnlTop2;
-        private FileChooser fileChooser;
+        private Velnelix.Mivoza.XmlPackageProjectModule.Controls.FileChooser fileChooser;
         private VelnelixLabel tlbFileName;
         private DataListTemp dataList;
         private Container components;

@@ -6,7 +6,6 @@ namespace Velnelix.Mivoza.DetectionMethods {
 	using System.Windows.Forms;
 	using Velnelix.Mivoza.ProjectModule;
 	using Velnelix.Mivoza.Gui.Util;
-	using Velnelix.Mivoza.Common;
 	using Velnelix.Mivoza.XmlPackageProjectModule;
 	using Telrevex.XmlPackageProcessor;
 	using System.Runtime.InteropServices;
@@ -33,7 +32,7 @@ namespace Velnelix.Mivoza.DetectionMethods {
 		private Panel panel2;
         private Velnelix.Gui.CustomControls.VelnelixButton tbtSelectAll;
         private Velnelix.Gui.CustomControls.VelnelixButton tbtDeselectAll;
-		private Velnelix.Mivoza.Gui.CommonControls.TvpbListView TvpbListView;
+		private Velnelix.Mivoza.Gui.CommonControls.MivozaListView TvpbListView;
 		private System.Windows.Forms.Panel pnlError;
 		private System.Windows.Forms.Label errorLabel;
 		private int checkedItemNumber;
@@ -88,7 +87,7 @@ namespace Velnelix.Mivoza.DetectionMethods {
 			this.panel2 = new System.Windows.Forms.Panel();
             this.tbtSelectAll = new Velnelix.Gui.CustomControls.VelnelixButton();
             this.tbtDeselectAll = new Velnelix.Gui.CustomControls.VelnelixButton();
-			this.TvpbListView = new Velnelix.Mivoza.Gui.CommonControls.TvpbListView();
+			this.TvpbListView = new Velnelix.Mivoza.Gui.CommonControls.MivozaListView();
 			this.pnlError = new System.Windows.Forms.Panel();
 			this.errorLabel = new System.Windows.Forms.Label();
 			this.panel1.SuspendLayout();

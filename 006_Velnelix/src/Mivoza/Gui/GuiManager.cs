@@ -10,7 +10,7 @@ using Velnelix.Log;
 using Velnelix.SettingsManager;
 using Velnelix.Mivoza.ProjectModule;
 using Velnelix.Mivoza.Util;
-using Velnelix.Mivoza.Nls;
+using Velnelix.Mivoza.XmlPackageProjectModule;
 
 namespace Velnelix.Mivoza.Gui
 {
@@ -151,7 +151,7 @@ namespace Velnelix.Mivoza.Gui
 		/// Static field initialised when the class is first used, so a failure in NlsResources
 		/// surfaces as a type initialisation error.
 		/// </summary>
-		private static StringRepository transTexts = Velnelix.Mivoza.Nls.NlsResources.Instance.TranslatedStrings;
+		private static StringRepository transTexts = Velnelix.Nls.NlsResources.Instance.TranslatedStrings;
 
 		private static ILogger logger = LogManager.Logger;
 

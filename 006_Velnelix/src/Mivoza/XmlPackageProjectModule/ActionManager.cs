@@ -1,7 +1,9 @@
 using System;
-using Telrevex.UpdateProcessor.Process;
+using System.IO;
 using Telrevex.XmlPackageProcessor;
-using Velnelix.Mivoza.XmlPackageProjectModule.Action;
+using Velnelix.Beans;
+using Velnelix.Mivoza.Gui;
+using Velnelix.Mivoza.Util.FileManagement;
 
 namespace Velnelix.Mivoza.XmlPackageProjectModule
 {
@@ -105,6 +107,45 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 
 			//File List.
 			package.Files				= workArea.Files.Files;
+		}
+
+		/// <summary>
+		/// Opens the descriptor of the update in a new project shown by the editor window, and
+		/// makes it GuiManager.ProjectModule.
+		/// </summary>
+		public static void OpenProject(Update update)
+		{
+			XmlPackageProject project = new XmlPackageProject(update.LocalPath);
+			openProject(project);
+			project.Load(update);
+		}
+
+		/// <summary>
+		/// Starts a new project from the first template of the templates folder; without one no
+		/// project is opened.
+		/// </summary>
+		public static void NewProject(Update update)
+		{
+			GuiManager.ProjectModule = null;
+			string folder = PackagesFolderManager.TemplatesFolderPath;
+			string[] templates = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.xml") : new string[0];
+			if (templates.Length > 0)
+			{
+				XmlPackageProject project = new XmlPackageProject(templates[0]);
+				openProject(project);
+				project.LoadFromTemplate(templates[0]);
+			}
+		}
+
+		private static void openProject(XmlPackageProject project)
+		{
+			project.MainGUI = GuiManager.MainForm;
+			project.Values = new ValuesProvider();
+			if (GuiManager.MainForm != null)
+			{
+				GuiManager.MainForm.Project = project;
+			}
+			GuiManager.ProjectModule = project;
 		}
 
 		public static void ReportChange()

@@ -7,7 +7,6 @@ using Telrevex.XmlPackageProcessor;
 using Telrevex.Nls;
 using Telrevex.Log;
 
-using Velnelix.Mivoza.Gui.Xml;
 using Velnelix.Mivoza.ProjectModule;
 using Velnelix.Mivoza.XmlPackageProjectModule.Controls;
 using Velnelix.Mivoza.Util;

@@ -265,7 +265,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule {
             licensesEditor = new FileListEditor();
 
             installersEditor.Dock = DockStyle.Fill;
-            installersEditor.Type = FileListType.Installers;
+            installersEditor.Type = FileListType.Installer;
             installersEditor.Size = new Size(width, gbInstall.Height - top * 2);
             installersEditor.Location = location;
             installersEditor.Anchor = anchor;
@@ -276,7 +276,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule {
             installersEditor.ContentChange += new EventHandler(fileListEditor_ContentChange);
 
             externalsEditor.Dock = DockStyle.Fill;
-            externalsEditor.Type = FileListType.Externals;
+            externalsEditor.Type = FileListType.External;
             externalsEditor.Size = new Size(width, gbExternal.Height - top * 2);
             externalsEditor.Location = location;
             externalsEditor.Anchor = anchor;
@@ -287,7 +287,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule {
             externalsEditor.ContentChange += new EventHandler(fileListEditor_ContentChange);
 
             readmesEditor.Dock = DockStyle.Fill;
-            readmesEditor.Type = FileListType.Readmes;
+            readmesEditor.Type = FileListType.Readme;
             readmesEditor.Size = new Size(width, gbReadme.Height - top * 2);
             readmesEditor.Location = location;
             readmesEditor.Anchor = anchor;
@@ -298,7 +298,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule {
             readmesEditor.ContentChange += new EventHandler(fileListEditor_ContentChange);
 
             licensesEditor.Dock = DockStyle.Fill;
-            licensesEditor.Type = FileListType.Licenses;
+            licensesEditor.Type = FileListType.License;
             licensesEditor.Size = new Size(width, gbLicense.Height - top * 2);
             licensesEditor.Location = location;
             licensesEditor.Anchor = anchor;

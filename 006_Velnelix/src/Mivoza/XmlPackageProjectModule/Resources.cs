@@ -49,8 +49,8 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 				if(errorOut == null)
 				{
 					errorOut = new ErrorProvider();
-					// BlinkRate 0 shows the icon steadily without blinking.
-					errorOut.BlinkRate = 0;
+					// NeverBlink shows the icon steadily (Mono rejects the BlinkRate 0 of Windows).
+					errorOut.BlinkStyle = ErrorBlinkStyle.NeverBlink;
 				}
 				return errorOut;
 			}
@@ -68,7 +68,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 					warningOut = new ErrorProvider();
 					// This calls back through the property while warningOut is already assigned,
 					// so it reaches the same instance and does not recurse.
-					WarningOut.BlinkRate = 0;
+					WarningOut.BlinkStyle = ErrorBlinkStyle.NeverBlink;
 					warningOut.Icon = SystemIcons.Warning;
 				}
 
@@ -77,7 +77,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 		}
 		#region -> .. Private Atributes .. <-
 
-		private static Nls.NlsResources nlsResources = Nls.NlsResources.Instance;
+		private static Velnelix.Nls.NlsResources nlsResources = Velnelix.Nls.NlsResources.Instance;
 
 		private static ErrorProvider errorOut = null;
 		private static ErrorProvider warningOut = null;

@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using Telrevex.XmlPackageProcessor;
-using Velnelix.Mivoza.Nls;
+using Velnelix.Nls;
 using Velnelix.Mivoza.ProjectModule;
 namespace Velnelix.Mivoza.XmlPackageProjectModule
 {
@@ -300,12 +300,11 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 		
 		private static void createLanguageTables()
 		{
-			Language[] supportedLangs = new Language[] {Language.English, Language.BrazilianPortuguese,
-				Language.Denmark, Language.Dutch, Language.English_UK, Language.French,Language.German, 
-				Language.Italian, Language.SimplifiedChinese, Language.Russian, Language.Spanish, 
-				Language.Danish, Language.SpanishSpain,Language.EnglishGB,Language.FrenchBelgium,
-				Language.Finnish,Language.French_France, Language.Norwegian, Language.Polish, Language.Portuguese,
-				Language.Swedish, Language.SpanishVenezuela, Language.Slovakia, Language.Japanese};
+			Language[] supportedLangs = new Language[] {Language.EN, Language.FR,
+				Language.IT, Language.DE, Language.ES, Language.NO, Language.SV, Language.FI, 
+				Language.DA, Language.NL, Language.PTB, Language.PTG, Language.AR, Language.CS, 
+				Language.EL, Language.HE, Language.HU, Language.PL, Language.RU, Language.TR, 
+				Language.JP, Language.KO, Language.CHS, Language.CHT};
 			
 			languagesTexts = new System.Collections.Hashtable(supportedLangs.Length);
 			languagesCodes = new System.Collections.Hashtable(supportedLangs.Length);

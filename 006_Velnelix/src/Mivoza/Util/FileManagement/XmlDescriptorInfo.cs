@@ -3,7 +3,7 @@ namespace Velnelix.Mivoza.Util.FileManagement
 	/// <summary>
 	/// Summary description for XmlDescriptorInfo.
 	/// </summary>
-	public struct XmlDescriptorInfo : MivozaFileInfo
+	public struct XmlDescriptorInfo : TvpbFileInfo
 	{
 		private string descriptorName;
 		private string packageFolderName;
@@ -38,9 +38,9 @@ namespace Velnelix.Mivoza.Util.FileManagement
 			get { return this.locationPath + @"\" + this.packageFolderName + @"\" + this.descriptorName ; }
 		}
 
-		public MivozaFileInfoType FileType
+		public TvpbFileInfoType FileType
 		{
-			get { return MivozaFileInfoType.XmlDescriptor;}
+			get { return TvpbFileInfoType.XmlDescriptor;}
 		}
 		#endregion
 		

@@ -204,7 +204,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
          if ( detectVersion == null )
          {
             detectVersion = new DetectVersionElement();
-            detectVersion.Type = DetectVersionType.FILE;
+            detectVersion.Type = DetectVersionType.File;
          }
 
          // Rows are appended without clearing existing ones, so setting Title twice adds the paths
@@ -225,7 +225,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
       private void updateElement()
       {
          detectVersion = new DetectVersionElement();
-         detectVersion.Type = DetectVersionType.FILE;
+         detectVersion.Type = DetectVersionType.File;
          int i = 0;
          // The array has one slot per list row, so the saved order matches the list order.
          detectVersion.DetectFileVersion = new DetectVersionElement.FileVersion[fileDataList.ListView.Items.Count];

@@ -258,7 +258,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 				// A null element is replaced by an empty inf-type element so the loop below has
 				// something to walk.
 				detectVersion = new DetectVersionElement();
-				detectVersion.Type = DetectVersionType.inf;
+				detectVersion.Type = DetectVersionType.Inf;
 			}
 			
 			foreach (DetectVersionElement.InfVersion iV in detectVersion.DetectInfVersion)
@@ -276,7 +276,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 		private void updateElement()
 		{
 			detectVersion = new DetectVersionElement();
-			detectVersion.Type = DetectVersionType.inf;
+			detectVersion.Type = DetectVersionType.Inf;
 			
 			// Update infversion from the list
 			int i=0;

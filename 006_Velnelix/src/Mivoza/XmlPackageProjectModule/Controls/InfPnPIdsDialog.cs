@@ -8,7 +8,6 @@ using Telrevex.Log;
 using Telrevex.Nls;
 using Telrevex.Util;
 using Velnelix.Gui.Messages;
-using Velnelix.Mivoza.Gui.Dialogs;
 using Velnelix.Mivoza.Gui.Util;
 using Velnelix.Mivoza.Util.InfParser;
 

@@ -119,7 +119,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
                     return (Telrevex.XmlPackageProcessor.Language)Tools.LanguagesCodes[cbLanguage.SelectedItem.ToString()];
                 }
 
-                return Telrevex.XmlPackageProcessor.Language.NA;
+                return Telrevex.XmlPackageProcessor.Language.NULLTYPE;
             }
 
             set
@@ -238,7 +238,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
             cbLanguage.EndUpdate();
             // Selects the NA text after filling, which raises SelectedLanguageChange during
             // construction, before outside code can subscribe.
-            cbLanguage.SelectedItem = Tools.LanguagesTexts[Telrevex.XmlPackageProcessor.Language.NA];            
+            cbLanguage.SelectedItem = Tools.LanguagesTexts[Telrevex.XmlPackageProcessor.Language.NULLTYPE];            
         }
         #endregion
 

@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using Velnelix.Gui.CustomControls;
 using Telrevex.Nls;
 using Velnelix.Mivoza.Gui.Util;
-using Velnelix.Mivoza.BusinessLogic.Models;
-using Velnelix.Mivoza.BusinessLogic.Util;
 using System.Drawing;
 using System.ComponentModel;
 
