@@ -111,7 +111,8 @@ namespace UpdateRetriever.Tests
             Environment.CurrentDirectory = Path.GetTempPath();
         }
 
-        private static string NewFolder(string name)
+        /// <summary>A new folder under the temporary folder, named for what it holds.</summary>
+        public static string NewFolder(string name)
         {
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ur-test-" + name + "-" + Guid.NewGuid().ToString("N"))).FullName;
         }

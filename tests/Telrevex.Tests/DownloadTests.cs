@@ -21,11 +21,11 @@ namespace UpdateRetriever.Tests
     public class DownloadTests : IDisposable
     {
         private const string InternetSettings = @"Software\Microsoft\Windows\CurrentVersion\Internet Settings";
-        private readonly string site = NewFolder();
-        private readonly string target = NewFolder();
+        private readonly string site = TestInstallation.NewFolder("site");
+        private readonly string target = TestInstallation.NewFolder("target");
         private readonly TestLogger logger = new TestLogger();
         private readonly byte[] setup = new byte[300000];
-        private readonly int port = FreePort();
+        private readonly int port = Loopback.FreePort();
         private Process socks;
 
         public DownloadTests()
@@ -37,7 +37,7 @@ namespace UpdateRetriever.Tests
             Thread server = new Thread(() => TestInstallation.RunMain("ContentServer", "ContentServer.ContentServer", this.site, this.port.ToString()));
             server.IsBackground = true;
             server.Start();
-            WaitForPort(this.port);
+            Loopback.WaitForPort(this.port);
             UseProxy(null);
         }
 
@@ -113,7 +113,7 @@ namespace UpdateRetriever.Tests
         {
             File.WriteAllText(Path.Combine(this.target, "readme.txt"), "Read me first.");
 
-            FileToDownloadBean bean = Download(null, Bean("http://127.0.0.1:" + FreePort() + "/pkg/readme.txt", Crc("readme.txt"), 14))[0];
+            FileToDownloadBean bean = Download(null, Bean("http://127.0.0.1:" + Loopback.FreePort() + "/pkg/readme.txt", Crc("readme.txt"), 14))[0];
 
             Assert.Equal(DownloadStatus.AlreadyDownloaded, bean.Status);
         }
@@ -121,9 +121,9 @@ namespace UpdateRetriever.Tests
         [Fact]
         public void FetchesThroughTheSocksProxy()
         {
-            int proxyPort = FreePort();
+            int proxyPort = Loopback.FreePort();
             this.socks = Process.Start(new ProcessStartInfo("microsocks", "-i 127.0.0.1 -p " + proxyPort) { UseShellExecute = false });
-            WaitForPort(proxyPort);
+            Loopback.WaitForPort(proxyPort);
             UseProxy("socks=127.0.0.1:" + proxyPort);
             Assert.Equal(CONNECTION_TYPE.SOCK, new ConnectionSettings() { Logger = this.logger }.GetConnectionForURL(Url("setup.exe")).ConnectionType);
 
@@ -204,36 +204,6 @@ namespace UpdateRetriever.Tests
                 this.socks.Kill();
             }
             Registry.CurrentUser.DeleteSubKeyTree(InternetSettings, false);
-        }
-
-        private static string NewFolder()
-        {
-            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ur-test-" + Guid.NewGuid().ToString("N"))).FullName;
-        }
-
-        private static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        private static void WaitForPort(int port)
-        {
-            for (int i = 0; i < 100; i++)
-            {
-                try
-                {
-                    new TcpClient("127.0.0.1", port).Close();
-                    return;
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(100);
-                }
-            }
         }
     }
 }

@@ -16,8 +16,8 @@ namespace UpdateRetriever.Tests
     /// </summary>
     public class LocalRepositoryDatabaseTests : IDisposable
     {
-        readonly string share = NewFolder("share");
-        readonly string work = NewFolder("work");
+        readonly string share = TestInstallation.NewFolder("share");
+        readonly string work = TestInstallation.NewFolder("work");
         readonly string oldDirectory = Environment.CurrentDirectory;
 
         public LocalRepositoryDatabaseTests()
@@ -69,13 +69,6 @@ namespace UpdateRetriever.Tests
         static string DataFolder([CallerFilePath] string source = "")
         {
             return Path.Combine(Path.GetDirectoryName(source), "..", "data", "repository");
-        }
-
-        static string NewFolder(string name)
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "ur-test-" + name + "-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
         }
     }
 }

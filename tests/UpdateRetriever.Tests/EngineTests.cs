@@ -50,11 +50,11 @@ namespace UpdateRetriever.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 File.Copy(file, target);
             }
-            int port = FreePort();
+            int port = Loopback.FreePort();
             Thread thread = new Thread(() => TestInstallation.RunMain("ContentServer", "ContentServer.ContentServer", this.site, port.ToString()));
             thread.IsBackground = true;
             thread.Start();
-            WaitForPort(port);
+            Loopback.WaitForPort(port);
             this.settings.HTTPSHelloServerName = "http://127.0.0.1:" + port + "/";
             this.settings.HTTPSPackageServerName = this.settings.HTTPSHelloServerName;
             this.settings.HTTPSPackageRetryWaitTime = "0";
@@ -176,7 +176,7 @@ namespace UpdateRetriever.Tests
                 case "301": this.settings.HTTPSHelloServerName = Answer("301 Moved Permanently", false); break;
                 case "302": this.settings.HTTPSHelloServerName = Answer("302 Found", false); break;
                 case "certificate": this.settings.HTTPSHelloServerName = Answer("200 OK", true); break;
-                case "nobody": this.settings.HTTPSHelloServerName = "http://127.0.0.1:" + FreePort() + "/"; break;
+                case "nobody": this.settings.HTTPSHelloServerName = "http://127.0.0.1:" + Loopback.FreePort() + "/"; break;
             }
             SearchTask search = new SearchTask(new[] { system });
 
@@ -284,31 +284,6 @@ namespace UpdateRetriever.Tests
         private static string Data(string folder, string file, [CallerFilePath] string source = "")
         {
             return Path.Combine(Path.GetDirectoryName(source), "..", "data", folder, file);
-        }
-
-        internal static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        internal static void WaitForPort(int port)
-        {
-            for (int i = 0; i < 100; i++)
-            {
-                try
-                {
-                    new TcpClient("127.0.0.1", port).Close();
-                    return;
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(100);
-                }
-            }
         }
 
         public void Dispose()

@@ -28,11 +28,11 @@ namespace UpdateRetriever.Tests
             typeof(LocalRepository).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             typeof(AbstractDownloaderProcess).GetField("sm", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, this.settings);
             typeof(Velnelix.Notification.Mail).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            int port = EngineTests.FreePort();
+            int port = Loopback.FreePort();
             Thread thread = new Thread(() => TestInstallation.RunMain("ContentServer", "ContentServer.ContentServer", EngineTests.Content(), port.ToString()));
             thread.IsBackground = true;
             thread.Start();
-            EngineTests.WaitForPort(port);
+            Loopback.WaitForPort(port);
             this.settings.HTTPSHelloServerName = "http://127.0.0.1:" + port + "/";
             this.settings.HTTPSPackageServerName = this.settings.HTTPSHelloServerName;
             this.settings.Systems = new[] { new Triplet { MTM = "5678", OS = "WIN10" } };

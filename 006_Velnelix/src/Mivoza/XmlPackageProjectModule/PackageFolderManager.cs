@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace Velnelix.Mivoza.XmlPackageProjectModule
 {
@@ -66,15 +64,8 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 				return "";
 			}
 			using (FileStream stream = File.OpenRead(path))
-			using (SHA1 sha1 = SHA1.Create())
 			{
-				byte[] hash = sha1.ComputeHash(stream);
-				StringBuilder crc = new StringBuilder(hash.Length * 2);
-				foreach (byte b in hash)
-				{
-					crc.Append(b.ToString("X2"));
-				}
-				return crc.ToString();
+				return Tools.GetSha1Code(stream);
 			}
 		}
 
