@@ -237,7 +237,7 @@ namespace Velnelix.Gui
 			catch (Exception e)
 			{
 				logger.Error("The help file could not be opened", e);
-				ShowDialogUnableToContinue(ResourcesManager.GetString("UTC_UNABLE_TO_OPEN_FILE"), 1);
+				ShowDialogUnableToContinue(ResourcesManager.GetString("UTC_UNABLE_TO_OPEN_FILE", NlsResources.Instance.Help), 1);
 			}
 		}
 

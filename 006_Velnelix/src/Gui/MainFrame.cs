@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Velnelix.Gui.CustomControls;
+using Velnelix.Gui.Messages;
 using Velnelix.Gui.Util;
 using Velnelix.Log;
 using Velnelix.Gui.Screens;
@@ -335,6 +336,24 @@ namespace Velnelix.Gui
             //Set Main Window Size
             MinimumSize = new Size(Size.Width - 1,Size.Height - 1);
             base.OnLoad(e);
+        }
+
+        /// <summary>
+        /// When the user closes the full program and the settings ask for it, the user confirms
+        /// first; No keeps the window open. The pick list and summary of the unattended run,
+        /// which have no navigation pane, close without asking.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (e.CloseReason == CloseReason.UserClosing && navigationPane != null &&
+                GuiController.Instance.Model.AskBeforeClosing &&
+                VelnelixMessageBox.ShowMessage(transTexts["MF_ASK_BEFORE_CLOSING_TEXT"],
+                    noTransTexts["PRODUCT_NAME_TEXT"], transTexts["MASTHEAD_WARNING"],
+                    MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            {
+                e.Cancel = true;
+            }
+            base.OnFormClosing(e);
         }
 
         private void mniShowHelp_Click(object sender, EventArgs e)
