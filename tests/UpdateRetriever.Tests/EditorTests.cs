@@ -1,11 +1,14 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Xml;
 using Telrevex.XmlPackageProcessor;
 using Velnelix.Beans;
+using Velnelix.Localrepository;
 using Velnelix.Mivoza.Gui;
 using Velnelix.Mivoza.XmlPackageProjectModule;
 using Velnelix.Mivoza.XmlPackageProjectModule.Controls;
@@ -21,13 +24,15 @@ namespace UpdateRetriever.Tests
     public class EditorTests : IDisposable
     {
         readonly TestInstallation installation = new TestInstallation();
-        readonly string folder = Path.Combine(Path.GetTempPath(), "ur-test-editor-" + Guid.NewGuid().ToString("N"));
+        readonly string folder;
         readonly string descriptor;
         static Process display;
 
         public EditorTests()
         {
             ProgramStart.LoadSettings();
+            // The package folder in the repository, as the package view opens it.
+            folder = Path.Combine(installation.Dir, "repository", "pkg01_w7");
             Directory.CreateDirectory(folder);
             descriptor = Path.Combine(folder, "pkg01_w7_2_.xml");
             File.Copy(Data("packages", "full.xml"), descriptor);
@@ -42,9 +47,24 @@ namespace UpdateRetriever.Tests
         }
 
         [Fact]
-        public void ChangesInTheSectionsAreSavedToTheDescriptor()
+        public void ChangesInTheSectionsAreSavedToTheDescriptorAndTheRepository()
         {
+            // The repository keeps a package only with the files its descriptor lists.
+            foreach (string file in new[] { "readme.txt", "license.txt", "a.bin", "b.bin", "c.bin", "d.bin" })
+            {
+                File.WriteAllText(Path.Combine(folder, file), file);
+            }
             Update update = new Update(descriptor);
+            update.Status = UpdateStatus.Test;
+            update.Triplets.Add(new Triplet { MTM = "1234", OS = "WIN7" });
+            XmlDocument database = new XmlDocument();
+            database.LoadXml("<Database version=\"301\" />");
+            update.GetElement(database);
+            string databaseFile = Path.Combine(installation.Dir, "repository", "database.xml");
+            database.Save(databaseFile);
+            File.Copy(Path.Combine(installation.Dir, "default", "database.xsd"), Path.Combine(installation.Dir, "repository", "database.xsd"));
+            typeof(LocalRepository).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            update = LocalRepository.Instance.GetPackagesByStatus(UpdateStatus.Test)[0];
             // As GuiManager.RunMainForm does, without showing the window.
             typeof(GuiManager).GetField("mainForm", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new MainForm());
             ActionManager.OpenProject(update);
@@ -54,6 +74,9 @@ namespace UpdateRetriever.Tests
             Assert.Equal("PKG01", project.WorkArea.Identification.PackageName);
 
             project.WorkArea.Identification.PackageVersion = "1.01";
+            TitleElement title = project.WorkArea.Identification.Title;
+            title.Descs[0].Value = "Sample Driver 2";
+            project.WorkArea.Identification.Title = title;
             SeverityElement severity = new SeverityElement();
             severity.Type = SeverityType.Critical;
             project.WorkArea.Severity.Severity = severity;
@@ -75,6 +98,16 @@ namespace UpdateRetriever.Tests
             Assert.Equal("pkg.exe /x", saved.ExtractCommand.Command);
             Assert.True(project.Saved);
             project.Close();
+
+            // The repository's entry takes the new values and keeps its status, systems and path.
+            database.Load(databaseFile);
+            XmlNode entry = Assert.Single(database.SelectNodes("/Database/Package[@id='pkg01_w7']").Cast<XmlNode>());
+            Assert.Equal("1.01", entry["Version"].InnerText);
+            Assert.Equal("Sample Driver 2", entry.Attributes["description"].Value);
+            Assert.Equal("Critical", entry["Severity"].InnerText);
+            Assert.Equal("Test", entry["Status"].InnerText);
+            Assert.Equal("1234", entry.SelectSingleNode("SystemCompatibility/System/@mtm").Value);
+            Assert.Equal(@"\pkg01_w7\pkg01_w7_2_.xml", entry["LocalPath"].InnerText);
         }
 
         [Fact]

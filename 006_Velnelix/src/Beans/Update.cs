@@ -404,7 +404,7 @@ namespace Velnelix.Beans {
         /// <summary>
         /// The title in its default language, else the first one.
         /// </summary>
-        private static string GetTitle(TitleElement title) {
+        internal static string GetTitle(TitleElement title) {
             if (title == null || title.Descs == null || title.Descs.Length == 0) {
                 return "";
             }

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Telrevex.Log;
 using Telrevex.XmlPackageProcessor;
 using Velnelix.Beans;
+using Velnelix.Localrepository;
 using Velnelix.Mivoza.ProjectModule;
 
 namespace Velnelix.Mivoza.XmlPackageProjectModule
@@ -213,10 +214,12 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 				update.Id = package.Id.ToLower();
 				update.Name = package.Name;
 				update.Version = package.Version;
+				update.Description = Update.GetTitle(package.Title);
 				if (package.Severity != null)
 				{
 					update.Severity = package.Severity.Type;
 				}
+				addUpdateDatabase();
 			}
 			saved = true;
 			Change(this, EventArgs.Empty);
@@ -240,10 +243,16 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 		}
 
 		/// <summary>
-		/// The repository database is rebuilt from the descriptors, so there is nothing to add.
+		/// Writes the saved values of the package opened from the repository into its entry in the
+		/// repository database; the entry keeps the update's status, systems and local path.
 		/// </summary>
 		public void addUpdateDatabase()
 		{
+			if (update != null)
+			{
+				LocalRepository.Instance.UpdatePackageToDatabase(update);
+				LocalRepository.Instance.SaveChanges();
+			}
 		}
 
 		/// <summary>
