@@ -46,8 +46,8 @@ namespace UpdateRetriever.Tests
         public void ImportsTheCompletePackagesOfAFolderAndItsSubfolders()
         {
             // The folder itself is a package folder; its subfolder holds two more, one without
-            // its readme.
-            string folder = Path.Combine(this.work, "packages");
+            // its readme. The path has capital letters, which the file system keeps.
+            string folder = Path.Combine(this.work, "Imports", "Set1");
             Package(folder, "audio01", null, 0);
             Package(Path.Combine(folder, "more", "bios01"), "bios01", null, 0);
             Package(Path.Combine(folder, "more", "video01"), "video01", null, 0, "video01.txt");

@@ -122,7 +122,7 @@ namespace Telrevex.Helpcenter.LocalRepository
 
 		/// <summary>
 		/// Unlike FindFile, this takes every .xml file with no name-prefix check, and stores the
-		/// full path, lowercased, as the Url.
+		/// full path as the Url, as the file system gives it.
 		/// </summary>
 		private static ArrayList GetFiles(string shareName)
 		{
@@ -135,7 +135,7 @@ namespace Telrevex.Helpcenter.LocalRepository
 				if(string.Compare(fileInfo.Extension,XML_EXTENSION,true,CultureInfo.InvariantCulture) == 0)
 					{
 					desc = new Descriptor();
-					desc.Url = fileInfo.FullName.ToLower();
+					desc.Url = fileInfo.FullName;
 					desc.Size = (int) fileInfo.Length;
 					desc.FileName = fileInfo.Name.ToLower();
 					l.Add(desc);
