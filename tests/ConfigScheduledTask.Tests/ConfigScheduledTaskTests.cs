@@ -39,6 +39,8 @@ namespace UpdateRetriever.Tests
             Assert.Equal("2026-12-20T10:00:00", task.GetElementsByTagName("StartBoundary", Ns)[0].InnerText);
             Assert.Equal("15", task.GetElementsByTagName("Day", Ns)[0].InnerText);
             Assert.Equal("\"" + this.install.Dir + "UpdateRetriever.exe\"", task.GetElementsByTagName("Command", Ns)[0].InnerText);
+            // The task runs the unattended run, as the scheduler's task key does.
+            Assert.Equal("/SCHEDULER", task.GetElementsByTagName("Arguments", Ns)[0].InnerText);
         }
 
         [Fact]

@@ -51,6 +51,8 @@ namespace UpdateRetriever.Tests
             Assert.Equal(3, Task("Hour"));
             Assert.Equal(SettingsManager.InstallDirectory + "UpdateRetriever.exe", Task("Task"));
             Assert.Equal("/SCHEDULER", Task("TaskParameters"));
+            // The scheduler was reloaded: reloadsched recorded the new schedule.
+            Assert.Contains("Mode=4 DayOfMonth=0 Hour=3", this.install.Read("schedule.txt"));
         }
 
         [Fact]
@@ -62,6 +64,7 @@ namespace UpdateRetriever.Tests
             Assert.Equal(15, Task("DayOfMonth"));
             Assert.Equal(0, Task("DayOfWeek"));
             Assert.Equal(22, Task("Hour"));
+            Assert.Contains("Mode=8 DayOfMonth=15 Hour=22", this.install.Read("schedule.txt"));
         }
 
         [Theory]

@@ -397,6 +397,17 @@ namespace Telrevex.Commonscheduler
 			RegistryWrite("PreRunAsUser", int.Parse(preRunAsUser));
 			RegistryWrite("RunAsUser", int.Parse(runAsUser));
 			RegistryWrite("PostRunAsUser", int.Parse(postRunAsUser));
+
+			// The scheduler reads the new values when it is reloaded; the reload is waited for.
+			if (schedulerPath == null || schedulerPath.Length == 0)
+			{
+				logger.Warning("No scheduler path is set, so the scheduler is not reloaded");
+				return;
+			}
+			Process process = new Process();
+			process.StartInfo.FileName = Path.Combine(schedulerPath, reloadScheduler);
+			process.Start();
+			process.WaitForExit();
 		}
 
 		/// <summary>
