@@ -118,12 +118,19 @@ namespace UpdateRetriever.Tests
             Assert.Equal(DownloadStatus.AlreadyDownloaded, bean.Status);
         }
 
-        [Fact]
-        public void FetchesThroughTheSocksProxy()
+        /// <summary>Starts microsocks on a free port and returns the port.</summary>
+        private int StartSocks()
         {
             int proxyPort = Loopback.FreePort();
             this.socks = Process.Start(new ProcessStartInfo("microsocks", "-i 127.0.0.1 -p " + proxyPort) { UseShellExecute = false });
             Loopback.WaitForPort(proxyPort);
+            return proxyPort;
+        }
+
+        [Fact]
+        public void FetchesThroughTheSocksProxy()
+        {
+            int proxyPort = StartSocks();
             UseProxy("socks=127.0.0.1:" + proxyPort);
             Assert.Equal(CONNECTION_TYPE.SOCK, new ConnectionSettings() { Logger = this.logger }.GetConnectionForURL(Url("setup.exe")).ConnectionType);
 
@@ -134,6 +141,21 @@ namespace UpdateRetriever.Tests
             Assert.Equal(DownloadStatus.Downloaded, beans[0].Status);
             Assert.Equal(this.setup, File.ReadAllBytes(beans[0].LocalPath));
             Assert.Equal(DownloadStatus.Failed, beans[1].Status);
+        }
+
+        [Fact]
+        public void ProxyScriptSendsTheContentServerThroughTheSocksProxy()
+        {
+            int proxyPort = StartSocks();
+            string script = Path.Combine(this.site, "proxy.pac");
+            File.WriteAllText(script, "function FindProxyForURL(url, host) { return shExpMatch(url, \"" + Url("*")
+                + "\") ? \"SOCKS 127.0.0.1:" + proxyPort + "\" : \"DIRECT\"; }");
+            Registry.CurrentUser.CreateSubKey(InternetSettings).SetValue("AutoConfigURL", script);
+
+            ConnectionSettingsBean connection = new ConnectionSettings() { Logger = this.logger }.GetConnectionForURL(Url("setup.exe"));
+
+            Assert.True(CONNECTION_TYPE.SOCK == connection.ConnectionType, string.Join("\n", this.logger.Errors));
+            Assert.Equal(proxyPort, connection.HostPort);
         }
 
         [Fact]
