@@ -4,8 +4,9 @@
  *       opens info->lpFile in the program the desktop has for it ("open" and "openas" alike):
  *       the file goes to xdg-open where there is one on the PATH, started on its own so that it
  *       outlives nothing and leaves no zombie behind. Backslashes in the path become slashes.
- *       Without an opener nothing is started. Either way the call reports success, with
- *       hInstApp above 32 as Windows sets it. */
+ *       Success sets hInstApp above 32, as Windows does. Without an opener the call fails as
+ *       Windows fails to find a program: FALSE, hInstApp 2 (SE_ERR_FNF), last error 2. */
+#include <errno.h>
 #include <fcntl.h>
 #include <stdint.h>
 #include <stdlib.h>
@@ -57,9 +58,12 @@ int ShellExecuteEx(SHELLEXECUTEINFO *info)
     pid_t child;
     int null;
 
+    if (info->lpFile == NULL || !find_opener(opener, sizeof(opener))) {
+        info->hInstApp = (void *)(intptr_t)2;
+        errno = ENOENT;
+        return 0;
+    }
     info->hInstApp = (void *)(intptr_t)33;
-    if (info->lpFile == NULL || !find_opener(opener, sizeof(opener)))
-        return 1;
     file = strdup(info->lpFile);
     if (file == NULL)
         return 1;
