@@ -1,8 +1,5 @@
 /* Stand-in for user32.dll (spelled User32 and User32.DLL by the code), whose windows Linux lacks.
  * Only the entry points the code calls. No window of this program is known by handle here, so:
- *   HWND FindWindow(const char *className, const char *windowName)   no such window: NULL
- *   BOOL GetWindowPlacement(HWND window, WINDOWPLACEMENT *placement)  shown normally
- *   BOOL SetWindowPlacement(HWND window, const WINDOWPLACEMENT *placement)  done
  *   BOOL SetForegroundWindow(HWND window)                              done
  *   LRESULT SendMessage(HWND window, UINT msg, WPARAM w, LPARAM l)     no window to answer: 0
  *   HWND SetFocus(HWND window)                                         no earlier focus: NULL
@@ -10,42 +7,6 @@
  *   BOOL BringWindowToTop(HWND window)                                 done */
 #include <stddef.h>
 #include <stdint.h>
-
-#define SW_SHOWNORMAL 1
-
-typedef struct {
-    int x, y;
-} POINT;
-
-typedef struct {
-    int left, top, right, bottom;
-} RECT;
-
-typedef struct {
-    unsigned int length;
-    unsigned int flags;
-    unsigned int showCmd;
-    POINT ptMinPosition;
-    POINT ptMaxPosition;
-    RECT rcNormalPosition;
-} WINDOWPLACEMENT;
-
-void *FindWindow(const char *className, const char *windowName)
-{
-    return NULL;
-}
-
-int GetWindowPlacement(void *window, WINDOWPLACEMENT *placement)
-{
-    placement->flags = 0;
-    placement->showCmd = SW_SHOWNORMAL;
-    return 1;
-}
-
-int SetWindowPlacement(void *window, const WINDOWPLACEMENT *placement)
-{
-    return 1;
-}
 
 int SetForegroundWindow(void *window)
 {
