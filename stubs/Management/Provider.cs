@@ -5,12 +5,10 @@
 //                          (DriveInfo), named by its mount point, and "C:" for the root "/" (with
 //                          MONO_IOMAP a drive letter names the root)
 //   Win32_Processor        AddressWidth: 64 or 32, the width of the operating system
-//   Win32_Process          Name, ExecutablePath: one instance a process in /proc; for a program
-//                          run by mono, the .exe it runs, as on Windows
-//   Win32_OperatingSystem  Locale: the LCID of the current culture, four hex digits
+//   Win32_Process          ExecutablePath: one instance a process in /proc; for a program run
+//                          by mono, the .exe it runs, as on Windows
 // Any other class or query form fails as WMI fails, with a ManagementException.
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -43,9 +41,6 @@ namespace System.Management
                     break;
                 case "win32_process":
                     instances = Processes();
-                    break;
-                case "win32_operatingsystem":
-                    instances = new List<ManagementObject> { Instance("Locale", CultureInfo.CurrentCulture.LCID.ToString("X4")) };
                     break;
                 default:
                     throw new ManagementException("Invalid class");
@@ -111,7 +106,6 @@ namespace System.Management
             {
                 int pid;
                 string[] args;
-                string comm;
                 if (!int.TryParse(Path.GetFileName(folder), out pid))
                 {
                     continue;
@@ -119,7 +113,6 @@ namespace System.Management
                 try
                 {
                     args = File.ReadAllText(folder + "/cmdline").Split(new char[] { '\0' }, StringSplitOptions.RemoveEmptyEntries);
-                    comm = File.ReadAllText(folder + "/comm").TrimEnd('\n');
                 }
                 catch (Exception)
                 {
@@ -130,21 +123,19 @@ namespace System.Management
                 // ExecutablePath is null where Linux does not show it (other users' processes,
                 // kernel threads), as Windows does for processes of other users.
                 string path = ReadLink(folder + "/exe");
-                string program = path ?? (args.Length > 0 ? args[0] : comm);
-                if (Path.GetFileName(program).StartsWith("mono", StringComparison.Ordinal))
+                if (path != null && Path.GetFileName(path).StartsWith("mono", StringComparison.Ordinal))
                 {
                     foreach (string arg in args)
                     {
                         if (arg.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
                         {
                             string cwd = ReadLink(folder + "/cwd");
-                            program = arg;
-                            path = path == null || cwd == null ? null : Path.Combine(cwd, arg);
+                            path = cwd == null ? null : Path.Combine(cwd, arg);
                             break;
                         }
                     }
                 }
-                processes.Add(Instance("Name", Path.GetFileName(program), "ExecutablePath", path));
+                processes.Add(Instance("ExecutablePath", path));
             }
             return processes;
         }
