@@ -1,14 +1,12 @@
 // Stand-in for the Windows Registry Editor's import (regedit.exe), which Linux lacks.
 // It imports a .reg file into the registry that Mono keeps (HKLM under MONO_REGISTRY_PATH).
 //   Regedit [/s] <file>        the file name may carry surrounding spaces and Windows separators
-// The file is "Windows Registry Editor Version 5.00" (UTF-16 or UTF-8) or "REGEDIT4" text:
-//   [HKEY_LOCAL_MACHINE\key]   creates the key (HKEY_CURRENT_USER, HKEY_CLASSES_ROOT, HKEY_USERS,
-//                              HKEY_CURRENT_CONFIG likewise); [-HKEY_...\key] deletes it with its subkeys
+// The file is "Windows Registry Editor Version 5.00" text (UTF-16 or UTF-8), holding what the
+// project's .reg files and writers (default.reg, start.reg, Presetup's Preferences.reg) hold:
+//   [HKEY_LOCAL_MACHINE\key]   creates the key
 //   "name"="text"              a string, \\ and \" standing for \ and "; @= is the default value
 //   "name"=dword:0000001e      a DWORD
-//   "name"=hex:01,02           binary; hex(2): expandable string, hex(7): multi-string (UTF-16),
-//                              hex(b): QWORD, hex(4): DWORD, hex(1): string; a line ending in \ goes on
-//   "name"=-                   deletes the value
+//   "name"=hex(7):61,00,00,00  a multi-string (UTF-16); a line ending in \ goes on
 // Lines starting with ; are comments. /s (silent) only keeps the closing message off the console.
 // Mono writes a registry change to disk about 3 seconds after it is made, so every key written is
 // flushed before the program ends. Exit code 0 when everything was imported, 1 otherwise.
@@ -68,7 +66,7 @@ namespace Regedit
             {
                 first++;
             }
-            if (first == lines.Length || (lines[first].Trim() != "Windows Registry Editor Version 5.00" && lines[first].Trim() != "REGEDIT4"))
+            if (first == lines.Length || lines[first].Trim() != "Windows Registry Editor Version 5.00")
             {
                 Console.Error.WriteLine("ERROR: Cannot import " + file + ": The specified file is not a registry script.");
                 return 1;
@@ -135,10 +133,6 @@ namespace Regedit
             {
                 text = Encoding.Unicode.GetString(bytes, 2, bytes.Length - 2);
             }
-            else if (bytes.Length >= 2 && bytes[0] == 0xFE && bytes[1] == 0xFF)
-            {
-                text = Encoding.BigEndianUnicode.GetString(bytes, 2, bytes.Length - 2);
-            }
             else if (bytes.Length >= 3 && bytes[0] == 0xEF && bytes[1] == 0xBB && bytes[2] == 0xBF)
             {
                 text = Encoding.UTF8.GetString(bytes, 3, bytes.Length - 3);
@@ -155,8 +149,7 @@ namespace Regedit
         }
 
         /// <summary>
-        /// [path] creates the key and returns it, open for writing; [-path] deletes the key and its
-        /// subkeys and returns null, so the values that follow it are skipped.
+        /// [HKEY_LOCAL_MACHINE\path] creates the key and returns it, open for writing.
         /// </summary>
         static RegistryKey OpenSection(string line)
         {
@@ -165,52 +158,18 @@ namespace Regedit
                 throw new FormatException("a key without its closing bracket");
             }
             string path = line.Substring(1, line.Length - 2).Trim();
-            bool delete = path.StartsWith("-");
-            if (delete)
-            {
-                path = path.Substring(1);
-            }
             int separator = path.IndexOf('\\');
             string rootName = separator < 0 ? path : path.Substring(0, separator);
             string subKey = separator < 0 ? "" : path.Substring(separator + 1).Trim('\\');
-            RegistryKey root = Root(rootName);
-            if (delete)
+            if (!string.Equals(rootName, "HKEY_LOCAL_MACHINE", StringComparison.OrdinalIgnoreCase))
             {
-                if (subKey.Length == 0)
-                {
-                    throw new FormatException("a whole hive cannot be deleted");
-                }
-                root.DeleteSubKeyTree(subKey, false);
-                return null;
+                throw new FormatException("unknown root key " + rootName);
             }
-            return subKey.Length == 0 ? root : root.CreateSubKey(subKey);
-        }
-
-        static RegistryKey Root(string name)
-        {
-            switch (name.ToUpperInvariant())
-            {
-                case "HKEY_LOCAL_MACHINE":
-                case "HKLM":
-                    return Registry.LocalMachine;
-                case "HKEY_CURRENT_USER":
-                case "HKCU":
-                    return Registry.CurrentUser;
-                case "HKEY_CLASSES_ROOT":
-                case "HKCR":
-                    return Registry.ClassesRoot;
-                case "HKEY_USERS":
-                case "HKU":
-                    return Registry.Users;
-                case "HKEY_CURRENT_CONFIG":
-                case "HKCC":
-                    return Registry.CurrentConfig;
-            }
-            throw new FormatException("unknown root key " + name);
+            return subKey.Length == 0 ? Registry.LocalMachine : Registry.LocalMachine.CreateSubKey(subKey);
         }
 
         /// <summary>
-        /// Writes the key to disk. The hives themselves stay open for the rest of the import.
+        /// Writes the key to disk. The hive itself stays open for the rest of the import.
         /// </summary>
         static void Close(RegistryKey key)
         {
@@ -219,8 +178,7 @@ namespace Regedit
                 return;
             }
             key.Flush();
-            if (key != Registry.LocalMachine && key != Registry.CurrentUser && key != Registry.ClassesRoot
-                && key != Registry.Users && key != Registry.CurrentConfig)
+            if (key != Registry.LocalMachine)
             {
                 key.Close();
             }
@@ -253,11 +211,7 @@ namespace Regedit
             }
             data = data.Substring(1).Trim();
 
-            if (data == "-")
-            {
-                key.DeleteValue(name, false);
-            }
-            else if (data.StartsWith("\""))
+            if (data.StartsWith("\""))
             {
                 position = 0;
                 string text = ReadQuoted(data, ref position);
@@ -271,37 +225,9 @@ namespace Regedit
             {
                 key.SetValue(name, unchecked((int)Convert.ToUInt32(data.Substring(6).Trim(), 16)), RegistryValueKind.DWord);
             }
-            else if (data.StartsWith("hex", StringComparison.OrdinalIgnoreCase))
+            else if (data.StartsWith("hex(7):", StringComparison.OrdinalIgnoreCase))
             {
-                int colon = data.IndexOf(':');
-                if (colon < 0)
-                {
-                    throw new FormatException("hex data without its colon");
-                }
-                string type = data.Substring(3, colon - 3).Trim();
-                byte[] bytes = ReadHex(data.Substring(colon + 1));
-                switch (type.ToLowerInvariant())
-                {
-                    case "(1)":
-                        key.SetValue(name, Encoding.Unicode.GetString(bytes).TrimEnd('\0'), RegistryValueKind.String);
-                        break;
-                    case "(2)":
-                        key.SetValue(name, Encoding.Unicode.GetString(bytes).TrimEnd('\0'), RegistryValueKind.ExpandString);
-                        break;
-                    case "(4)":
-                        key.SetValue(name, BitConverter.ToInt32(bytes, 0), RegistryValueKind.DWord);
-                        break;
-                    case "(7)":
-                        key.SetValue(name, MultiString(bytes), RegistryValueKind.MultiString);
-                        break;
-                    case "(b)":
-                        key.SetValue(name, BitConverter.ToInt64(bytes, 0), RegistryValueKind.QWord);
-                        break;
-                    default:
-                        // hex: and the types Mono does not keep apart are binary data.
-                        key.SetValue(name, bytes, RegistryValueKind.Binary);
-                        break;
-                }
+                key.SetValue(name, MultiString(ReadHex(data.Substring(7))), RegistryValueKind.MultiString);
             }
             else
             {
