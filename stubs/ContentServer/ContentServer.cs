@@ -2,8 +2,8 @@
 // A small HTTP server on 127.0.0.1 that serves the files of one folder, the url path naming
 // the file below it. It runs until it is killed.
 //   ContentServer.exe <folder> <port>
-// GET answers 200 with the file, or 206 with the part asked by "Range: bytes=a-", "bytes=a-b" or
-// "bytes=-n" (416 when it starts past the end);
+// GET answers 200 with the file, or 206 with the part asked by "Range: bytes=a-" or "bytes=a-b"
+// (416 when it starts past the end);
 // HEAD answers the same headers without the body; a missing file gives 404.
 using System;
 using System.IO;
@@ -24,8 +24,6 @@ namespace ContentServer
             string prefix = "http://127.0.0.1:" + int.Parse(args[1]) + "/";
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add(prefix);
-            // The same address by name, for urls that say localhost
-            listener.Prefixes.Add(prefix.Replace("127.0.0.1", "localhost"));
             listener.Start();
             Console.WriteLine("ContentServer serving " + root + " at " + prefix);
             while (true)
@@ -62,17 +60,10 @@ namespace ContentServer
                 if (range != null && range.StartsWith("bytes=") && file.Length > 0)
                 {
                     string[] parts = range.Substring(6).Split('-');
-                    if (parts[0].Length == 0)
+                    start = long.Parse(parts[0]);
+                    if (parts[1].Length > 0)
                     {
-                        start = Math.Max(0, file.Length - long.Parse(parts[1]));
-                    }
-                    else
-                    {
-                        start = long.Parse(parts[0]);
-                        if (parts[1].Length > 0)
-                        {
-                            end = Math.Min(long.Parse(parts[1]), end);
-                        }
+                        end = Math.Min(long.Parse(parts[1]), end);
                     }
                     if (start > end)
                     {
