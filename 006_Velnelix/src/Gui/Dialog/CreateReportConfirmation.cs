@@ -249,8 +249,8 @@ namespace Velnelix.Gui.Dialog
 
         /// <summary>
         /// Thread body behind View. A missing file shows the translated error dialog with the path.
-        /// If opening fails, it falls back to the "openas" verb, and any failure there is only
-        /// logged.
+        /// If opening fails, it falls back to the "openas" verb; when that fails too, the same
+        /// dialog tells the user.
         /// </summary>
         void RunCmd()
         {
@@ -282,6 +282,7 @@ namespace Velnelix.Gui.Dialog
                 catch (Exception e2)
                 {
                     log.Error(e2.Message, e2);
+                    GuiController.Instance.ShowDialogUnableToContinue(Velnelix.Gui.Util.ResourcesManager.TranslatedStrings.GetString("UTC_UNABLE_TO_OPEN_FILE", new string[] { file }), 1);
                 }
             }
         }
