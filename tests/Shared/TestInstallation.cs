@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Microsoft.Win32;
 using Xunit;
 
@@ -109,6 +110,12 @@ namespace UpdateRetriever.Tests
         public void Dispose()
         {
             Environment.CurrentDirectory = Path.GetTempPath();
+        }
+
+        /// <summary>A file of the test data, tests/data/&lt;folder&gt;/&lt;file&gt;.</summary>
+        public static string Data(string folder, string file, [CallerFilePath] string source = "")
+        {
+            return Path.Combine(Path.GetDirectoryName(source), "..", "data", folder, file);
         }
 
         /// <summary>A new folder under the temporary folder, named for what it holds.</summary>

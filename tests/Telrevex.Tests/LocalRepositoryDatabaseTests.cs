@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Xml;
 using Telrevex.Helpcenter.LocalRepositoryIndexProcessor;
 using Telrevex.Helpcenter.Quest;
@@ -22,7 +21,7 @@ namespace UpdateRetriever.Tests
 
         public LocalRepositoryDatabaseTests()
         {
-            File.Copy(Path.Combine(DataFolder(), "database.xml"), Path.Combine(share, "database.xml"));
+            File.Copy(TestInstallation.Data("repository", "database.xml"), Path.Combine(share, "database.xml"));
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "install", "default", "database.xsd"), Path.Combine(share, "database.xsd"));
             // The manager writes its copies into the working folder.
             Environment.CurrentDirectory = work;
@@ -64,11 +63,6 @@ namespace UpdateRetriever.Tests
             LocalRepositoryDatabaseException e = Assert.Throws<LocalRepositoryDatabaseException>(
                 () => LocalRepositoryDatabaseManager.GetDescriptors(share, "20ab", "WIN10", "agent"));
             Assert.Equal("Invalid XML file", e.InnerException.Message);
-        }
-
-        static string DataFolder([CallerFilePath] string source = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(source), "..", "data", "repository");
         }
     }
 }

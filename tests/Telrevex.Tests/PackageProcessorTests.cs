@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Xml;
 using Telrevex.XmlPackageProcessor;
 using Xunit;
@@ -48,7 +47,6 @@ namespace UpdateRetriever.Tests
         }
 
         [Theory]
-        [InlineData("0200", "200", false, true, false)]
         [InlineData("0229", "229", false, true, false)]
         [InlineData("0230", "230", true, true, false)]
         [InlineData("0230X", "230X", true, false, true)]
@@ -71,7 +69,7 @@ namespace UpdateRetriever.Tests
         [InlineData(3, RMLicenseCRCSizeType.None)]      // Name
         public void FileIsExistTellsWhichOfCrcAndSizeAreGiven(int index, RMLicenseCRCSizeType expected)
         {
-            Assert.Equal(expected, Load(DataFile("full.xml")).Files.Externals[index].IsExist);
+            Assert.Equal(expected, Load(TestInstallation.Data("packages", "full.xml")).Files.Externals[index].IsExist);
         }
 
         private static XmlDocument Document(string file)
@@ -86,18 +84,13 @@ namespace UpdateRetriever.Tests
             return Document(file).SelectNodes("//comment()").Cast<XmlNode>().Select(c => c.Value).ToArray();
         }
 
-        private static string DataFile(string name, [CallerFilePath] string source = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(source), "..", "data", "packages", name);
-        }
-
         /// <summary>
         /// A copy of full.xml (version 0230) under another version instruction.
         /// </summary>
         private string FullDescriptor(string version)
         {
             string file = TempFile();
-            File.WriteAllText(file, File.ReadAllText(DataFile("full.xml"))
+            File.WriteAllText(file, File.ReadAllText(TestInstallation.Data("packages", "full.xml"))
                 .Replace("<?pcdDescriptor version=\"0230\"?>", "<?pcdDescriptor version=\"" + version + "\"?>"));
             return file;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml;
 using Telrevex.FileDownloader;
@@ -91,7 +90,7 @@ namespace UpdateRetriever.Tests
         {
             // A second readme language, so the default-language list differs from the full one.
             string descriptor = Path.Combine(repository, "pkg01_w7_2_.xml");
-            File.WriteAllText(descriptor, File.ReadAllText(Data("packages", "full.xml")).Replace(
+            File.WriteAllText(descriptor, File.ReadAllText(TestInstallation.Data("packages", "full.xml")).Replace(
                 "</File></Readme>", "</File><File id=\"FR\"><Name>lisezmoi.txt</Name><CRC>FR1</CRC><Size>5</Size></File></Readme>"));
             string folder = repository + "\\pkg01_w7\\";
             string source = repository + Path.DirectorySeparatorChar;
@@ -118,12 +117,12 @@ namespace UpdateRetriever.Tests
         public void UpdateFromDatabaseEntryWritesTheSameEntryBack()
         {
             XmlDocument database = new XmlDocument();
-            database.Load(Data("repository", "database.xml"));
+            database.Load(TestInstallation.Data("repository", "database.xml"));
             XmlNode entry = database.DocumentElement.FirstChild;
             // The entry's descriptor, with the entry's release date.
             Directory.CreateDirectory(Path.Combine(repository, "pkg1abc"));
             File.WriteAllText(Path.Combine(repository, "pkg1abc", "pkg1abc_2_.xml"),
-                File.ReadAllText(Data("packages", "full.xml")).Replace("2012-05-01", "2024-01-15"));
+                File.ReadAllText(TestInstallation.Data("packages", "full.xml")).Replace("2012-05-01", "2024-01-15"));
             Tools.SetDescriptionFromMTOS(new[] { NewTriplet("20AB", "WIN10", "Office") });
 
             string localPath = null;
@@ -152,7 +151,7 @@ namespace UpdateRetriever.Tests
         public void DatabaseEntryWithoutDescriptorIsInvalidAndGivesItsPath()
         {
             XmlDocument database = new XmlDocument();
-            database.Load(Data("repository", "database.xml"));
+            database.Load(TestInstallation.Data("repository", "database.xml"));
 
             string localPath = null;
             Assert.Throws<InvalidUpdateException>(() => new Update(database.DocumentElement.ChildNodes[1].CreateNavigator(), ref localPath));
@@ -176,11 +175,6 @@ namespace UpdateRetriever.Tests
         static IEnumerable<string> Beans(List<FileToDownloadBean> files)
         {
             return files.Select(f => Bean(f.ServerPath, f.LocalPath, f.CRC, f.Size)).ToList();
-        }
-
-        static string Data(string folder, string file, [CallerFilePath] string source = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(source), "..", "data", folder, file);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Xml;
 using Telrevex.XmlPackageProcessor;
@@ -35,7 +34,7 @@ namespace UpdateRetriever.Tests
             folder = Path.Combine(installation.Dir, "repository", "pkg01_w7");
             Directory.CreateDirectory(folder);
             descriptor = Path.Combine(folder, "pkg01_w7_2_.xml");
-            File.Copy(Data("packages", "full.xml"), descriptor);
+            File.Copy(TestInstallation.Data("packages", "full.xml"), descriptor);
             File.WriteAllText(Path.Combine(folder, "setup.exe"), "installer");
             StartDisplay();
         }
@@ -166,11 +165,6 @@ namespace UpdateRetriever.Tests
             display = Process.Start(new ProcessStartInfo("Xvfb", ":87 -nolisten tcp -terminate") { UseShellExecute = false });
             Environment.SetEnvironmentVariable("DISPLAY", ":87");
             Thread.Sleep(1000);
-        }
-
-        static string Data(string folder, string file, [CallerFilePath] string source = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(source), "..", "data", folder, file);
         }
     }
 }

@@ -240,7 +240,7 @@ namespace UpdateRetriever.Tests
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            X509Certificate2 certificate = tls ? new X509Certificate2(Data("certificates", "untrusted.pfx"), "") : null;
+            X509Certificate2 certificate = tls ? new X509Certificate2(TestInstallation.Data("certificates", "untrusted.pfx"), "") : null;
             Thread thread = new Thread(() =>
             {
                 while (true)
@@ -279,11 +279,6 @@ namespace UpdateRetriever.Tests
         internal static string Content([CallerFilePath] string source = "")
         {
             return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..", "stubs", "ContentServer", "content"));
-        }
-
-        private static string Data(string folder, string file, [CallerFilePath] string source = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(source), "..", "data", folder, file);
         }
 
         public void Dispose()

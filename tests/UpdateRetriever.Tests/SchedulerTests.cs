@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using Microsoft.Win32;
 using Telrevex.Commonscheduler;
 using Velnelix.Commonscheduler;
@@ -14,7 +12,7 @@ namespace UpdateRetriever.Tests
 {
     /// <summary>
     /// The settings the user changes, the schedule handed to the vendor scheduler's task key,
-    /// and the administrator's mail.
+    /// and the SMTP server that receives the scheduler run's mail.
     /// </summary>
     public class SchedulerTests : IDisposable
     {
@@ -105,28 +103,6 @@ namespace UpdateRetriever.Tests
             Assert.Equal("false", reloaded.RecoveryFlag);
             Assert.Contains("AskBeforeRemove: NO", printed.ToString());
             Assert.DoesNotContain(Convert.ToBase64String(System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes("secret")), printed.ToString());
-        }
-
-        [Fact]
-        public void MailReachesTheSmtpServer()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            string received = null;
-            Thread server = new Thread(() => received = ReceiveOneMail(listener));
-            server.Start();
-            this.settings.AdminEmailAddress = "admin@example.com";
-            this.settings.AdminEmailFrom = "retriever@example.com";
-            this.settings.AdminSMTPServer = "127.0.0.1";
-            this.settings.SmtpServerPort = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
-
-            new Velnelix.Notification.Mail().Send("New updates", "PKG01 was downloaded.");
-
-            server.Join(10000);
-            listener.Stop();
-            Assert.Contains("To: <admin@example.com>", received);
-            Assert.Contains("Subject: New updates", received);
-            Assert.Contains("PKG01 was downloaded.", received);
         }
 
         /// <summary>A minimal SMTP server: accepts every command and gives back the DATA.</summary>

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Reflection;
 using Microsoft.Win32;
@@ -85,7 +84,7 @@ namespace UpdateRetriever.Tests
             foreach (string id in new[] { "complete", "incomplete" })
             {
                 string folder = Directory.CreateDirectory(Path.Combine(location, id)).FullName;
-                File.WriteAllText(Path.Combine(folder, id + "_2_.xml"), File.ReadAllText(Data("packages", "full.xml")).Replace("pkg01_w7", id));
+                File.WriteAllText(Path.Combine(folder, id + "_2_.xml"), File.ReadAllText(TestInstallation.Data("packages", "full.xml")).Replace("pkg01_w7", id));
                 foreach (string file in id == "complete" ? new[] { "setup.exe", "readme.txt", "license.txt", "a.bin", "b.bin", "c.bin", "d.bin" } : new[] { "setup.exe" })
                 {
                     File.WriteAllText(Path.Combine(folder, file), file);
@@ -101,11 +100,6 @@ namespace UpdateRetriever.Tests
             Assert.Equal(new[] { "complete" }, active.Select(u => u.Id));
             Assert.Equal("PKG01", active[0].Package.Name);
             Assert.False(Directory.Exists(Path.Combine(location, "incomplete")));
-        }
-
-        private static string Data(string folder, string file, [CallerFilePath] string source = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(source), "..", "data", folder, file);
         }
 
         public void Dispose()

@@ -4,11 +4,11 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
 using Telrevex.Delivery.Model;
 using Telrevex.FileDownloader;
+using Telrevex.Util;
 using Velnelix.Beans;
 using Velnelix.DBs;
 using Velnelix.Engine.Process;
@@ -209,13 +209,8 @@ namespace UpdateRetriever.Tests
 
         private static string FileElement(string folder, string name, string language)
         {
-            byte[] content = File.ReadAllBytes(Path.Combine(folder, name));
-            string crc;
-            using (SHA1 sha1 = SHA1.Create())
-            {
-                crc = BitConverter.ToString(sha1.ComputeHash(content)).Replace("-", "");
-            }
-            return "<File" + (language == null ? "" : " id=\"" + language + "\"") + "><Name>" + name + "</Name><CRC>" + crc + "</CRC><Size>" + content.Length + "</Size></File>";
+            string file = Path.Combine(folder, name);
+            return "<File" + (language == null ? "" : " id=\"" + language + "\"") + "><Name>" + name + "</Name><CRC>" + CrcGenerator.GetCrc(file) + "</CRC><Size>" + new FileInfo(file).Length + "</Size></File>";
         }
 
         public void Dispose()

@@ -42,7 +42,7 @@ namespace Telrevex.XmlPackageProcessor
         /// <summary>
         /// Returned as-is by getOsLanguages when an OSLang list contains "*".
         /// </summary>
-        static Language[] languages = {
+        internal static Language[] languages = {
                                            Language.AR,
                                            Language.CHS,
                                            Language.CHT,

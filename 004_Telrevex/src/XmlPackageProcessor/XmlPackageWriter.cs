@@ -1,7 +1,9 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Xml;
 using Telrevex.Log;
+using Telrevex.XmlPackageProcessor.Util;
 
 namespace Telrevex.XmlPackageProcessor
 {
@@ -14,15 +16,6 @@ namespace Telrevex.XmlPackageProcessor
 		#region attributes
 
 		private static ILogger logger;
-
-		/// <summary>
-		/// The list XmlPackageReader returns for &lt;Lang&gt;*&lt;/Lang&gt;, in its order.
-		/// </summary>
-		private static Language[] allLanguages = {
-			Language.AR, Language.CHS, Language.CHT, Language.CS, Language.DA, Language.DE,
-			Language.EL, Language.EN, Language.ES, Language.FI, Language.FR, Language.HE,
-			Language.HU, Language.IT, Language.JP, Language.KO, Language.NL, Language.NO,
-			Language.PL, Language.PTB, Language.PTG, Language.RU, Language.SV, Language.TR };
 
 		/// <summary>
 		/// The date form the reader parses.
@@ -701,7 +694,7 @@ namespace Telrevex.XmlPackageProcessor
 		}
 
 		/// <summary>
-		/// The full language list is written as "*".
+		/// The full language list, as XmlPackageReader returns it for "*", is written as "*".
 		/// </summary>
 		private static void writeOSLang(_OSLangElement osLang, XmlTextWriter writer)
 		{
@@ -709,25 +702,13 @@ namespace Telrevex.XmlPackageProcessor
 			writer.WriteStartElement("_OSLang");
 			if (osLang.Langs != null)
 			{
-				if (isAllLanguages(osLang.Langs))
+				if (Misc.CompareArrays(osLang.Langs.Cast<object>().ToArray(), XmlPackageReader.languages.Cast<object>().ToArray()))
 					writer.WriteElementString("Lang", "*");
 				else
 					foreach (Language lang in osLang.Langs)
 						writer.WriteElementString("Lang", lang.ToString());
 			}
 			writer.WriteEndElement();
-		}
-
-		private static bool isAllLanguages(Language[] langs)
-		{
-			if (langs.Length != allLanguages.Length)
-				return false;
-			for (int i = 0; i < langs.Length; i++)
-			{
-				if (langs[i] != allLanguages[i])
-					return false;
-			}
-			return true;
 		}
 
 		/// <summary>
