@@ -37,7 +37,7 @@ namespace UpdateRetriever.Tests
             }
             finally
             {
-                Process.GetProcessById(msiexec.Id).Kill();
+                msiexec.Kill();
             }
         }
     }
