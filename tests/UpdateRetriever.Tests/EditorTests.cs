@@ -156,7 +156,7 @@ namespace UpdateRetriever.Tests
         /// Windows Forms under Mono needs an X display; one Xvfb serves the whole run and ends
         /// with it (-terminate: when its last client, this process, goes).
         /// </summary>
-        static void StartDisplay()
+        internal static void StartDisplay()
         {
             if (display != null || !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
             {

@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using Telrevex.Commonscheduler;
 using Velnelix.Commonscheduler;
+using Velnelix.Gui.Screens;
 using Velnelix.SettingsManager;
 using Xunit;
 
@@ -74,6 +76,23 @@ namespace UpdateRetriever.Tests
             Assert.Throws<SchedulerException>(() => SaveSchedule(frequency, runOn, runAt));
 
             Assert.Null(Task("Mode"));
+        }
+
+        [Fact]
+        public void TheScreenKeepsOnlyADayOfTheChosenFrequency()
+        {
+            EditorTests.StartDisplay();
+            this.settings.SchedulerFrecuency = "Weekly";
+            this.settings.SchedulerRunOn = "Wednesday";
+            ScheduleUpdates screen = new ScheduleUpdates();
+            ComboBox frequency = (ComboBox)screen.Controls["tcbFrequency"];
+            ComboBox day = (ComboBox)screen.Controls["tcbDay"];
+            Assert.Equal("Wednesday", day.Text);
+
+            frequency.SelectedIndex = 1;
+            Assert.Equal("", day.Text);
+            day.Text = "Wednesday";
+            Assert.Equal("", day.Text);
         }
 
         [Fact]

@@ -133,6 +133,7 @@ namespace Velnelix.Gui.Screens
 			// 
 			// tcbDay
 			// 
+			this.tcbDay.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			this.tcbDay.Location = new System.Drawing.Point(176, 110);
 			this.tcbDay.Name = "tcbDay";
 			this.tcbDay.Size = new System.Drawing.Size(160, 21);
