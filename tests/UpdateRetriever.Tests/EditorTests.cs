@@ -9,6 +9,7 @@ using Telrevex.XmlPackageProcessor;
 using Velnelix.Beans;
 using Velnelix.Localrepository;
 using Velnelix.Mivoza.Gui;
+using Velnelix.Mivoza.Util;
 using Velnelix.Mivoza.XmlPackageProjectModule;
 using Velnelix.Mivoza.XmlPackageProjectModule.Controls;
 using Velnelix.Mivoza.XmlPackageProjectModule.Elements;
@@ -81,6 +82,7 @@ namespace UpdateRetriever.Tests
             project.WorkArea.Severity.Severity = severity;
             DetectInstallElement detectInstall = project.WorkArea.DetectInstall.DetectInstall;
             ((AndElement)detectInstall.Rule).Rules.RemoveAt(0);
+            ((AndElement)detectInstall.Rule).Rules.OfType<_HDDElement>().Single().Model = "ST500TEST";
             project.WorkArea.DetectInstall.DetectInstall = detectInstall;
             ActionManager.ReportChange();
             Assert.False(project.Saved);
@@ -97,6 +99,13 @@ namespace UpdateRetriever.Tests
             Assert.Equal("pkg.exe /x", saved.ExtractCommand.Command);
             Assert.True(project.Saved);
             project.Close();
+            // The rule editors' values are remembered for the drop-downs; a list without a default
+            // is written without one.
+            Assert.Contains("ST500TEST", ApplicationSettings.HDDMs);
+            Assert.Contains("ACME", ApplicationSettings.Vendors);
+            XmlDocument written = new XmlDocument();
+            written.Load(descriptor);
+            Assert.Null(written.SelectSingleNode("/Package/Files/Installer/@default"));
 
             // The repository's entry takes the new values and keeps its status, systems and path.
             database.Load(databaseFile);

@@ -383,7 +383,8 @@ namespace Telrevex.XmlPackageProcessor
 			if (list == null)
 				return;
 			writer.WriteStartElement(name);
-			writer.WriteAttributeString("default", list.Default.ToString());
+			if (list.Default != Language.NULLTYPE)
+				writer.WriteAttributeString("default", list.Default.ToString());
 			foreach (FileElement file in list)
 				writeElement(file, writer);
 			writer.WriteEndElement();

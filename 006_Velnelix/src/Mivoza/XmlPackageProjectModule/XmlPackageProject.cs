@@ -221,6 +221,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 				}
 				addUpdateDatabase();
 			}
+			saveValues();
 			saved = true;
 			Change(this, EventArgs.Empty);
 		}
@@ -252,6 +253,28 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 			{
 				LocalRepository.Instance.UpdatePackageToDatabase(update);
 				LocalRepository.Instance.SaveChanges();
+			}
+		}
+
+		/// <summary>
+		/// Remembers the values typed into the rule editors. Each editor hands in its own, which
+		/// the provider adds to the saved ones at once: the provider keeps one editor's values at a
+		/// time, and editors of packages closed earlier stay subscribed. The drop-downs then offer
+		/// the new values.
+		/// </summary>
+		private void saveValues()
+		{
+			if (Tools.SaveValues != null)
+			{
+				foreach (SaveValues save in Tools.SaveValues.GetInvocationList())
+				{
+					save();
+					((Velnelix.Mivoza.Gui.ValuesProvider)values).SaveValues();
+				}
+			}
+			if (Tools.UpdateValues != null)
+			{
+				Tools.UpdateValues();
 			}
 		}
 
