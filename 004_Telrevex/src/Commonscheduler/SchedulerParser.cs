@@ -255,7 +255,7 @@ namespace Telrevex.Commonscheduler
 						// dword:a.
 						if(Value.GetType() == "abc".GetType())
 						{
-							sw.WriteLine("\""+ KeyName + "\"=" + "\"" + Value + "\"");
+							sw.WriteLine("\""+ KeyName + "\"=" + "\"" + ((string)Value).Replace("\\", "\\\\") + "\"");
 							sw.Close(); fs.Close();
 						}
 						else
