@@ -66,19 +66,19 @@ namespace Telrevex.ConnectionSettings
 
             foreach (string str in proxies)
             {
-                // The "http" test alone also matches "https" and "http=" entries, so any entry
-                // containing "http" becomes a proxy connection.
-                if (str.IndexOf("http=") >= 0 || str.IndexOf("http") >= 0 || str.IndexOf("https=") >= 0 || str.IndexOf("https") >= 0)
+                // The scheme sits at the start of an entry; the "http" test alone also matches
+                // "https" and "http=" entries, so any entry starting with "http" becomes a proxy
+                // connection.
+                if (str.Trim().StartsWith("http"))
                 {
                     connectionList.Add(ConnectionType.ProxyConnection(str));
                 }
-                else if (str.IndexOf("socks=") >= 0 || str.IndexOf("socks") >= 0)
+                else if (str.Trim().StartsWith("socks"))
                 {
-                    // Any entry containing "socks" that did not already match the HTTP test is
-                    // treated as a SOCKS proxy.
+                    // Any entry starting with "socks" is treated as a SOCKS proxy.
                     connectionList.Add(ConnectionType.SocksConnection(str));
                 }
-                else if (str.IndexOf("ftp") < 0 && str.IndexOf("gopher") < 0)
+                else if (!str.Trim().StartsWith("ftp") && !str.Trim().StartsWith("gopher"))
                 {
                     connectionList.Add(ConnectionType.ProxyConnection(str));
                 }

@@ -43,15 +43,15 @@ namespace Telrevex.ConnectionSettings
 			conn.ConnectionType = CONNECTION_TYPE.PROXY;
 			int pos = 0;
 			
-			if(hostIP.IndexOf("https=")>=0)
+			if(hostIP.StartsWith("https="))
 			{
 				hostIP = hostIP.Substring(6);
 			}
-			else if(hostIP.IndexOf("https")>=0 || hostIP.IndexOf("http=")>=0)
+			else if(hostIP.StartsWith("https") || hostIP.StartsWith("http="))
 			{
 				hostIP = hostIP.Substring(5);
 			}
-			else if(hostIP.IndexOf("http")>=0)
+			else if(hostIP.StartsWith("http"))
 			{
 				hostIP = hostIP.Substring(4);
 			}
@@ -89,11 +89,11 @@ namespace Telrevex.ConnectionSettings
 			conn.ConnectionType = CONNECTION_TYPE.SOCK;
 			int pos = 0;
 			
-			if(hostIP.IndexOf("socks=")>=0)
+			if(hostIP.StartsWith("socks="))
 			{
 				hostIP = hostIP.Substring(6);
 			}
-			else if(hostIP.IndexOf("socks")>=0)
+			else if(hostIP.StartsWith("socks"))
 			{
 				hostIP = hostIP.Substring(5);
 			}
