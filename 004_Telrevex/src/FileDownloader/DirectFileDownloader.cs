@@ -347,6 +347,10 @@ namespace Telrevex.FileDownloader
 
 					//Open the remote file stream
 					remStream = webResponse.GetResponseStream();
+					if (webResponse.StatusCode != HttpStatusCode.PartialContent)
+					{
+						downloadedBytes = 0;
+					}
 					
 					if (cancel)
 					{
@@ -531,6 +535,14 @@ namespace Telrevex.FileDownloader
 
 					//Open the remote file stream
 					remStream = fileWebResponse.GetResponseStream();
+					if (remStream.CanSeek)
+					{
+						remStream.Seek(downloadedBytes, SeekOrigin.Begin);
+					}
+					else
+					{
+						downloadedBytes = 0;
+					}
 					
 					if (cancel)
 					{
