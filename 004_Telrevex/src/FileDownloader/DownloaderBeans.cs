@@ -210,8 +210,8 @@ namespace Telrevex.FileDownloader
 		}
 
 		/// <summary>
-		/// Runs after Download; a file whose CRC does not match is deleted, but the bean status is
-		/// left unchanged.
+		/// Runs after Download; a file whose CRC does not match is deleted and the bean status is
+		/// set to failed.
 		/// </summary>
 		public void CacheAfterFiles(FileToDownloadBean bean)
 		{
@@ -230,6 +230,7 @@ namespace Telrevex.FileDownloader
 				if(!StringUtilities.Compare(bean.CRC, localCrc, true))
 				{
 					File.Delete(bean.LocalPath);
+					bean.Status = DownloadStatus.Failed;
 					Logger.Information("the File " + bean.LocalPath + " was deleted after being downloaded because didn't matched with the CRC reveived from the local repository");
 				}
 			}
