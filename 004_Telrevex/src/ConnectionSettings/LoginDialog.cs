@@ -285,8 +285,12 @@ namespace Telrevex.ConnectionSettings {
 		}
 
 		public static LoginInfo GetLoginInfo(Form form, Icon icon, string title, string heading, string user, string password, string savepassword, string ok, string cancel) {
-			LoginDialog pl = new LoginDialog(form, icon, title, heading, user, password, savepassword, ok, cancel);
-			return pl.ShowDialog();
+			LoginInfo info = default(LoginInfo);
+			form.Invoke(new MethodInvoker(delegate {
+				LoginDialog pl = new LoginDialog(form, icon, title, heading, user, password, savepassword, ok, cancel);
+				info = pl.ShowDialog();
+			}));
+			return info;
 		}
 		
 		private void showDialog() {

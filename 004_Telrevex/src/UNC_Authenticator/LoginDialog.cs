@@ -312,9 +312,14 @@ namespace Telrevex.UNC_Authenticator
 											 String user, String password, String savepassword,
 											 String ok, String cancel, ILogger logger)
 		{
-			LoginDialog d = new LoginDialog(owner, icon, title, heading, user, password,
-											savepassword, ok, cancel, logger);			
-			return d.ShowDialog();
+			LoginInfo info = default(LoginInfo);
+			owner.Invoke(new MethodInvoker(delegate
+			{
+				LoginDialog d = new LoginDialog(owner, icon, title, heading, user, password,
+												savepassword, ok, cancel, logger);
+				info = d.ShowDialog();
+			}));
+			return info;
 		}
 
         /// <summary>
