@@ -408,7 +408,7 @@ namespace Telrevex.FileDownloader
 			{
 				foreach (string cert in certificates)
 				{
-					if(certificate.IndexOf(cert) >= 0)
+					if(Telrevex.Util.CertificateValidator.SubjectMatches(certificate, cert))
 					{
 						return true;
 					}

@@ -44,7 +44,7 @@ namespace Telrevex.Util {
               IList list=certificates;
               foreach(string cert in list )
               {
-                if(certificate.Subject.Contains(cert))
+                if(SubjectMatches(certificate.Subject, cert))
                 {
                     trustedCert = true;
                 }
@@ -55,6 +55,23 @@ namespace Telrevex.Util {
               Console.WriteLine("Error type code {0} occur while validating certificate.", certificateProblem);
             }
             return trustedCert;
+        }
+
+        /// <summary>
+        /// True when one part of the subject is the trusted name, or its CN is that domain or a
+        /// host in it: "vendor.example" trusts "CN=www.vendor.example".
+        /// </summary>
+        internal static bool SubjectMatches(string subject, string name)
+        {
+            foreach(string part in subject.Split(','))
+            {
+                string rdn = part.Trim();
+                if(rdn == name)
+                    return true;
+                if(rdn.StartsWith("CN=", StringComparison.OrdinalIgnoreCase) && (rdn.Substring(3) == name || rdn.EndsWith("." + name)))
+                    return true;
+            }
+            return false;
         }
         #endregion // methods
 
