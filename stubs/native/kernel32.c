@@ -1,7 +1,9 @@
 /* Stand-in for the Toolhelp entry points of kernel32.dll, which Mono does not provide on Linux.
  * Only the entry points the code calls, with the ANSI layout (Mono marshals CharSet.Auto as UTF-8):
  *   HANDLE CreateToolhelp32Snapshot(DWORD flags, DWORD processId)
- *       a snapshot of the processes in /proc (the flags ask for processes; the caller never closes it)
+ *       a snapshot of the processes in /proc (the flags ask for processes)
+ *   BOOL CloseHandle(HANDLE snapshot)
+ *       frees the snapshot.
  *   BOOL Process32First(HANDLE snapshot, PROCESSENTRY32 *entry)
  *   BOOL Process32Next(HANDLE snapshot, PROCESSENTRY32 *entry)
  *       fill th32ProcessID and szExeFile (the file name of the executable; for a program run by
@@ -95,6 +97,14 @@ int Process32First(void *handle, PROCESSENTRY32 *entry)
     if (handle != (void *)-1)
         ((Snapshot *)handle)->next = 0;
     return Process32Next(handle, entry);
+}
+
+int CloseHandle(void *handle)
+{
+    if (handle == (void *)-1)
+        return 0;
+    free(handle);
+    return 1;
 }
 
 int GetDiskFreeSpaceEx(const char *directory, int64_t *freeBytesForUser, int64_t *totalBytes, int64_t *freeBytes)

@@ -37,6 +37,9 @@ namespace Telrevex.Util
         [DllImport("kernel32", SetLastError = true, CharSet = CharSet.Auto)]
         private static extern IntPtr CreateToolhelp32Snapshot([In]UInt32 dwFlags, [In]UInt32 th32ProcessID);
 
+        [DllImport("kernel32", SetLastError = true)]
+        private static extern bool CloseHandle([In]IntPtr hObject);
+
         /// <summary>
         /// Native helper loaded from tools.dll; unlike the other checks, a missing DLL or entry
         /// point is not caught here and surfaces as an exception from IsProcessRunning.
@@ -216,6 +219,7 @@ namespace Telrevex.Util
                 {
                     running = false;
                 }
+                CloseHandle(theSnapshot);
             }
             catch (Exception)
             {
