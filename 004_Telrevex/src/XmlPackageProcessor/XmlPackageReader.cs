@@ -505,7 +505,7 @@ namespace Telrevex.XmlPackageProcessor
             {
                 diskSpaceNeeded.Space = long.Parse(node.InnerText);
             }
-            catch (ArgumentException)
+            catch (Exception)
             {
                 //sets a NON convertible value -1
                 diskSpaceNeeded.Space = -1;
@@ -528,7 +528,7 @@ namespace Telrevex.XmlPackageProcessor
                 int resetType=int.Parse(getAttribute(node, "type"));
                 reboot.Type = (RebootType)resetType;
             }
-            catch (ArgumentException)
+            catch (Exception)
             {
                 //set the default value
                 reboot.Type = RebootType.NoReboot;
@@ -579,11 +579,12 @@ namespace Telrevex.XmlPackageProcessor
                     extrasImages.Default = Language.EN;
                 }
 
-                // Every child is passed to loadFile whatever its name, so comments and other
-                // elements also become entries.
+                // Every element child is passed to loadFile whatever its name, so other elements
+                // also become entries.
                 foreach (XmlNode child in node.ChildNodes)
                 {
-                    imagesFiles.Add(loadFile(child));
+                    if (child.NodeType == XmlNodeType.Element)
+                        imagesFiles.Add(loadFile(child));
                 }
             }
 
@@ -1120,7 +1121,7 @@ namespace Telrevex.XmlPackageProcessor
                     // In the BT form, TimeZone carries two comma-separated offsets that match the
                     // two dates. For example, Date "2010-01-01, 2010-06-30" goes with TimeZone
                     // "0,1". With fewer than two parts, the corresponding field is left unset.
-                    string[] tzStrings = getAttribute(elements[1], "TimeZone").Split(new char[] { ',' });
+                    string[] tzStrings = (getAttribute(elements[1], "TimeZone") ?? "").Split(new char[] { ',' });
                     if (tzStrings.Length >= 2)
                     {
                         short[] timeZones = new short[2];
