@@ -57,7 +57,7 @@ namespace Presetup
             // other argument is ignored.
             foreach (string arg in args)
             {
-                if (arg.ToUpper().Trim() == "/CLEARSETTINGS")
+                if (arg.ToUpperInvariant().Trim() == "/CLEARSETTINGS")
                 {
                     cleanScheduler = true;
                     break;
