@@ -70,10 +70,9 @@ namespace Velnelix
 		
 		private void setOption( string option, string val )
 		{
-			// Mode is upper case while option is lower case, so these never compare equal under
-			// ordinal string equality.
-			if( option == this.Mode )
-				this.Mode = val;
+			// Option is lower case, as is the mode key.
+			if( option == StartMode )
+				currentMode = val;
 		}
 		
 	}
