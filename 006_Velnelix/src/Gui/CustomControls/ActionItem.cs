@@ -225,6 +225,7 @@ namespace Velnelix.Gui.CustomControls
 				} 
 				else
 					this.tlbText.Invalidate();
+				g.Dispose();
 			}
 		}
 		#endregion
