@@ -32,6 +32,9 @@ namespace Velnelix.Gui.CustomControls
 
         [DllImport("User32.dll", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
         public static extern IntPtr SendMessage(IntPtr hWnd, UInt32 msg, UInt32 wParam, ref LVCOLUMN lParam);
+
+        [DllImport("user32.dll", EntryPoint = "SendMessage")]
+        private static extern IntPtr SendMessagePtr(IntPtr hWnd, UInt32 Msg, UInt32 wParam, IntPtr lParam);
         #endregion
         #region struct
         public struct HDITEM
@@ -249,7 +252,7 @@ namespace Velnelix.Gui.CustomControls
                 IntPtr hwnd = SendMessage(this.Handle, VelnelixListView.LVM_GETHEADER, 0, 0);
                 // The header gets the arrow image list: index 0 is the up arrow and index 1 the
                 // down arrow, loaded in the constructor.
-                SendMessage(hwnd, VelnelixListView.HDM_SETIMAGELIST, 0, (uint)imgList.Handle.ToInt32());
+                SendMessagePtr(hwnd, VelnelixListView.HDM_SETIMAGELIST, 0, imgList.Handle);
 
                 for (int i = 0; i <= this.Columns.Count - 1; i++)
                 {
