@@ -420,7 +420,7 @@ namespace Velnelix.Gui.Dialog
 
         private bool ValidateEmail(string input)
         {
-            string pattern = @"\b[A-Z0-9._%-]+@(?:[A-Z0-9-]+\.)+[A-Z]{2,4}\b";
+            string pattern = @"^\s*[A-Z0-9._%-]+@(?:[A-Z0-9-]+\.)+[A-Z]{2,}\s*$";
             Regex rx = new Regex(pattern, RegexOptions.IgnoreCase);
             return rx.Match(input).Success;          
         }
