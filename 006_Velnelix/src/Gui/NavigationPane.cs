@@ -487,7 +487,7 @@ namespace Velnelix.Gui
                 NavigationItem navItem = (NavigationItem) expandedItems[i];
                 if (!navItem.ContainsItem(item))
                 {
-                    expandedItems.Remove(item);
+                    expandedItems.Remove(navItem);
                     i--;
                     navItem.Selected = false;
                 }
@@ -550,7 +550,7 @@ namespace Velnelix.Gui
                     // ancestor of it, nor an ancestor of the current selection.
                     if (!navItem.Equals(item) && !navItem.ContainsItem(item) && !navItem.ContainsItem(this.selectedItem))
                     {
-                        expandedItems.Remove(item);
+                        expandedItems.Remove(navItem);
                         i--;
                         navItem.Selected = false;
                     }
