@@ -360,6 +360,8 @@ namespace Velnelix.Gui.Screens
                 {
                     if (u.Name == name)
                     {
+                        if (comboDic.ContainsKey(lvi))
+                            comboDic[lvi].SelectedItem = u.Version;
                         lvi.Checked = true;
                         break;
                     }
