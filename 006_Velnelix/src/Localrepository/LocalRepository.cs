@@ -1086,7 +1086,7 @@ namespace Velnelix.Localrepository {
                         }
                         string databasefile = filename.Replace("_2_", "").Replace(".xml", "").Replace(tmpFileName, "");
                         if (databasefile != "") {
-                            node.SelectSingleNode("FileName").InnerText.Replace("_2_", "").Replace(".xml", "").Replace(tmpFileName, "");
+                            result = databasefile != node.SelectSingleNode("FileName").InnerText.Replace("_2_", "").Replace(".xml", "").Replace(tmpFileName, "");
                         }
                         break;
                     }
@@ -1286,9 +1286,9 @@ namespace Velnelix.Localrepository {
         public void UpdatePackageXML2Path(Update update) {
             XmlNode nodeUpdate = null;
             foreach (XmlNode node in query.DocumentElement.SelectNodes("Package")) {
-                // This id comparison is exact and case-sensitive, unlike the other lookups, and
-                // stored ids are already lower case.
-                if (node.Attributes["id"] != null && node.Attributes["id"].Value == update.Id) {
+                // This id comparison is case-insensitive, like the other lookups, and stored ids
+                // are already lower case.
+                if (node.Attributes["id"] != null && string.Compare(node.Attributes["id"].Value, update.Id, true, CultureInfo.InvariantCulture) == 0) {
                     nodeUpdate = node;
                     break;
                 }
