@@ -227,6 +227,8 @@ namespace Velnelix.Mivoza.DetectionMethods
 
 			// Blank or whitespace-only levels are dropped, and the rest are stored trimmed; for
 			// example " A1 " becomes "A1".
+			dataList.ListView.Items.Clear ();
+
 			if (bios.Level != null)
 			{
 				foreach (string level in bios.Level)
@@ -238,8 +240,8 @@ namespace Velnelix.Mivoza.DetectionMethods
 						ListViewItem item = new ListViewItem ();
 						item.Text = levelTrimmed;
 
-						// Items are appended, not replaced, so setting Rule twice shows the old
-						// levels as well as the new ones.
+						// The list is cleared above, so setting Rule again shows only the new
+						// levels.
 						dataList.ListView.AddItem (item);
 					}
 				}
