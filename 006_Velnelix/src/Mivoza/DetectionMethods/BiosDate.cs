@@ -224,6 +224,9 @@ namespace Velnelix.Mivoza.DetectionMethods
 				biosDate = new _BiosDateElement ();
 			}
 
+			// Drop the dates of any previous rule before showing the new one
+			dataList.ListView.Items.Clear ();
+
 			if (biosDate.Date != null)
 			{
 				// Update the viewlist
@@ -237,8 +240,7 @@ namespace Velnelix.Mivoza.DetectionMethods
 					temp = bgVer.ToString ("yyyy-MM-dd");
 
 					item.Text = temp;
-					// Existing items are not cleared, so repeated Rule assignments accumulate
-					// dates.
+					// Existing items were cleared above, so only this rule's dates are listed.
 					dataList.ListView.AddItem (item);
 				}
 			}
