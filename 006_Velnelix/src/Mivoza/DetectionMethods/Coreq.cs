@@ -49,6 +49,8 @@ namespace Velnelix.Mivoza.DetectionMethods
 		{
 			if( disposing )
 			{
+				Tools.UpdateValues -= new UpdateValues(updateNames);
+				Tools.SaveValues -= new SaveValues(this.saveName);
 				if (components != null) 
 				{
 					components.Dispose();
@@ -231,7 +233,7 @@ namespace Velnelix.Mivoza.DetectionMethods
 			string[] names = Tools.GetNames();
             TrimBlankLine(names);
             this.tcbPackageName.Items.AddRange(trimedItem);
-			// These static hooks keep a reference to this control and are never removed in
+			// These static hooks keep a reference to this control and are removed in
 			// Dispose.
 			Tools.UpdateValues += new UpdateValues(updateNames);
 			Tools.SaveValues += new SaveValues(this.saveName);
@@ -293,7 +295,7 @@ namespace Velnelix.Mivoza.DetectionMethods
 			}
 			this.tcbPackageName.Text = this.coreq.Name;
 			// Level takes precedence when both are set. When neither is set, the editor keeps its
-			// previous type and value.
+			// previous type and its value is cleared.
 			if (this.coreq.Level != null)
 			{
 				levelVersionEditor.ValueType = LevelVersionEditor.LevelType;
@@ -303,6 +305,10 @@ namespace Velnelix.Mivoza.DetectionMethods
 			{
 				levelVersionEditor.ValueType = LevelVersionEditor.VersionType;
 				levelVersionEditor.Value = this.coreq.Version;
+			}
+			else
+			{
+				levelVersionEditor.Value = "";
 			}
 			this.validate();
 		}
