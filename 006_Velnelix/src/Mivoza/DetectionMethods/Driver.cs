@@ -389,6 +389,7 @@ namespace Velnelix.Mivoza.DetectionMethods
 				trbByServiceName.Checked = true;
 				ttbName.Text             = driver.ServiceName;
 			}
+			else ttbName.Text = "";
 
 			// level - version
 			if(driver.Level != null)
@@ -401,6 +402,7 @@ namespace Velnelix.Mivoza.DetectionMethods
 				levelVersionEditor.ValueType = Velnelix.Mivoza.XmlPackageProjectModule.Controls.LevelVersionEditor.VersionType; 
 				levelVersionEditor.Value     = driver.Version;
 			}
+			else levelVersionEditor.Value = "";
 
 			// Validation runs last so status and error marks match the loaded values.
 			validateDriver();
