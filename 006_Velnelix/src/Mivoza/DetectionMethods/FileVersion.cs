@@ -189,6 +189,10 @@ namespace Velnelix.Mivoza.DetectionMethods
             {
                 // Reading the rule first copies the current control values into the element, so
                 // callers always get what the panel shows.
+                if (fileVersion == null)
+                {
+                    fileVersion = new _FileVersionElement();
+                }
                 updateFileVersionElement();
                 return fileVersion;
             }
@@ -245,8 +249,8 @@ namespace Velnelix.Mivoza.DetectionMethods
 
             fileChooser.FilePath = fileVersion.File;
 
-            // Level wins when both are set; when neither is set the editor keeps its previous type
-            // and value.
+            // Level wins when both are set; when neither is set the editor is reset to an empty
+            // version.
             if (fileVersion.Level != null)
             {
                 levelVersionEditor.ValueType = 
@@ -258,6 +262,12 @@ namespace Velnelix.Mivoza.DetectionMethods
                 levelVersionEditor.ValueType = 
 				    Velnelix.Mivoza.XmlPackageProjectModule.Controls.LevelVersionEditor.VersionType;
                 levelVersionEditor.Value = fileVersion.Version;
+            }
+            else
+            {
+                levelVersionEditor.ValueType = 
+				    Velnelix.Mivoza.XmlPackageProjectModule.Controls.LevelVersionEditor.VersionType;
+                levelVersionEditor.Value = "";
             }
 
             validate();
