@@ -309,6 +309,11 @@ namespace Velnelix.Mivoza.DetectionMethods
 
 		private void updateFreeSpaceElement()
 		{
+			if ( freeSpace == null )
+			{
+				freeSpace = new _FreeSpaceElement();
+			}
+
 			// Takes the two-letter code from items like "GT - ...", giving "GT".
 			freeSpace.OperatorFS = tcbOperator.SelectedItem.ToString().Substring( 0 , 2 );
 			string spceStr = ttbSpace.Text;		
