@@ -117,7 +117,7 @@ namespace Velnelix.Mivoza.DetectionMethods
 			}
 			this.tcbModel.Text = hdd.Model;
 			// Level takes precedence: a version is shown only when no level is set, and with
-			// neither the editor keeps its previous value.
+			// neither the editor value is cleared.
 			if (hdd.Level!=null )
 			{
 				levelVersionEditor1.ValueType = LevelVersionEditor.LevelType;							
@@ -127,6 +127,10 @@ namespace Velnelix.Mivoza.DetectionMethods
 			{
 				levelVersionEditor1.ValueType = LevelVersionEditor.VersionType;							
 				levelVersionEditor1.Value = hdd.Version;
+			}
+			else
+			{
+				levelVersionEditor1.Value = "";
 			}
 			validate();
 		}
