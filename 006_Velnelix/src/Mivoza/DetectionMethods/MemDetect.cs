@@ -344,6 +344,10 @@ namespace Velnelix.Mivoza.DetectionMethods
 					ttbMemory.Text="";
 				}
 			}
+			else
+			{
+				ttbMemory.Text="";
+			}
 			validate();
 		}
 
@@ -355,6 +359,10 @@ namespace Velnelix.Mivoza.DetectionMethods
 		{
 			// The first two characters of each operator item are the stored code, for example "LT
 			// - ..." gives "LT".
+			if (memDetect == null)
+			{
+				memDetect = new _MemDetectElement();
+			}
 			memDetect.OperatorMD = tcbOperator.SelectedItem.ToString().Substring(0,2);
 
 			string mem = ttbMemory.Text;
