@@ -311,6 +311,13 @@ namespace Velnelix.Mivoza.DetectionMethods {
 			if (this.lang == null) {
 				this.lang = new _OSNLangElement();
 			}
+			for (int k = 0; k < TvpbListView.Items.Count; k++) {
+				if (this.TvpbListView.Items[k].Checked) {
+					this.TvpbListView.Items[k].Checked = false;
+				}
+			}
+			this.hasCheckedItem.Clear();
+			this.checkedItemNumber = 0;
 			if (lang.Langs != null) {
 				for (int i = 0; i < lang.Langs.Length; i++) {
 					int val = 0;
@@ -323,10 +330,13 @@ namespace Velnelix.Mivoza.DetectionMethods {
 					}
 					for (int j = 0; j < TvpbListView.Items.Count; j++) {
 						if (this.TvpbListView.Items[j].Text == this.getEnglishFullName(val)) {
-							// Setting Checked also raises ItemCheck, which adds the index to
-							// hasCheckedItem. So checkedItemNumber and hasCheckedItem both record
+							// Setting Checked may also raise ItemCheck, which adds the index to
+							// hasCheckedItem; it is added here only if still missing. So checkedItemNumber and hasCheckedItem both record
 							// the same ticks.
 							this.TvpbListView.Items[j].Checked = true;
+							if (!this.hasCheckedItem.Contains(j)) {
+								this.hasCheckedItem.Add(j);
+							}
 							this.checkedItemNumber++;
 						}
 					}
