@@ -100,11 +100,18 @@ namespace Velnelix.Mivoza.Util
 			foreach(FileInfo file in files)
 			{
 				XPathDocument doc;
-				// A file that is not well-formed XML makes XmlReader throw, and the exception
-				// leaves this method with no partial result.
-				using (XmlReader reader = XmlReader.Create(file.FullName, settings))
+				// A file that is not well-formed XML makes XmlReader throw, and that file is
+				// skipped.
+				try
 				{
-					doc = new XPathDocument(reader);
+					using (XmlReader reader = XmlReader.Create(file.FullName, settings))
+					{
+						doc = new XPathDocument(reader);
+					}
+				}
+				catch (XmlException)
+				{
+					continue;
 				}
 				XPathNavigator nav = doc.CreateNavigator();
 				// A file is a descriptor only when the root and each of the three child elements
