@@ -293,6 +293,7 @@ namespace Velnelix.Mivoza.Util
                 // The file application/xml do not define a version number
 				isVersion230   = false; 
 				isVersion230X  = false; 
+				isVersion200   = false;
 				// A file with no declaration is treated as 229.
 				isVersion229   = true;
 				isInvalidVersion = false;
