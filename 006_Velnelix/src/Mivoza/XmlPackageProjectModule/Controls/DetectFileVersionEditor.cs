@@ -231,8 +231,8 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
          detectVersion.DetectFileVersion = new DetectVersionElement.FileVersion[fileDataList.ListView.Items.Count];
          foreach(ListViewItem item in fileDataList.ListView.Items) 
          {
-            // Fields are assigned straight onto array slots, which works only if FileVersion is a
-            // value type; with a class every slot would be null.
+            // The setter above fills every slot with a new FileVersion, so its fields are set in
+            // place.
             detectVersion.DetectFileVersion[i].FilePath = item.SubItems[0].Text;
             if( item.Tag != null ) 
             {
