@@ -391,9 +391,10 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 						{
 							try
 							{
-								// Ids taken from the INF dialog raise no ContentChange, unlike
+								// Ids taken from the INF dialog raise ContentChange, like
 								// those added by hand.
 								infDataList.AddItem(lvItem);
+								ch(this,EventArgs.Empty);
 							}
 							catch(Exception)
 							{
