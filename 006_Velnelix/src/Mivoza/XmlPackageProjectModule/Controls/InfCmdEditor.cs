@@ -198,6 +198,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls {
         element.INFfile = item.SubItems[1].Text;
         element.MFG = item.SubItems[2].Text;
         element.DeviceDesc = toADevDescsArray(item.SubItems[3].Text);
+        element.Id = (Language) item.Tag;
 
         infCmd[i] = element;
       }
@@ -357,6 +358,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls {
       width += MivozaPanel2.Width;
 
       height += languageDataList.MinimumHeight;
+      optimumSize = new Size(width, height);
     }
 
     #endregion Metodos Privados
