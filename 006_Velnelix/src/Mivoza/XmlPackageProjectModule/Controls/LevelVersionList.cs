@@ -288,6 +288,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 				{
 					tbtData.Text="";
 					validate();
+					ContentChangeEvent(this, new EventArgs());
 				}
 			}
 		}
@@ -318,6 +319,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 				{
 					tbtData.Text="";
 					validate();
+					ContentChangeEvent(this, new EventArgs());
 				}
 			}
 		}
@@ -336,6 +338,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 		private void dataList_RemoveValue(object sender, System.EventArgs e)
 		{
 			validate();
+			ContentChangeEvent(this, new EventArgs());
 		}
 		
 		/// <summary>
