@@ -33,6 +33,10 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
         #region Dispose
         protected override void Dispose(bool disposing)
         {
+            if(disposing)
+            {
+                Tools.UpdateValues -= new UpdateValues(updateSupportedSystems);
+            }
             if(disposing && components != null)
             {
                 components.Dispose();
