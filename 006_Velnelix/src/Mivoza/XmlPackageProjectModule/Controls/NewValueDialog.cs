@@ -45,6 +45,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
     {
       if( disposing )
       {
+        Tools.SaveValues -= new SaveValues(this.saveSupportedSystems);
         if(components != null)
         {
           components.Dispose();
@@ -140,7 +141,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 
       setComponentsTexts();
 
-      // The text box value is saved whenever Tools raises SaveValues, not only when OK is clicked.
+      // The text box value is saved whenever Tools raises SaveValues until the dialog is disposed, not only when OK is clicked.
       Tools.SaveValues += new SaveValues(this.saveSupportedSystems);
       // This must run after setComponentsTexts, because the button widths are measured from the
       // translated texts.
