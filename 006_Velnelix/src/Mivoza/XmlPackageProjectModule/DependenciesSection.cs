@@ -168,8 +168,9 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 		#region Update elements
 		private void updateDependenciesElement()
 		{
-			// Assumes dependencies is not null; reading Dependencies before it was ever set would
-			// throw here.
+			// Creates an empty element when the setter has not run yet.
+			if(this.dependencies == null)
+				this.dependencies = new Telrevex.XmlPackageProcessor.DependenciesElement();
 			dependencies.Rule = ruleEditor.Rule; 
 		}
 		#endregion Update elements

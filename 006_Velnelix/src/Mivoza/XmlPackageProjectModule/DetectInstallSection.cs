@@ -175,8 +175,11 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 
         private void updateDetectInstallElement()
         {
-            // Assumes detectInstall is non-null, which holds only after the setter has run at
-            // least once.
+            // Creates an empty element when the setter has not run yet.
+            if (detectInstall == null)
+            {
+                detectInstall = new DetectInstallElement();
+            }
             detectInstall.Rule = ruleEditor.Rule;
         }
         #endregion
