@@ -17,8 +17,8 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule
 	/// </summary>
 	public class Tools 
 	{
-		public const string DateFormat="yyyy-mm-dd";
-		public const string TimeFormat="hh:MM:ss";
+		public const string DateFormat="yyyy-MM-dd";
+		public const string TimeFormat="HH:mm:ss";
 		
 		/// <summary>
 		/// The language tables
