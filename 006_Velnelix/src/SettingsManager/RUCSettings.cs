@@ -10,11 +10,10 @@ namespace Velnelix.SettingsManager
     public class RUCSettings : Settings, UCInterface
     {
         /// <summary>
-        /// This field is static, so every RUCSettings instance shares the type given to the most
-        /// recently constructed one; two instances with different types will both address the later
-        /// type's keys.
+        /// This field belongs to each instance, so every RUCSettings instance addresses the keys of
+        /// the type given to its own constructor.
         /// </summary>
-        static string type = "";
+        string type = "";
         string PRODUCT_KEY = "SOFTWARE\\Evritra\\Update Retriever\\";
         string ROOT = "HKEY_LOCAL_MACHINE";
 
