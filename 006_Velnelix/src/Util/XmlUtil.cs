@@ -48,10 +48,6 @@ namespace Velnelix.Util
                 // Parse the file. 
                 errorFoundInValidation = false;
                 while (textReader.Read());
-                // This reset overwrites any true set by ValidationEventCallBack during the read
-                // loop, so a schema violation reported through the callback does not change the
-                // result once Read completes.
-                errorFoundInValidation = false;
             }
             catch (Exception e)
             {
