@@ -159,6 +159,17 @@ namespace UpdateRetriever.Tests
         }
 
         [Fact]
+        public void ProxyHostsKeepTheSchemeWordsWithinTheirNames()
+        {
+            // As a proxy script's "PROXY host:port" and "SOCKS host:port" hand them on.
+            Connection proxy = ConnectionType.ProxyConnection(" proxy.https.example:3128");
+            Connection socks = ConnectionType.SocksConnection(" fw.socks.example:1080");
+
+            Assert.Equal("proxy.https.example:3128 fw.socks.example:1080",
+                proxy.HostIP + ":" + proxy.HostPort + " " + socks.HostIP + ":" + socks.HostPort);
+        }
+
+        [Fact]
         public void CopiesFromARepositoryFolder()
         {
             UNCAuthenticator unc = new UNCAuthenticator("UpdateRetriever", this.site);
@@ -166,22 +177,28 @@ namespace UpdateRetriever.Tests
 
             FileToDownloadBean[] beans = Download(unc,
                 Bean(Path.Combine(this.site, "pkg", "setup.exe"), Crc("setup.exe"), this.setup.Length),
-                Bean(Path.Combine(this.site, "pkg", "missing.txt"), "00", 10));
+                Bean(Path.Combine(this.site, "pkg", "missing.txt"), "00", 10),
+                Bean(Path.Combine(this.site, "pkg", "readme.txt"), Crc("setup.exe"), 0));
 
             Assert.Equal(DownloadStatus.Downloaded, beans[0].Status);
             Assert.Equal(this.setup, File.ReadAllBytes(beans[0].LocalPath));
             Assert.Equal(DownloadStatus.Failed, beans[1].Status);
+            Assert.Equal(DownloadStatus.Failed, beans[2].Status);
+            Assert.False(File.Exists(beans[2].LocalPath));
         }
 
-        [Fact]
-        public void BrokenTransferResumesWithARange()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void BrokenTransferResumesWithARange(bool serverHonoursTheRange)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             string range = null;
             Thread server = new Thread(() =>
             {
-                // The first answer breaks off half way; the second must ask for the rest.
+                // The first answer breaks off half way; the second must ask for the rest, and gets
+                // it, or the whole file again from a server that ignores ranges.
                 for (int i = 0; i < 2; i++)
                 {
                     using (TcpClient client = listener.AcceptTcpClient())
@@ -195,8 +212,8 @@ namespace UpdateRetriever.Tests
                                 range = line.Substring(6).Trim();
                             }
                         }
-                        int from = i == 0 ? 0 : int.Parse(range.Substring(6).TrimEnd('-'));
-                        string head = i == 0
+                        int from = i == 0 || !serverHonoursTheRange ? 0 : int.Parse(range.Substring(6).TrimEnd('-'));
+                        string head = i == 0 || !serverHonoursTheRange
                             ? "HTTP/1.1 200 OK\r\nContent-Length: " + this.setup.Length + "\r\n\r\n"
                             : "HTTP/1.1 206 Partial Content\r\nContent-Range: bytes " + from + "-" + (this.setup.Length - 1) + "/" + this.setup.Length + "\r\nContent-Length: " + (this.setup.Length - from) + "\r\n\r\n";
                         byte[] headBytes = Encoding.ASCII.GetBytes(head);

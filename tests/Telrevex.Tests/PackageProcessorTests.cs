@@ -72,6 +72,27 @@ namespace UpdateRetriever.Tests
             Assert.Equal(expected, Load(TestInstallation.Data("packages", "full.xml")).Files.Externals[index].IsExist);
         }
 
+        [Theory]
+        [InlineData("0230")]
+        [InlineData("0230X")]
+        public void ValuesThatDoNotParseGetTheirDefaultsAndTheDescriptorStillLoads(string version)
+        {
+            string file = FullDescriptor(version);
+            File.WriteAllText(file, File.ReadAllText(file)
+                .Replace("<DiskSpaceNeeded>1048576<", "<DiskSpaceNeeded>lots<")
+                .Replace("<Reboot type=\"3\"/>", "<Reboot type=\"soon\"/>")
+                .Replace("<ImageFiles default=\"EN\">", "<ImageFiles default=\"EN\"><!-- shots -->")
+                .Replace("<Date TimeZone=\"0,1\">", "<Date>"));
+
+            PackageElement package = Load(file);
+
+            Assert.Equal(RebootType.NoReboot, package.Reboot.Type);
+            if (version == "0230")
+                Assert.Equal(-1, package.DiskSpaceNeeded.Space);
+            else
+                Assert.Single(package.ExtrasImages.ImageFiles);
+        }
+
         private static XmlDocument Document(string file)
         {
             XmlDocument document = new XmlDocument();
