@@ -33,10 +33,10 @@ namespace Velnelix.Gui.CustomControls
 
 		private System.ComponentModel.Container components = null;
 		/// <summary>
-		/// Starts with an empty handler so OnKeyUp can invoke aa without a null check, even with no
-		/// subscribers.
+		/// Starts with an empty handler so OnKeyUp can invoke arrowPress without a null check, even
+		/// with no subscribers.
 		/// </summary>
-		private KeyEventHandler aa =
+		private KeyEventHandler arrowPress =
 			new KeyEventHandler(actionItem_KeyEventHandler);
 
 		public ActionItem()
@@ -235,12 +235,12 @@ namespace Velnelix.Gui.CustomControls
 			[MethodImpl(MethodImplOptions.Synchronized)]  
 			add   
 			{   
-				aa += value;   
+				arrowPress += value;   
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]  
 			remove  
 			{   
-				aa -= value;  
+				arrowPress -= value;  
 			}    
 		}
 
@@ -251,7 +251,7 @@ namespace Velnelix.Gui.CustomControls
 		{
 			base.OnKeyUp(e);
 
-			aa(this, e);    // raises ArrowPress
+			arrowPress(this, e);    // raises ArrowPress
 		}
 
 		#region Private methods

@@ -45,15 +45,15 @@ namespace Velnelix.Gui.Screens
         /// <summary>
         /// Change the screen size.
         /// </summary>
-        private EventHandler cl = new EventHandler(downloadPackages_ChangeSize);
+        private EventHandler changeSize = new EventHandler(downloadPackages_ChangeSize);
         public event EventHandler ChangeSize
         {
             // Synchronized add and remove accessors lock on this instance while the delegate chain
             // is combined.
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-            add { cl += value; }
+            add { changeSize += value; }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-            remove { cl -= value; }
+            remove { changeSize -= value; }
         }
 
         #endregion
@@ -189,7 +189,7 @@ namespace Velnelix.Gui.Screens
             this.minSize = new Size(minmumWidth, minmumHeight);
             this.adjustComponets();
             // ChangeSize subscribers are notified after the size values are recomputed.
-            this.cl(this, new EventArgs());
+            this.changeSize(this, new EventArgs());
         }
 
         #endregion

@@ -24,26 +24,26 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
       private DataListTemp fileDataList;
       private ColumnHeader fileColumn = new ColumnHeader();
       /// <summary>
-      /// Both delegates start with a no-op handler so cm and cn are never null and can be invoked
-      /// without a check, even with no subscribers.
+      /// Both delegates start with a no-op handler so contentChange and controlStatusChange are
+      /// never null and can be invoked without a check, even with no subscribers.
       /// </summary>
-      private EventHandler cm = new EventHandler(fileVersionEditor_EventHandler);
-      private EventHandler cn = new EventHandler(fileVersionEditor_EventHandler);
+      private EventHandler contentChange = new EventHandler(fileVersionEditor_EventHandler);
+      private EventHandler controlStatusChange = new EventHandler(fileVersionEditor_EventHandler);
       private System.ComponentModel.Container components = null;
 
       public event EventHandler ContentChange 
       {
          [MethodImpl(MethodImplOptions.Synchronized)]
-         add { cm += value; }
+         add { contentChange += value; }
          [MethodImpl(MethodImplOptions.Synchronized)]
-         remove { cm -= value;}
+         remove { contentChange -= value;}
       }
       public event EventHandler ControlStatusChange 
       {
          [MethodImpl(MethodImplOptions.Synchronized)]
-         add { cn += value; }
+         add { controlStatusChange += value; }
          [MethodImpl(MethodImplOptions.Synchronized)]
-         remove { cn -= value;}
+         remove { controlStatusChange -= value;}
       }
 		
       public Velnelix.Mivoza.ProjectModule.Status ControlStatus
@@ -254,7 +254,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
             fileDataList.AddItem(item);
             // ContentChange is raised per added row, including rows loaded from an existing
             // element.
-            cm(this,EventArgs.Empty);
+            contentChange(this,EventArgs.Empty);
          }
          catch(Exception ex) 
          {
@@ -306,7 +306,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
          if (status != newStatus) 
          {
             status = newStatus;
-            cn(this,EventArgs.Empty);     
+            controlStatusChange(this,EventArgs.Empty);     
          }
       }
       
@@ -354,7 +354,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
                {
                   item.SubItems[0].Text = file;
                   fileDataList.StopUpdating();
-                  cm(this,EventArgs.Empty);   
+                  contentChange(this,EventArgs.Empty);   
                }
                else 
                {
@@ -368,7 +368,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 
       private void fileDataList_ItemRemoved(object sender, DataList.ItemRemovedEventArgs e)
       {
-         cm(this,EventArgs.Empty);
+         contentChange(this,EventArgs.Empty);
          validate();
       }
 

@@ -44,8 +44,8 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 		/// Both handler fields start with an empty handler, so they are never null and can be
 		/// invoked without a check.
 		/// </summary>
-		private EventHandler ch = new EventHandler(infVersionEditor_EventHandler);
-		private EventHandler ci = new EventHandler(infVersionEditor_EventHandler);
+		private EventHandler contentChange = new EventHandler(infVersionEditor_EventHandler);
+		private EventHandler controlStatusChange = new EventHandler(infVersionEditor_EventHandler);
 		
 		public DetectInfVersionEditor()
 		{
@@ -159,12 +159,12 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 			add
 			{
 				// Adding and removing through the synchronized accessors locks on the instance.
-				ch += value;
+				contentChange += value;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				ch -= value;
+				contentChange -= value;
 			}
 		}
 		
@@ -173,12 +173,12 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				ci += value;
+				controlStatusChange += value;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				ci -= value;
+				controlStatusChange -= value;
 			}
 		}
 		
@@ -302,7 +302,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 				infDataList.AddItem(lvItem);
 				// ContentChange fires only after the list accepts the item; when AddItem throws,
 				// the error is logged and no event is raised.
-				ch(this,EventArgs.Empty);
+				contentChange(this,EventArgs.Empty);
 			}
 			catch(Exception ex)
 			{
@@ -349,7 +349,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 					{
 						lvItem.SubItems[0].Text = text;
 						infDataList.StopUpdating();
-						ch(this,EventArgs.Empty);
+						contentChange(this,EventArgs.Empty);
 					}
                     else
                     {
@@ -363,7 +363,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 	
 		private void infDataList_ItemRemoved(object sender, DataList.ItemRemovedEventArgs e)
 		{
-			ch(this,EventArgs.Empty);
+			contentChange(this,EventArgs.Empty);
 		}
 		
 
@@ -394,7 +394,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 								// Ids taken from the INF dialog raise ContentChange, like
 								// those added by hand.
 								infDataList.AddItem(lvItem);
-								ch(this,EventArgs.Empty);
+								contentChange(this,EventArgs.Empty);
 							}
 							catch(Exception)
 							{

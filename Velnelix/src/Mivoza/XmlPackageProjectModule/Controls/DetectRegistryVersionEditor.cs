@@ -25,23 +25,23 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
       private DataListTemp registryDataList;
       private ColumnHeader keyColumn = new ColumnHeader();
       private ColumnHeader valueNameColumn = new ColumnHeader();
-      private EventHandler cm = new EventHandler(registryVersionEditor_EventHandler);
-      private EventHandler cn = new EventHandler(registryVersionEditor_EventHandler);
+      private EventHandler contentChange = new EventHandler(registryVersionEditor_EventHandler);
+      private EventHandler controlStatusChange = new EventHandler(registryVersionEditor_EventHandler);
       private System.ComponentModel.Container components = null;
 
       public event EventHandler ContentChange 
       {
          [MethodImpl(MethodImplOptions.Synchronized)]
-         add { cm += value; }
+         add { contentChange += value; }
          [MethodImpl(MethodImplOptions.Synchronized)]
-         remove { cm -= value;}
+         remove { contentChange -= value;}
       }
       public event EventHandler ControlStatusChange 
       {
          [MethodImpl(MethodImplOptions.Synchronized)]
-         add { cn += value; }
+         add { controlStatusChange += value; }
          [MethodImpl(MethodImplOptions.Synchronized)]
-         remove { cn -= value;}
+         remove { controlStatusChange -= value;}
       }
 		
       public Velnelix.Mivoza.ProjectModule.Status ControlStatus
@@ -220,7 +220,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
          if (status != newStatus)
          {
             status = newStatus;
-            cn(this, EventArgs.Empty);
+            controlStatusChange(this, EventArgs.Empty);
          }
       }
 
@@ -239,7 +239,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
          {
             ttbKey.Text = "";
             ttbValueName.Text = "";
-            cm(this, EventArgs.Empty);
+            contentChange(this, EventArgs.Empty);
          }
          validate();
       }
@@ -252,7 +252,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
          {
             item.SubItems[0].Text = key;
             item.SubItems[1].Text = ttbValueName.Text.Trim();
-            cm(this, EventArgs.Empty);
+            contentChange(this, EventArgs.Empty);
          }
          registryDataList.StopUpdating();
          ttbKey.Text = "";
@@ -274,7 +274,7 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls
 
       private void registryDataList_ItemRemoved(object sender, DataList.ItemRemovedEventArgs e)
       {
-         cm(this, EventArgs.Empty);
+         contentChange(this, EventArgs.Empty);
          validate();
       }
 
