@@ -243,13 +243,12 @@ namespace Telrevex.ConnectionSettings {
 		
 		private Size GetLineSize(Control c) {
 			Graphics g = c.CreateGraphics();
-			SizeF fs = new SizeF(0,0);
 			// Measures the text on one line, up to the working area width less 200, then pads the
 			// width by 30 and the height by 10.
-			fs = g.MeasureString(c.Text, c.Font, SystemInformation.WorkingArea.Width - 200);
+			SizeF fs = g.MeasureString(c.Text, c.Font, SystemInformation.WorkingArea.Width - 200);
 			g.Dispose();
-			int width = (int) System.Math.Ceiling((double)fs.Width) + 30;
-			int height = (int)System.Math.Ceiling((double)fs.Height) + 10;
+			int width = (int) System.Math.Ceiling(fs.Width) + 30;
+			int height = (int)System.Math.Ceiling(fs.Height) + 10;
 			return new Size(width,height);			
 		}
 		

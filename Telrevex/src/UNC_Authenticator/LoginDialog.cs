@@ -263,8 +263,7 @@ namespace Telrevex.UNC_Authenticator
 		private Size GetLineSize(Control c)
 		{
 			Graphics G = c.CreateGraphics();
-			SizeF s = new SizeF(0,0);
-			s = G.MeasureString(c.Text, c.Font, SystemInformation.WorkingArea.Width-200);
+			SizeF s = G.MeasureString(c.Text, c.Font, SystemInformation.WorkingArea.Width-200);
 			G.Dispose();
 
 			int w = (int) Math.Ceiling(s.Width) + 30;

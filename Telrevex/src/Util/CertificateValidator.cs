@@ -41,8 +41,7 @@ namespace Telrevex.Util {
             
             if(certificateProblem == (int) CertProblem.CertVALID)
             {
-              IList list=certificates;
-              foreach(string cert in list )
+              foreach(string cert in certificates)
               {
                 if(SubjectMatches(certificate.Subject, cert))
                 {

@@ -83,7 +83,6 @@ namespace Telrevex.XmlPackageProcessor {
 				{
 					if (reader.NodeType == XmlNodeType.ProcessingInstruction)
 					{
-						string sdf = reader.Name;
 						version = reader.Value;
 						version = rearrangeVersion(version);
 						if (isValidVersion(version))

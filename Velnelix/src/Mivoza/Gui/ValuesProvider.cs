@@ -83,10 +83,9 @@ namespace Velnelix.Mivoza.Gui
 		#region Auxiliar Methods
 		private string[] getValuesToSave(IDictionary table, string[] savedValues)
 		{
-			IDictionary newTable = new Hashtable();
 			// The caller's table itself is filled and returned, not a copy, so saved values stay
 			// merged into it. A null saved value would throw.
-			newTable = table;
+			IDictionary newTable = table;
 			foreach(string savValue in savedValues)
 			{
 				string newVal = savValue.Trim().ToUpper();

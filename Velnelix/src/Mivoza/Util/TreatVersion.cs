@@ -312,7 +312,6 @@ namespace Velnelix.Mivoza.Util
 			
 					if(reader.NodeType == XmlNodeType.ProcessingInstruction)
 					{
-						version = reader.Name;
 						version = reader.Value;
 						
 						//readjust the version declaration
