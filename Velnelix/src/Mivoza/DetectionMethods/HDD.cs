@@ -217,6 +217,8 @@ namespace Velnelix.Mivoza.DetectionMethods
 		{
 			if( disposing )
 			{
+				Tools.UpdateValues-=new UpdateValues(updateHDDMS);
+				Tools.SaveValues-=new SaveValues(saveHDDM);
 				if(components != null)
 				{
 					components.Dispose();

@@ -75,8 +75,7 @@ namespace Velnelix.Mivoza.DetectionMethods
 			dataList.ListView.AddColumnsRange (new ColumnHeader[]{column});
 			tcbVendor.Items.AddRange( Tools.GetVendors() );
 		
-			// These subscriptions are made per instance and never removed, so Tools keeps a
-			// reference to every editor created.
+			// These subscriptions are made per instance and removed in Dispose.
 			Tools.UpdateValues+=new UpdateValues(updateVendors);
 			Tools.SaveValues+=new SaveValues(saveVendor);
 		
@@ -257,6 +256,8 @@ namespace Velnelix.Mivoza.DetectionMethods
 		{
 			if( disposing )
 			{
+				Tools.UpdateValues-=new UpdateValues(updateVendors);
+				Tools.SaveValues-=new SaveValues(saveVendor);
 				if(components != null)
 				{
 					components.Dispose();
