@@ -435,6 +435,8 @@ namespace Telrevex.FileDownloader
 			catch (Exception e)
 			{
 				logger.Error(e.Message, e);
+				// Rethrown, so that StartDownload fails and the file is not taken as downloaded.
+				throw e;
 			}
 		}
 
