@@ -121,8 +121,9 @@ namespace Telrevex.ConnectionSettings
                     {
                         logger.Error(e.Message, e);
                         // With a single candidate its exception is rethrown as is; with several,
-                        // errors are only logged.
-                        if (connectionList.Count == 1) throw e;
+                        // errors are only logged, except a canceled or failed authentication,
+                        // which ends the attempts.
+                        if (connectionList.Count == 1 || e is ProxyAuthenticationCanceledException || e is ProxyAuthenticationException) throw e;
                     }
 
                 }
