@@ -144,6 +144,90 @@ namespace UpdateRetriever.Tests
         }
 
         [Fact]
+        public void SocksTransferThatCannotBeWrittenIsNotTakenAsDownloaded()
+        {
+            UseProxy("socks=127.0.0.1:" + StartSocks());
+            // A file stands where the target folder should be; the bean has no CRC, as a
+            // descriptor's has not.
+            File.WriteAllText(Path.Combine(this.target, "pkg"), "");
+            FileToDownloadBean bean = Bean(Url("setup.exe"), null, 0);
+            bean.LocalPath = Path.Combine(this.target, "pkg", "setup.exe");
+
+            Assert.Equal(DownloadStatus.Failed, Download(null, bean)[0].Status);
+        }
+
+        /// <summary>A proxy on a free port that answers every request with 407.</summary>
+        private int StartProxyThatAsksForAuthentication()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Thread proxy = new Thread(() =>
+            {
+                while (true)
+                {
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    {
+                        NetworkStream stream = client.GetStream();
+                        StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+                        while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                        byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"proxy\"\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                        stream.Write(answer, 0, answer.Length);
+                    }
+                }
+            });
+            proxy.IsBackground = true;
+            proxy.Start();
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        [Fact]
+        public void FailedProxyAuthenticationEndsTheAttemptsOnTheOtherProxies()
+        {
+            int proxyPort = StartProxyThatAsksForAuthentication();
+            UseProxy("http=127.0.0.1:" + proxyPort + ";https=127.0.0.1:" + proxyPort);
+            ConnectionSettings.ShowDialog = false;
+            try
+            {
+                // By the machine's name, as Mono sends loopback addresses past any proxy.
+                Assert.Throws<ProxyAuthenticationException>(() => new ConnectionSettings() { Logger = this.logger }
+                    .GetConnectionForURL("http://" + Dns.GetHostName() + ":" + this.port + "/pkg/setup.exe"));
+            }
+            finally
+            {
+                ConnectionSettings.ShowDialog = true;
+            }
+        }
+
+        [Fact]
+        public void FtpAddressesAreCheckedAsHttpOnesAre()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Thread server = new Thread(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    StreamReader reader = new StreamReader(client.GetStream(), Encoding.ASCII);
+                    StreamWriter writer = new StreamWriter(client.GetStream(), Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" };
+                    writer.WriteLine("220 ready");
+                    for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
+                    {
+                        writer.WriteLine(line.StartsWith("USER") ? "331 password" : line.StartsWith("PASS") ? "230 in"
+                            : line.StartsWith("PWD") ? "257 \"/\"" : line.StartsWith("MDTM") ? "213 20240212000000" : "200 ok");
+                    }
+                }
+            });
+            server.IsBackground = true;
+            server.Start();
+            UseProxy("127.0.0.1:" + Loopback.FreePort());
+
+            ConnectionSettingsBean connection = new ConnectionSettings() { Logger = this.logger }
+                .GetConnectionForURL("ftp://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/pkg/setup.exe");
+
+            Assert.True(CONNECTION_TYPE.PROXY == connection.ConnectionType, string.Join("\n", this.logger.Errors));
+        }
+
+        [Fact]
         public void ProxyScriptSendsTheContentServerThroughTheSocksProxy()
         {
             int proxyPort = StartSocks();

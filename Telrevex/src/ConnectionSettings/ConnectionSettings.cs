@@ -188,8 +188,8 @@ namespace Telrevex.ConnectionSettings
         private bool HttpAndDirectConnection(System.Uri uri, Connection connection)
         {
             bool isError = false;
-            HttpWebRequest request = null;
-            HttpWebResponse response = null;
+            WebRequest request = null;
+            WebResponse response = null;
             logger.Information(string.Format("proxy: {0} port: {1}", connection.HostIP, connection.HostPort));
             try
             {
@@ -201,10 +201,11 @@ namespace Telrevex.ConnectionSettings
                 connectionSettingsBean.StoreCredentials = false;
                 connectionSettingsBean.NeedsAuthentication = false;
 
-                request = (HttpWebRequest)WebRequest.Create(uri);
-                if (userAgent != null && userAgent != string.Empty)
+                // An ftp url gives an FtpWebRequest, so the request is kept as a WebRequest.
+                request = WebRequest.Create(uri);
+                if (userAgent != null && userAgent != string.Empty && request is HttpWebRequest)
                 {
-                    request.UserAgent = userAgent;
+                    ((HttpWebRequest)request).UserAgent = userAgent;
                 }
 
                 if (connection.ConnectionType == CONNECTION_TYPE.PROXY)
@@ -230,10 +231,11 @@ namespace Telrevex.ConnectionSettings
                     connectionSettingsBean.Password = pssword;
                     connectionSettingsBean.NeedsAuthentication = true;
                 }
-                // HEAD with a 30 000 ms timeout checks reachability without downloading the body.
-                request.Method = "HEAD";
+                // HEAD (for ftp, the file's date) with a 30 000 ms timeout checks reachability
+                // without downloading the body.
+                request.Method = request is HttpWebRequest ? "HEAD" : WebRequestMethods.Ftp.GetDateTimestamp;
                 request.Timeout = 30 * 1000;
-                response = (HttpWebResponse)request.GetResponse();
+                response = request.GetResponse();
                 
                 // Despite its name, isError true means the attempt counts as a success and Connect
                 // stops there.
@@ -252,7 +254,8 @@ namespace Telrevex.ConnectionSettings
                 }
                 // No response and no inner 407 means the proxy itself could not be reached.
                 if (statusCode != 407 && wex.Response == null) throw new ProxyConnectionException("Cannot connect to the proxy server");
-                HttpStatusCode statusCode1 = statusCode == 407 ? HttpStatusCode.ProxyAuthenticationRequired : ((HttpWebResponse)wex.Response).StatusCode;
+                // An ftp server's error answer, like an HTTP one, shows the server was reached.
+                HttpStatusCode statusCode1 = statusCode == 407 ? HttpStatusCode.ProxyAuthenticationRequired : wex.Response is HttpWebResponse ? ((HttpWebResponse)wex.Response).StatusCode : HttpStatusCode.OK;
                 if (statusCode1 == HttpStatusCode.ProxyAuthenticationRequired)
                 {
                    
