@@ -53,9 +53,9 @@ namespace Velnelix.Log
 				// An unrecognised or empty setting falls back to overwriting as needed.
 				overflowAction = OverflowAction.OverwriteAsNeeded;
 			}
-			// The policy is rewritten only when it differs, so an unchanged setting never touches
-			// the log's configuration.
-			if (eventLog.OverflowAction != overflowAction)
+			// The policy is rewritten when it differs, and always for OverwriteOlder, so that a
+			// changed retention-days setting is applied too.
+			if (eventLog.OverflowAction != overflowAction || overflowAction == OverflowAction.OverwriteOlder)
 			{
 				switch (overflowAction)
 				{
