@@ -15,10 +15,10 @@ namespace Velnelix.SettingsManager
 		private string PRODUCT_KEY = @"SOFTWARE\Evritra\Update Retriever\";
 		private string ROOT = "HKEY_LOCAL_MACHINE";
 		/// <summary>
-		/// This field is static, so constructing another RUserSettings changes the key path used by
-		/// every existing instance.
+		/// Each instance keeps its own type, so another RUserSettings does not change this one's
+		/// key path.
 		/// </summary>
-		private static string type="";
+		private string type="";
 
 		public RUserSettings(string TYPE)
 			 : base() {
