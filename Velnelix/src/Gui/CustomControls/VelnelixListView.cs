@@ -215,7 +215,7 @@ namespace Velnelix.Gui.CustomControls
 
         private void VelnelixListView_ColumnClick(object sender, ColumnClickEventArgs e)
         {
-            if (this.nonSortableItems != null && this.nonSortableItems.Contains(e.Column.ToString()))
+            if (!this.SorterEnable || (this.nonSortableItems != null && this.nonSortableItems.Contains(e.Column.ToString())))
             {
                 return;
             }
@@ -240,7 +240,6 @@ namespace Velnelix.Gui.CustomControls
                 this.sorter.SortColumn = e.Column;
             }
             Sort();
-            // When disabled, the list still sorts; only the header arrows are not shown.
             if (this.SorterEnable)
             {
                 this.sortIcon(this, e.Column);
