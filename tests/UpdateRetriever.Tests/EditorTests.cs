@@ -1,13 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
 using Telrevex.XmlPackageProcessor;
 using Velnelix.Beans;
+using Velnelix.Gui.CustomControls;
 using Velnelix.Localrepository;
+using Velnelix.Mivoza.DetectionMethods;
 using Velnelix.Mivoza.Gui;
 using Velnelix.Mivoza.Util;
 using Velnelix.Mivoza.XmlPackageProjectModule;
@@ -150,6 +154,59 @@ namespace UpdateRetriever.Tests
             Assert.Equal(9, list[0].Size);
             Assert.Equal("F9C6A6F4E3C4D0A0A44D5DB5F3E2C2B1F0B2C3D4".Length, list[0].CRC.Length);
             Assert.Equal(XmlPackageProject.Instance.FolderManager.GetFileCrc(Path.Combine(folder, "setup.exe")), list[0].CRC);
+        }
+
+        /// <summary>A rule with one value, another, and a copy of that other to compare with.</summary>
+        static object[] Given(Func<string, IRule> rule)
+        {
+            return new object[] { rule("a1"), rule("b2"), rule("b2") };
+        }
+
+        public static IEnumerable<object[]> RulesGivenTwice()
+        {
+            yield return Given(v => new _SystemVendorElement { Name = new[] { v } });
+            yield return Given(v => new _SupportedSystemsElement { System = new[] { v } });
+            yield return Given(v => new _EmbeddedControllerVersionElement { Level = new[] { v } });
+            yield return Given(v => new _OpticalDriveDetectionElement { DeviceName = new[] { v } });
+            yield return Given(v => new _IoctlElement { Devices = new[] { new DeviceElement { Type = DeviceType.SMBIOS, Index = -1, Parameter = v } } });
+            yield return Given(v => RuleEditor.GroupFileExists(new _FileExistsElement { File = v + ".exe" }));
+        }
+
+        [Theory]
+        [MemberData(nameof(RulesGivenTwice))]
+        public void RuleEditorsGivenAnotherRuleHoldOnlyThatRule(IRule first, IRule second, IRule expected)
+        {
+            IDetectionMethodEditor editor = RuleEditor.CreateEditor(first);
+            editor.Rule = first;
+            editor.Rule = second;
+
+            Assert.Equal(RuleEditor.UngroupFileExists(expected).ToString(), RuleEditor.UngroupFileExists(editor.Rule).ToString());
+        }
+
+        [Fact]
+        public void InfCommandsGivenAgainReplaceTheListedOnes()
+        {
+            Func<string, INFCmdElement> inf = file => new INFCmdElement { Id = Language.EN, INFfile = file, MFG = "ACME", DeviceDesc = new[] { "Device" } };
+            InfCmdEditor editor = new InfCmdEditor();
+            editor.InfCmd = new[] { inf("a.inf") };
+            editor.InfCmd = new[] { inf("b.inf") };
+
+            Assert.Equal(new[] { inf("b.inf") }, editor.InfCmd);
+        }
+
+        [Fact]
+        public void ListWithSortingOffKeepsItsOrderWhenAColumnIsClicked()
+        {
+            VelnelixListView list = new VelnelixListView();
+            list.SorterEnable = false;
+            list.Columns.Add("Title");
+            list.CreateControl();
+            list.Items.Add("a");
+            list.Items.Add("b");
+
+            list.SortByColumn(0);
+
+            Assert.Equal("a b", string.Join(" ", list.Items.Cast<ListViewItem>().Select(item => item.Text)));
         }
 
         static PackageElement Load(string file)

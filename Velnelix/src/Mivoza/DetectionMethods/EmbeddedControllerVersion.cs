@@ -186,6 +186,8 @@ namespace Velnelix.Mivoza.DetectionMethods
 
         private void updateECVGui()
         {
+            // The list is cleared first, so assigning Rule again shows only the new entries.
+            dataList.ListView.Items.Clear();
             if (ecv == null)
             {
                 // A null rule gets a fresh element and skips validation, so the status keeps its

@@ -169,6 +169,8 @@ namespace Velnelix.Mivoza.DetectionMethods
             {
                 feGroup = new FileExistsGroup();
             }
+            // The list is cleared first, so assigning Rule again shows only the new files.
+            dataList.ListView.Items.Clear();
 
             // Each rule is cast to _FileExistsElement; a rule of another type yields null and the
             // File access throws.

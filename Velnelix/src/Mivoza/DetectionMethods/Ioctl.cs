@@ -98,10 +98,10 @@ namespace Velnelix.Mivoza.DetectionMethods
             }
 
             // Add added ioctl rule's devices
+            // The table is cleared first, so assigning Rule again shows only the new devices.
+            dlTable.ListView.Items.Clear();
             if (ioctl.Devices != null)
             {
-                // Rows are appended to whatever the table already holds; the table is not cleared
-                // here.
                 foreach (DeviceElement device in ioctl.Devices)
                 {
                     ListViewItem item = new ListViewItem();

@@ -138,7 +138,9 @@ namespace Velnelix.Mivoza.DetectionMethods
         {
             if (odd == null)
                 odd = new _OpticalDriveDetectionElement();
-
+            // Both lists are cleared first, so assigning Rule again shows only the new values.
+            dataListType.ListView.Items.Clear();
+            dataListName.ListView.Items.Clear();
 
             ListViewItem lvi;
 

@@ -159,11 +159,13 @@ namespace Velnelix.Mivoza.DetectionMethods
             if (ss == null)
                 ss = new telrevexXpp._SupportedSystemsElement();
 
+            // The list is cleared first, so assigning Rule again shows only the new systems.
+            dataList.ListView.Items.Clear();
             if (ss.System != null)
             {
                 string s;
                 // Entries are trimmed and blank ones dropped, so " 2373 " becomes "2373". Text and
-                // value are the same string. Rows are appended to whatever the list already holds.
+                // value are the same string.
                 foreach (string system in ss.System)
                 {
                     s = system.Trim();

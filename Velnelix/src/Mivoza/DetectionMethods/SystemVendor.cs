@@ -100,8 +100,7 @@ namespace Velnelix.Mivoza.DetectionMethods
 		}
 
 		/// <summary>
-		/// Items are only appended here; the list is not cleared first, so assigning Rule twice
-		/// shows both sets of names.
+		/// The list is cleared first, so assigning Rule again shows only the new names.
 		/// </summary>
 		public void updateSVGui()
 		{ 
@@ -109,6 +108,7 @@ namespace Velnelix.Mivoza.DetectionMethods
 			{	
 				sv = new _SystemVendorElement();
 			}
+			dataList.ListView.Items.Clear ();
 			if (sv.Name!=null)
 			{
 				foreach(string name in sv.Name)

@@ -149,6 +149,8 @@ namespace Velnelix.Mivoza.XmlPackageProjectModule.Controls {
       if (infCmd == null) {
         infCmd = new INFCmdElement[] {};
       }
+      // The list is cleared first, so assigning InfCmd again shows only the new elements.
+      languageDataList.ListView.Items.Clear();
       foreach (INFCmdElement element in infCmd) {
         string infFile = element.INFfile;
         // Elements without an INF file are never listed; they are only logged as a warning.
