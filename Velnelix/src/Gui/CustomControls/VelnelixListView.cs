@@ -240,10 +240,7 @@ namespace Velnelix.Gui.CustomControls
                 this.sorter.SortColumn = e.Column;
             }
             Sort();
-            if (this.SorterEnable)
-            {
-                this.sortIcon(this, e.Column);
-            }
+            this.sortIcon(this, e.Column);
         }
 
         private void sortIcon(VelnelixListView lst, int ColNum)

@@ -97,9 +97,10 @@ namespace Velnelix.Mivoza.DetectionMethods
                 ioctl = new _IoctlElement();
             }
 
-            // Add added ioctl rule's devices
             // The table is cleared first, so assigning Rule again shows only the new devices.
             dlTable.ListView.Items.Clear();
+
+            // Add added ioctl rule's devices
             if (ioctl.Devices != null)
             {
                 foreach (DeviceElement device in ioctl.Devices)
